@@ -1,0 +1,12 @@
+using ZenterixModuleBase;
+using GalaSoft.MvvmLight.Messaging;
+
+namespace DaldeVio
+{
+    class CenterMsgDefine
+    {
+        public CenterMsgDefine()
+        {
+        }
+    }
+}

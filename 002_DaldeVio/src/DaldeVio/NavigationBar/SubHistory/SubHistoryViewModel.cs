@@ -1,0 +1,12 @@
+namespace DaldeVio.NavigationBar.SubHistory
+{
+    /// <summary>
+    /// No members.
+    /// </summary>
+    class SubHistoryViewModel
+    {
+        public SubHistoryViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenterix
+{
+    /// <summary>
+    /// Empty placeholder class with no members.
+    /// </summary>
+    class MessageDefine
+    {
+    }
+}

@@ -1,0 +1,114 @@
+using GalaSoft.MvvmLight;
+using ZenterixModuleBase;
+using GalaSoft.MvvmLight.Messaging;
+
+namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
+{
+    public class BulletViewModel : ViewModelBase
+    {
+        static BulletViewModel _instance;
+
+        public static BulletViewModel Instance()
+        {
+            if (_instance == null)
+                _instance = new BulletViewModel();
+            return _instance;
+        }
+
+        public BulletViewModel()
+        {
+            // If any step throws, the properties not yet set keep their defaults: false and the
+            // zero enum values.
+            try
+            {
+                // Only messages sent with the typeof(ZenterixLiveEventType) token reach this
+                // handler.
+                Messenger.Default.Register<ZenterixLiveEventType>(this, typeof(ZenterixLiveEventType), (obj) =>
+                {
+                    if (obj == ZenterixLiveEventType.ON_APP_MIN)
+                    {
+                        // Keeps the user's choice so a restore brings it back instead of forcing
+                        // receiving on. A second minimize before a restore stores false here.
+                        OldRecvFlag = bRecvFlag;
+                        bRecvFlag = false;
+                    }
+                    else if (obj == ZenterixLiveEventType.ON_APP_RESTORE)
+                    {
+                        bRecvFlag = OldRecvFlag;
+                    }
+                });
+
+                bRecvFlag = Properties.Settings.Default.ShowBullet;
+                // An int setting outside the enum's values casts without error to an undefined
+                // mode.
+                ViewMode = (BulletViewMode)Properties.Settings.Default.BulletMode;
+                TransparentMode = (BulletTransparentMode)Properties.Settings.Default.BulletTransparency;
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Runs on the finalizer thread, at a time the garbage collector chooses.
+        /// </summary>
+        ~BulletViewModel()
+        {
+            Properties.Settings.Default.ShowBullet = bRecvFlag;
+            Properties.Settings.Default.BulletMode = (int)ViewMode;
+            Properties.Settings.Default.BulletTransparency = (int)TransparentMode;
+        }
+
+        BulletCtrl _bulletCtrl;
+        public BulletCtrl BulletCtrl
+        {
+            get
+            {
+                return _bulletCtrl;
+            }
+            set
+            {
+                Set("BulletViewCtrl", ref _bulletCtrl, value);
+            }
+        }
+
+        private bool _bRecvFlag;
+        public bool bRecvFlag
+        {
+            get
+            {
+                return _bRecvFlag;
+            }
+            set
+            {
+                Set("bRecvFlag", ref _bRecvFlag, value);
+            }
+        }
+
+        public bool OldRecvFlag { get; set; }
+
+        private BulletViewMode _bulletViewMode;
+        public BulletViewMode ViewMode 
+        {
+            get
+            {
+                return _bulletViewMode;
+            }
+            set
+            {
+                Set("BulletViewMode", ref _bulletViewMode, value);
+            }
+        }
+
+        private BulletTransparentMode _transparentMode;
+        public BulletTransparentMode TransparentMode 
+        {
+            get
+            {
+                return _transparentMode;
+            }
+            set
+            {
+                Set("BulletTransparentMode", ref _transparentMode, value);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace DaldeVio.NavigationBar.SubHistory
+{
+    /// <summary>
+    /// Has no members; it holds no state.
+    /// </summary>
+    class SubHistoryViewModel
+    {
+        public SubHistoryViewModel()
+        {
+        }
+    }
+}

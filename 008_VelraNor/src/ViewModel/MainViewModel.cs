@@ -1,0 +1,12 @@
+using GalaSoft.MvvmLight;
+
+namespace VelraNor.ViewModel
+{
+    public class MainViewModel : ViewModelBase
+    {
+
+        public MainViewModel()
+        {
+        }
+    }
+}
