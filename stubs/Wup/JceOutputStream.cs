@@ -119,6 +119,10 @@ namespace Wup.Jce
 
         public void Write(JceStruct o, int tag)
         {
+            if (o == null)
+            {
+                return;
+            }
             WriteHead(JceType.StructBegin, tag);
             o.WriteTo(this);
             WriteHead(JceType.StructEnd, 0);

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using ModuleInterface;
 using Wup;
 using Wup.Jce;
@@ -61,12 +63,13 @@ namespace Zenterix.Tests.Foundation
         [Fact]
         public void EveryStructRoundTrips()
         {
-            var types = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => !a.IsDynamic && a.GetName().Name != "Wup")
-                .SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
+            var types = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory)
+                .Where(f => f.EndsWith(".dll") || f.EndsWith(".exe"))
+                .SelectMany(f => LoadTypes(f))
                 .Where(t => typeof(JceStruct).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .ToList();
             Assert.Contains(typeof(StartParam), types);
+            Assert.Contains(typeof(ZENTERIX.GetLivingInfoRsp), types);
             foreach (var type in types)
             {
                 var sample = (JceStruct)Fill(type, 0);
@@ -77,6 +80,22 @@ namespace Zenterix.Tests.Foundation
                 var second = new JceOutputStream();
                 back.WriteTo(second);
                 Assert.True(first.toByteArray().SequenceEqual(second.toByteArray()), type.FullName);
+            }
+        }
+
+        private static IEnumerable<Type> LoadTypes(string file)
+        {
+            try
+            {
+                return Assembly.LoadFrom(file).GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+            catch (Exception)
+            {
+                return new Type[0];
             }
         }
 

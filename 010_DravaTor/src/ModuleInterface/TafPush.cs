@@ -7,7 +7,7 @@ namespace ModuleInterface
 /// <summary>
 /// Push envelope; the uri id is a long at tag 0, and the opaque payload is at tag 1.
 /// </summary>
-public sealed class TafPush : JceStruct
+public class TafPush : JceStruct
 {
 	public long iUri 
 	{

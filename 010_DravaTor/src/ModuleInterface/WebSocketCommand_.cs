@@ -7,7 +7,7 @@ namespace ModuleInterface
 /// <summary>
 /// Command envelope with an integer command type at tag 0 and an opaque payload at tag 1.
 /// </summary>
-public sealed class WebSocketCommand_ : JceStruct
+public class WebSocketCommand_ : JceStruct
 {
 	public int iCmdType 
 	{
