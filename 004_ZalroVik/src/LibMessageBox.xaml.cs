@@ -18,6 +18,12 @@ namespace ZalroVik
         private static Dictionary<int, BitmapImage> TipImage = new Dictionary<int, BitmapImage>();
         public bool bRet{get;set;}
 
+        /// <summary>
+        /// The icon of a dialog by level; the value is the IconType number. Info is 1, the icon the
+        /// other copy of SpeakCtrl (010) passes for the same message.
+        /// </summary>
+        public enum MessageLevel { Info = 1 }
+
         private LibMessageBox()
         {
             InitializeComponent();
@@ -57,10 +63,17 @@ namespace ZalroVik
             }
             catch (System.Exception ex)
             {
+                // The failed dialog must not block every later one.
+                msgbox = null;
                 Debug.Assert(false, ex.Message);
             }
 
             return bRet;
+        }
+
+        public static bool Show(string MsgText, bool bCancelVisble, string OkContent, string CancelContent, MessageLevel Level)
+        {
+            return Show(MsgText, bCancelVisble, OkContent, CancelContent, (int)Level);
         }
 
         private static void LoadTipImage()
@@ -151,6 +164,8 @@ namespace ZalroVik
             }
             catch (System.Exception ex)
             {
+                // The failed dialog must not block every later one.
+                msgbox = null;
                 Debug.Assert(false, ex.Message);
             }
 
@@ -175,6 +190,8 @@ namespace ZalroVik
             }
             catch (System.Exception ex)
             {
+                // The failed dialog must not block every later one.
+                msgbox = null;
                 Debug.Assert(false, ex.Message);
             }
 

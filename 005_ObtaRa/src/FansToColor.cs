@@ -49,7 +49,7 @@ namespace ObtaRa
             catch { }
 
             // Reached for null or a non-int value.
-            return Colors.White;
+            return Brushes.White;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
