@@ -1,6 +1,7 @@
 using ZENTERIX;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Threading;
 using System.Threading.Tasks;
 using Wup;
@@ -18,6 +19,12 @@ namespace AlbeRen
         public const string Const_ZenterixUA = "pc_exe&1.0&official";
 
         private WebSocket ws;
+
+        /// <summary>
+        /// Test mode's server: the stand-in (stubs/ZenterixServer) on this machine. The other
+        /// addresses come from the settings CdnWsUri and OwsWsUri (App.config appSettings).
+        /// </summary>
+        public static string TestWsUri { get; set; } = "ws://127.0.0.1:16258";
 
         #region 属性
 
@@ -119,18 +126,18 @@ namespace AlbeRen
                         await Task.Delay(TimeSpan.FromSeconds(1));
                         if (RensaNiaServer.Instance().IsTest)
                         {
-                            WSConnect("ws://203.0.113.10:16258");
+                            WSConnect(TestWsUri);
                         }
                         else
                         {
                             lRepeat++;
                             if (lRepeat % 2 == 1)
                             {
-                                WSConnect("ws://cdnws.api.example");
+                                WSConnect(ConfigurationManager.AppSettings["CdnWsUri"] ?? "ws://cdnws.api.example");
                             }
                             else
                             {
-                                WSConnect("ws://ows.api.example:80");
+                                WSConnect(ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
                             }
                         }
                     }

@@ -1,6 +1,7 @@
 using ZENTERIX;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ using System.Windows.Controls;
 using WebSocket4Net;
 using Wup;
 using Wup.Jce;
+using RensaNia;
 using WebSocket = WebSocket4Net.WebSocket;
 using Timer = System.Timers.Timer;
 
@@ -410,7 +412,7 @@ namespace WpfNetService
                 default:
                     try
                     {
-                        _instance.EventWupServerPushRspHandle?.Invoke(_instance, new object[] { wsHead.iUri, jceInputStreamhead });
+                        _instance.EventWupServerPushRspHandle?.Invoke(_instance, new object[] { wsHead.iUri, new JceInputStream(wsHead.sMsg.ToArray()) });
                     }
                     catch
                     {
@@ -523,6 +525,12 @@ namespace WpfNetService
 
         public bool bWsConnect { get; set; } = false;
 
+        /// <summary>
+        /// Where a closed socket reconnects in test mode: the stand-in (stubs/ZenterixServer) on this
+        /// machine; otherwise to the setting ReconnectWsUri (App.config appSettings).
+        /// </summary>
+        public static string TestWsUri { get; set; } = "ws://127.0.0.1:16258";
+
         public long lPresenterUid { get; set; } = 0;
 
         public static WebSocketService Instance()
@@ -568,18 +576,22 @@ namespace WpfNetService
 
             _instance.heartBeatTimer.Interval = 10000;
 
+            _instance.heartBeatTimer.Elapsed -= _instance.HeartBeatTimer_Tick;
             _instance.heartBeatTimer.Elapsed += _instance.HeartBeatTimer_Tick;
             _instance.heartBeatTimer.Start();
         }
 
-        private static void ws_Closed(object sender, EventArgs e)
+        private static async void ws_Closed(object sender, EventArgs e)
         {
             try
             {
                 WebSocketService.Instance().bWsConnect = false;
                 _instance.heartBeatTimer.Stop();
 
-                WebSocketService.Init("ws://ows.api.zenterix.com:80");
+                // A failed connect closes too: wait as NetService does, not retry in a tight loop.
+                await Task.Delay(TimeSpan.FromSeconds(1));
+
+                WebSocketService.Init(RensaNiaServer.Instance().IsTest ? TestWsUri : ConfigurationManager.AppSettings["ReconnectWsUri"] ?? "ws://ows.api.zenterix.com:80");
 
                 _instance.StartConnect();
             }
@@ -594,7 +606,7 @@ namespace WpfNetService
                 _instance.heartBeatTimer.Start();
                 if (_instance.lTop != 0 && _instance.lSub != 0)
                 {
-                    await _instance.RegisterChannelAsync(_instance.lTop, _instance.lSub);
+                    await _instance.RegisterChannelAsync(_instance.lTop, _instance.lSub, _instance.lSelfUid);
                 }
 
                 _instance.EventWSConnect?.Invoke(_instance, null);
@@ -1068,7 +1080,7 @@ namespace WpfNetService
                                 {
                                     Task.Run(async () =>
                                     {
-                                        await WebSocketService.Instance().RegisterChannelAsync(_instance.lTop, _instance.lSub);
+                                        await WebSocketService.Instance().RegisterChannelAsync(_instance.lTop, _instance.lSub, _instance.lSelfUid);
                                     });
                                 }
                             }

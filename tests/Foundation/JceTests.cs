@@ -66,7 +66,7 @@ namespace Zenterix.Tests.Foundation
             var types = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory)
                 .Where(f => f.EndsWith(".dll") || f.EndsWith(".exe"))
                 .SelectMany(f => LoadTypes(f))
-                .Where(t => typeof(JceStruct).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .Where(IsConcreteStruct)
                 .ToList();
             Assert.Contains(typeof(StartParam), types);
             Assert.Contains(typeof(ZENTERIX.GetLivingInfoRsp), types);
@@ -80,6 +80,18 @@ namespace Zenterix.Tests.Foundation
                 var second = new JceOutputStream();
                 back.WriteTo(second);
                 Assert.True(first.toByteArray().SequenceEqual(second.toByteArray()), type.FullName);
+            }
+        }
+
+        private static bool IsConcreteStruct(Type t)
+        {
+            try
+            {
+                return typeof(JceStruct).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
 
