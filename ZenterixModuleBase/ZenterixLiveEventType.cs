@@ -15,6 +15,7 @@ namespace ZenterixModuleBase
         EventLivingStarting = ZenterixLiveEvent_PresenterPlayStart,
         RoomOpen = ZenterixLiveEvent_PresenterPlayStart,
         LiveStart = ZenterixLiveEvent_PresenterPlayStart,
+        OpenChannel = ZenterixLiveEvent_PresenterPlayStart,
 
         // The presenter's stream ends.
         ZenterixLiveEvent_PresenterPlayEnd,
@@ -31,17 +32,18 @@ namespace ZenterixModuleBase
         pullRefresh = NOTIFY_Reflesh,
         REFRESH_SUBSCRIBE = NOTIFY_Reflesh,
 
+        // The room is left (its channel closes).
         ZenterixLiveEvent_PlayLeave,
+        EventClear = ZenterixLiveEvent_PlayLeave,
+        ChangeChannelStarting = ZenterixLiveEvent_PlayLeave,
+
         ZenterixLiveEvent_VideoPlayError,
         ZenterixLiveEvent_RestartChangeEncodeType,
         ZenterixLiveEvent_AvFrameDie,
         ZenterixLiveEvent_StreamSettingChanged,
         ZenterixLiveEvent_VideoBulletMsgSub,
         PresenterChange,
-        ChangeChannelStarting,
         LoadingStart,
-        OpenChannel,
-        EventClear,
         ENTER_ROOM_SUCCEED,
         LEAVE_ROOM_SUCCEED,
         ENTER_ROOM_SCENE_LOADED,
