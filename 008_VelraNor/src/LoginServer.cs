@@ -276,7 +276,7 @@ namespace VelraNor
         {
             try
             {
-                VelraNor.Views.LoginWindow loginWindow = new LoginWindow();
+                VelraNor.Views.LoginWindow loginWindow = new Views.LoginWindow();
                 loginWindow.Owner = Window.GetWindow(obj);
                 // Modal: blocks until the login window closes.
                 loginWindow.ShowDialog();

@@ -21,7 +21,7 @@ namespace ElvoNia
 
         private UpdateViewModel()
         {
-            CurrentVersion = Assembly.GetEntryAssembly().GetName().Version.ToString();
+            CurrentVersion = Assembly.GetEntryAssembly()?.GetName().Version.ToString() ?? CurrentVersion;
         }
 
         public enum UpdateStep
@@ -62,6 +62,13 @@ namespace ElvoNia
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The older clients' name for the start-up check (ZenterixUpdateServer.CheckAudienceUpdateAsync).</summary>
+        public System.Threading.Tasks.Task CheckUpdateAsync()
+        {
+            ZenterixUpdateServer.Instance().CheckAudienceUpdateAsync();
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
 
         public async System.Threading.Tasks.Task ReqAudienceUpdateInfoAsync()
         {

@@ -1,4 +1,3 @@
-using ElvoNia.AudienceClient;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -25,6 +25,20 @@ namespace ElvoNia
 
         #region 引用
         private UpdateViewModel Vm;
+
+        /// <summary>Opens the update window over the main window, on the UI thread; replaced where no window can open (tests).</summary>
+        public Action ShowUpdateWindow { get; set; } = () => DispatcherHelper.CheckBeginInvokeOnUI(() =>
+        {
+            try
+            {
+                UpdateWindow Wnd = new UpdateWindow();
+                Wnd.Owner = Application.Current.MainWindow;
+                Wnd.ShowDialog();
+            }
+            catch (Exception)
+            {
+            }
+        });
         #endregion
 
         #region 构造函数
@@ -56,28 +70,23 @@ namespace ElvoNia
 
                         await Vm.ReqAudienceUpdateInfoAsync();
 
-                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        try
+                        {
+                            if (Vm.AudienceUpdateInfo == null || Vm.AudienceUpdateInfo.iIsUpdate != 1)
                             {
-                                try
-                                {
-                                    if (Vm.AudienceUpdateInfo == null || Vm.AudienceUpdateInfo.iIsUpdate != 1)
-                                    {
-                                        return;
-                                    }
+                                return;
+                            }
 
-                                    if (Vm.AudienceUpdateInfo.iIsUpdateType == 2 ||
-                                        (Vm.AudienceUpdateInfo.iIsUpdateType != 2 &&
-                                         Vm.AudienceUpdateInfo.iTipType != 2))
-                                    {
-                                        UpdateWindow Wnd = new UpdateWindow();
-                                        Wnd.Owner = Application.Current.MainWindow;
-                                        Wnd.ShowDialog();
-                                    }
-                                }
-                                catch (Exception)
-                                {
-                                }
-                            });
+                            if (Vm.AudienceUpdateInfo.iIsUpdateType == 2 ||
+                                (Vm.AudienceUpdateInfo.iIsUpdateType != 2 &&
+                                 Vm.AudienceUpdateInfo.iTipType != 2))
+                            {
+                                ShowUpdateWindow();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
                     });
             }
             catch (Exception)
@@ -105,9 +114,7 @@ namespace ElvoNia
 
                     LogUtility.MainLog.Info(UpdateLogMsg);
 
-                    UpdateWindow Wnd = new UpdateWindow();
-                    Wnd.Owner = Application.Current.MainWindow;
-                    Wnd.ShowDialog();
+                    ShowUpdateWindow();
                 }
                 else
                 {

@@ -13,9 +13,7 @@ namespace FentaTia {
         #line 4 "..\..\..\..\Application.xaml"
         static App()
         {
-            bool ret;
-            mutex = new System.Threading.Mutex(true, "ZenterixUpdateStartMutex", out ret);
-            if (!ret)
+            if (!Updater.IsFirstCopy(out mutex))
             {
                 System.Environment.Exit(0);
             }

@@ -1,7 +1,6 @@
 using System;
 using GarteNo;
 using VelraNor;
-using LoginServer;
 using System.IO.MemoryMappedFiles;
 using System.Timers;
 using System.Diagnostics;

@@ -34,6 +34,7 @@ namespace VelraNor.Views
             {
 				// Nothing happens if LoginVM is not set yet.
 				LoginServer.Server.LoginVM?.StartCountDown();
+				LoginServer.Server.PhoneVerifyCodeRetryRequest();
             }
             catch (System.Exception)
             {

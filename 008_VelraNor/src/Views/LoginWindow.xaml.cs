@@ -32,6 +32,7 @@ namespace VelraNor.Views
 
                 // This window closes itself when login succeeds.
                 LoginServer.Server.EventLoginSuccess += OnEventLoginSuccess;
+                Closed += (s, a) => LoginServer.Server.EventLoginSuccess -= OnEventLoginSuccess;
                 //reset
                 LoginServer.Server.LoginVM.Cleanup();
             }

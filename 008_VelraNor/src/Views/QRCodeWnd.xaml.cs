@@ -40,6 +40,7 @@ namespace VelraNor.Views
             // 800 ms after it entered.
             LoginAnimaTimer.Interval = TimeSpan.FromMilliseconds(800);
             LoginAnimaTimer.Tick += OnLoginAnimTimeOut;
+            Closed += (s, a) => { LoginServer.Server.EventLoginSuccess -= OnEventLoginSuccess; LoginServer.Server.EventLoginFailed -= Server_EventLoginFailed; };
         }
 
         void WebRefreshTimer_Tick(object sender, EventArgs e)
@@ -176,14 +177,14 @@ namespace VelraNor.Views
                 string strToken = jsonObject.GetValue("login_data").ToString();
                 if (strToken.Length == 0)
                 {
-                    LoginServer.Server.OnLoginFailed((long)0, "登录失败，请重新扫描！");
+                    LoginServer.Server.OnLoginFailed(0, "登录失败，请重新扫描！");
                     return;
                 }
 
                 string strExtra = jsonObject.GetValue("extra").ToString();
                 if(strExtra.Length == 0)
                 {
-                    LoginServer.Server.OnLoginFailed((long)0, "登录失败，请重新扫描！");
+                    LoginServer.Server.OnLoginFailed(0, "登录失败，请重新扫描！");
                     return;
                 }
 
@@ -194,7 +195,7 @@ namespace VelraNor.Views
             }
             catch (Exception ex)
             {
-                LoginServer.Server.OnLoginFailed((long)0, "登录失败，请重新扫描！");
+                LoginServer.Server.OnLoginFailed(0, "登录失败，请重新扫描！");
             }
         }
 

@@ -4,7 +4,6 @@ using System.Net.Security;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
-using LoginWrapper;
 using VelraNor.Control;
 using System.Runtime.InteropServices;
 using System.Windows;
