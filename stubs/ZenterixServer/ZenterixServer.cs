@@ -52,7 +52,7 @@ namespace ZenterixServer
             "getRecListByGame UserRecListRsp getRecThemeList HotRecommendRsp getUserLevelInfo GetUserLevelInfoRsp " +
             "getWebRecLiveList GetWebRecLiveListRsp reportMobileUpdateResult object setUserProfile SetUserProfileRsp " +
             "OnLiveHeartBeat PresentHeartBeatRsp OnUserEvent UserEventReq OnUserHeartBeat UserHeartBeatRsp " +
-            "getLiveTicket GetLiveTicketRsp");
+            "getLiveTicket GetLiveTicketRsp getPcTermAdInfo GetPcTermAdInfoRsp");
 
         /// <summary>Push uri -> struct carried in WSPushMessage.sMsg (same section).</summary>
         private static readonly Dictionary<string, string> Pushes = Table(

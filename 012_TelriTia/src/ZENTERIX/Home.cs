@@ -536,23 +536,68 @@ namespace ZENTERIX
     public sealed class LiveListAdInfo : JceStruct
     {
         private string _sActionUrl = "";
+        private string _sTitle = "";
 
         public string sActionUrl { get { return this._sActionUrl; } set { this._sActionUrl = value; } }
+        public string sTitle { get { return this._sTitle; } set { this._sTitle = value; } }
 
         public override void WriteTo(JceOutputStream _os)
         {
             _os.Write(sActionUrl, 0, false);
+            _os.Write(sTitle, 1, false);
         }
 
         public override void ReadFrom(JceInputStream _is)
         {
             sActionUrl = _is.Read(sActionUrl, 0, false);
+            sTitle = _is.Read(sTitle, 1, false);
         }
 
         public override void Display(StringBuilder _os, int _level)
         {
             JceDisplayer _ds = new JceDisplayer(_os, _level);
             _ds.Display(this.sActionUrl, "sActionUrl");
+            _ds.Display(this.sTitle, "sTitle");
+        }
+    }
+
+    /// <summary>
+    /// Request of liveui.getPcTermAdInfo (the title bar's ads).
+    /// </summary>
+    public sealed class GetPcTermAdInfoReq : JceStruct
+    {
+        private UserId _tId = new UserId();
+
+        public UserId tId { get { return this._tId; } set { this._tId = value; } }
+
+        public override void WriteTo(JceOutputStream _os)
+        {
+            _os.Write(tId, 0);
+        }
+
+        public override void ReadFrom(JceInputStream _is)
+        {
+            tId = (UserId)_is.Read(tId, 0, false);
+        }
+    }
+
+    /// <summary>
+    /// Response of liveui.getPcTermAdInfo.
+    /// </summary>
+    public sealed class GetPcTermAdInfoRsp : JceStruct
+    {
+        private List<LiveListAdInfo> _vAdInfo = new List<LiveListAdInfo>();
+
+        public List<LiveListAdInfo> vAdInfo { get { return this._vAdInfo; } set { this._vAdInfo = value; } }
+
+        public override void WriteTo(JceOutputStream _os)
+        {
+            _os.Write(vAdInfo, 0);
+        }
+
+        public override void ReadFrom(JceInputStream _is)
+        {
+            vAdInfo = (List<LiveListAdInfo>)_is.Read(vAdInfo, 0, false);
         }
     }
 }
