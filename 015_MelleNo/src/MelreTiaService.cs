@@ -8,7 +8,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using WpfLoginModel;
+using VelraNor;
 
 namespace MelleNo
 {
@@ -75,17 +75,17 @@ namespace MelleNo
 
             report += string.Format("&platform=huyapc");
 
-            string uid = LoginServer.Instance().Uid;
-            if(uid != null && uid.Length != 0)
+            long uid = LoginServer.Server.lUid;
+            if(uid != 0)
             {
                 report += string.Format("&yyuid={0}", uid);
             }
 
-            report += string.Format("&ati={0}", DateTime.Now.ToString("yyyyMMddhhmmss"));
+            report += string.Format("&ati={0}", DateTime.Now.ToString("yyyyMMddHHmmss"));
 
             // 用户ID
-            string auid = LoginServer.Instance().Uid;
-            if (auid != null && auid.Length != 0)
+            long auid = LoginServer.Server.lUid;
+            if (auid != 0)
             {
                 report += string.Format("&ayyuid={0}", auid);
             }
@@ -96,7 +96,7 @@ namespace MelleNo
                 report += string.Format("&dur={0}", arg);
             }
 
-            string passport = LoginServer.Instance().UiVM.Passport;
+            string passport = LoginServer.Server.sPassPort;
             if (passport != null && passport.Length != 0)
             {
                 report += string.Format("&pas={0}", passport);

@@ -1,5 +1,5 @@
 using System.Windows;
-using ZenterixLib;
+using ZalroVik;
 
 namespace PresenterModel
 {

@@ -157,7 +157,7 @@ namespace PresenterModel
             LOG("ZENTERIX [Error]", format, args);
         }
 
-        public static void LOG_INFO(string format, params object[] args)
+        public static void LOG_INFO(string format = "", params object[] args)
         {
             LOG("ZENTERIX [Info] ", format, args);
         }

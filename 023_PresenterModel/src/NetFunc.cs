@@ -2,8 +2,9 @@ using Wup.Jce;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WpfLoginModel;
+using VelraNor;
 using WpfNetService;
+using ZENTERIX;
 
 namespace PresenterModel {
     /// <summary>
@@ -41,7 +42,7 @@ namespace PresenterModel {
             try {
                 var getLiveTicketReq = new ZENTERIX.GetLiveTicketReq();
                 WebSocketService.FillReqData(getLiveTicketReq);
-                getLiveTicketReq.tId.sToken = LoginServer.Instance().Token;
+                getLiveTicketReq.tId.sToken = LoginServer.Server.sToken;
                 getLiveTicketReq.sContext = Guid.NewGuid().ToString();
                 ZENTERIX.GetLiveTicketRsp getLiveTicketRsp =
                     await WebSocketService.Instance().ReqDataAsync<ZENTERIX.GetLiveTicketReq, ZENTERIX.GetLiveTicketRsp>(
@@ -63,8 +64,8 @@ namespace PresenterModel {
                 WebSocketService.FillReqData(req);
                 // long.Parse throws on an empty or non-numeric uid; the catch turns that into a
                 // false result.
-                req.tId.lUid = long.Parse(LoginServer.Instance().Uid);
-                req.tId.sToken = LoginServer.Instance().Token;
+                req.tId.lUid = LoginServer.Server.lUid;
+                req.tId.sToken = LoginServer.Server.sToken;
                 req.vKeys = new List<string> { "Presenter_PCAuthInfo"};
                 ZENTERIX.SettingFetchRsp rsp = await WebSocketService.Instance().ReqDataAsync<ZENTERIX.SettingFetchReq,
                     ZENTERIX.SettingFetchRsp>(req, "getUserSetting", true, "liveui");
@@ -102,8 +103,8 @@ namespace PresenterModel {
             try {
                 ZENTERIX.GetUserProfileReq req = new ZENTERIX.GetUserProfileReq();
                 WebSocketService.FillReqData(req);
-                req.tId.lUid = long.Parse(LoginServer.Instance().Uid);
-                req.lUid = long.Parse(LoginServer.Instance().Uid);
+                req.tId.lUid = LoginServer.Server.lUid;
+                req.lUid = LoginServer.Server.lUid;
                 ZENTERIX.GetUserProfileRsp rsp =
                     await WebSocketService.Instance()
                         .ReqDataAsync<ZENTERIX.GetUserProfileReq, ZENTERIX.GetUserProfileRsp>(req, "getUserProfile", false, "huyauserui");
@@ -122,8 +123,8 @@ namespace PresenterModel {
             {
                 ZENTERIX.SettingSetupReq req = new ZENTERIX.SettingSetupReq();
                 WebSocketService.FillReqData(req);
-                req.tId.lUid = long.Parse(LoginServer.Instance().Uid);
-                req.tId.sToken = LoginServer.Instance().Token;
+                req.tId.lUid = LoginServer.Server.lUid;
+                req.tId.sToken = LoginServer.Server.sToken;
                 req.vItems = new List<ZENTERIX.UserSettingItem>();
                 ZENTERIX.UserSettingItem item = new ZENTERIX.UserSettingItem();
                 item.sKey = "Live_Mode";
@@ -146,8 +147,8 @@ namespace PresenterModel {
             {
                 ZENTERIX.SettingSetupReq req = new ZENTERIX.SettingSetupReq();
                 WebSocketService.FillReqData(req);
-                req.tId.lUid = long.Parse(LoginServer.Instance().Uid);
-                req.tId.sToken = LoginServer.Instance().Token;
+                req.tId.lUid = LoginServer.Server.lUid;
+                req.tId.sToken = LoginServer.Server.sToken;
                 req.vItems = new List<ZENTERIX.UserSettingItem>();
                 foreach (var item in pack.vItems) {
                     ZENTERIX.UserSettingItem newItem = new ZENTERIX.UserSettingItem();
@@ -205,7 +206,7 @@ namespace PresenterModel {
                 ZENTERIX.UserId userId = req.tId;
                 // A one-time password replaces the login token for this request, marked by token
                 // type 1.
-                userId.sToken = await LoginServer.Instance().GetOTP();
+                userId.sToken = await LoginServer.Server.GetOTP();
                 req.tId.iTokenType = 1;
                 req.iPresentType = (int)iLiveMode;
                 req.iBandWidth = iLiveRate;
@@ -218,7 +219,7 @@ namespace PresenterModel {
                 req.sNickName = "aa";
                 // The room description key is per user, for example "12345_intro_u8" under the
                 // recentGame section of user.ini.
-                string introKey = string.Format("{0}_intro_u8",LoginServer.Instance().Uid);
+                string introKey = string.Format("{0}_intro_u8",LoginServer.Server.lUid);
                 string liveDesc = ZenterixLiveAppDataHelper.GetIniFileValue("recentGame", introKey, "user.ini");
                 if (liveDesc.Length == 0) {
                     liveDesc = "欢迎来到我的直播间";
@@ -263,7 +264,7 @@ namespace PresenterModel {
                 var ticket = await reqLiveTicket(); // 支持ticket
                 sStreamPushCode = LiveStreamCode.makeupFullVerifyCode(ticket, 
                     NetFunc.Instance().BeginLiveRsp.lLiveId, 
-                    long.Parse(LoginServer.Instance().Uid), 
+                    LoginServer.Server.lUid, 
                     NetFunc.Instance().PersenterAuthRsp.lTid,
                     NetFunc.Instance().PersenterAuthRsp.lSid,
                     NetFunc.Instance().BeginLiveRsp.iIsMultiStream, 

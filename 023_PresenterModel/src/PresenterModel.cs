@@ -3,7 +3,7 @@ using ZENTERIX;
 using TelriTia.moduleCom;
 using System.Windows;
 using GalaSoft.MvvmLight;
-using PresenterModel.Local;
+using PresenterModel.LocalProtocol;
 using System.Threading.Tasks;
 using System.IO;
 using System.Collections.ObjectModel;
@@ -433,7 +433,7 @@ namespace PresenterModel {
             }
 
             // Throws if the logged-in uid is not a valid number; nothing here catches it.
-            long lUid = long.Parse(WpfLoginModel.LoginServer.Instance().Uid);
+            long lUid = VelraNor.LoginServer.Server.lUid;
             // The push code is built from the ticket and the BeginLiveRsp saved by
             // reqBeginLiveAsync, so this must run after that call succeeds; otherwise it yields an
             // empty string.
@@ -473,7 +473,7 @@ namespace PresenterModel {
 
             ZENTERIX.BeginLiveReq requestBeginLive = new ZENTERIX.BeginLiveReq();
             WpfNetService.WebSocketService.FillReqData(requestBeginLive);
-            requestBeginLive.tId.sToken = WpfLoginModel.LoginServer.Instance().Token;
+            requestBeginLive.tId.sToken = VelraNor.LoginServer.Server.sToken;
             requestBeginLive.iPresentType = (int)iLiveMode;
             // External RTMP mode sends a bandwidth of 0; every other mode sends the chosen
             // bitrate, 1500 by default.

@@ -1,5 +1,5 @@
 using PresenterModel;
-using PresenterModel.Local;
+using PresenterModel.LocalProtocol;
 using System.Threading;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -69,6 +69,13 @@ namespace PresenterModel
         /// </summary>
         FAIL_TO_GET_GANME_NAME_INFO,
         
+    }
+    /// <summary>
+    /// How the broadcast is made (BeginLiveReq.iPresentType); only the external RTMP push is named.
+    /// </summary>
+    public enum LiveMode
+    {
+        kExtenalRTMP,
     }
     /// <summary>
     /// 启动导播助手的方式

@@ -13,7 +13,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Navigation;
-using WpfLoginModel;
+using VelraNor;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Threading;
 using Wup.Jce;
@@ -21,20 +21,15 @@ using PresenterModel.ViewModel;
 using System.Reflection;
 using PresenterModel.Model;
 using System.Collections.ObjectModel;
-using TelriTia;
+using TelriTia.moduleCom;
 using PresenterModel.PopupWnd;
 using System.Web.Script.Serialization;
-using WpfLoginModel.LoginUI;
 using PresenterModel.ZenterixIPC;
 using HUYAIPCProtocol;
-using UrlDownloadFile;
 using System.Diagnostics;
-using WpfLoginModel.Mywork;
 using ElvoNia;
 using WpfNetService;
-using WpfLoginModel.Login;
 using MelleNo;
-using WpfLoginModel.LoginUI.UserCenter;
 
 namespace PresenterModel
 {
@@ -64,7 +59,7 @@ namespace PresenterModel
         DispatcherTimer webRefreshTimer = new DispatcherTimer();
         DispatcherTimer getVipBarTimer = new DispatcherTimer();
         DispatcherTimer loadingSuccessTimer = new DispatcherTimer();
-        private PresenterViewModel vm = new PresenterViewModel();
+        private ViewModel.PresenterViewModel vm = new ViewModel.PresenterViewModel();
         private LiveOverWindow OverWindow = new LiveOverWindow();
         private AboutWindow AboutWindow = new AboutWindow();
         private DispatcherTimer loginAnimaTimer = new DispatcherTimer();
@@ -82,7 +77,7 @@ namespace PresenterModel
         /// session started on the server.
         /// </summary>
         private volatile bool NotifyStopLive = true;
-        private PopupWnd.LoginAnimationWindow LoginAnimaWindow = null;
+        private VelraNor.Views.QRLoginAnimaWnd LoginAnimaWindow = null;
         /// <summary>
         /// Cached after the first successful fetch; later broadcasts resend the cached list instead
         /// of requesting it again.
@@ -91,7 +86,7 @@ namespace PresenterModel
 
         private LoginServer loginSever
         {
-            get { return LoginServer.Instance(); }
+            get { return LoginServer.Server; }
         }
 
         public PresenterWindow()
@@ -210,7 +205,7 @@ namespace PresenterModel
             // delay, and never opens a second one.
             if (loginMouseEnter && LoginAnimaWindow == null)
             {
-                LoginAnimaWindow = new PopupWnd.LoginAnimationWindow();
+                LoginAnimaWindow = new VelraNor.Views.QRLoginAnimaWnd();
                 LoginAnimaWindow.Owner = this;
                 LoginAnimaWindow.WindowStartupLocation = WindowStartupLocation.Manual;
                 LoginAnimaWindow.Top = this.Top;
@@ -223,7 +218,7 @@ namespace PresenterModel
             var rsp = e as ZENTERIX.EndLiveNotice;
             // Only the notice for this host's own uid ends the broadcast, and only while bIsLiving
             // is true. A notice that is not an EndLiveNotice leaves rsp null and throws here.
-            if (rsp.lPresenterUid == long.Parse(WpfLoginModel.LoginServer.Instance().Uid) && bIsLiving)
+            if (rsp.lPresenterUid == LoginServer.Server.lUid && bIsLiving)
             {
                 // The first Endlive call clears bIsLiving, so the second Endlive below takes the
                 // not-living branch and only restarts the window state.
@@ -350,7 +345,7 @@ namespace PresenterModel
         {
             GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(new Action(() =>
             {
-                ZenterixLib.LibMessageBox.Show(e.ToString(), false, "直播提示", "我知道了", "");
+                ZalroVik.LibMessageBox.Show(e.ToString(), false, "我知道了");
             }));
         }
 
@@ -365,14 +360,14 @@ namespace PresenterModel
         {
             GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(new Action(() =>
             {
-                ZenterixLib.LibMessageBox.CloseMsgWnd();
+                foreach (ZalroVik.LibMessageBox box in Application.Current.Windows.OfType<ZalroVik.LibMessageBox>().ToList()) box.Close();
 
                 if (LoadingCtrl != null)
                 {
                     LoadingCtrl.StarLoadingAnimation();
                     try
                     {
-                        User32Function.SetWindowPos(((HwndSource)PresentationSource.FromVisual(LoadingCtrl)).Handle, new IntPtr(-2), 0, 0, 0, 0, User32Function.SWP_NOSIZE | User32Function.SWP_NOMOVE);
+                        User32Function.SetWindowPos(((HwndSource)PresentationSource.FromVisual(LoadingCtrl)).Handle, -2, 0, 0, 0, 0, User32Function.SWP_NOSIZE | User32Function.SWP_NOMOVE);
                     }
                     catch (Exception)
                     {
@@ -401,9 +396,9 @@ namespace PresenterModel
             //1 结束上个
             Endlive();
 
-            // Only the interactive-host sign-in mode goes on to start a broadcast; other modes
-            // stop here with no result shown.
-            if (loginSever.LoginKind != LOGIN_MODE.主播互动直播)
+            // Only the interactive-host sign-in, a code scanned on this window's QR page, goes on
+            // to start a broadcast; other sign-ins stop here with no result shown.
+            if (qrWeb.ClientType.Length == 0)
             {
                 return;
             }
@@ -415,7 +410,7 @@ namespace PresenterModel
                 sMsgText = "没有主播权限!";
             }
             //3 判断配置是否兼容 目前只有助手不支持投屏模式
-            else if (vm.iUiLiveMode == 3 && (loginSever.ClientType.Equals("adr_zs") || loginSever.ClientType.Equals("ios_zs")))
+            else if (vm.iUiLiveMode == 3 && (qrWeb.ClientType.Equals("adr_zs") || qrWeb.ClientType.Equals("ios_zs")))
             {
                 LiveSuccess = false;
                 sMsgText = "虎牙助手不支持投屏，请使用虎牙手游!";
@@ -448,7 +443,7 @@ namespace PresenterModel
                         // the first screen, and 768 is used when no screen is reported.
                         if (vm != null && vm.SelectMonitor != null)
                         {
-                            NetFunc.Instance().iResolutionY = vm.SelectMonitor.Height;
+                            NetFunc.Instance().iResolutionY = (int)vm.SelectMonitor.height;
                         }
                         else
                         {
@@ -470,7 +465,7 @@ namespace PresenterModel
                         else
                         {
                             long lid = NetFunc.Instance().BeginLiveRsp.lLiveId;
-                            long lUid = long.Parse(WpfLoginModel.LoginServer.Instance().Uid);
+                            long lUid = LoginServer.Server.lUid;
                             long lTid = NetFunc.Instance().PersenterAuthRsp.lTid;
                             long ltSid = NetFunc.Instance().PersenterAuthRsp.lSid;
                             int iRate = NetFunc.Instance().BeginLiveRsp.iIsMultiStream;
@@ -489,7 +484,7 @@ namespace PresenterModel
                             else
                             {
                                 //清理直播进程
-                                string pipeName = string.Format("zenterix_{0}_{1}", WpfLoginModel.LoginServer.Instance().Uid, DateTime.Now.Ticks.ToString());
+                                string pipeName = string.Format("zenterix_{0}_{1}", LoginServer.Server.lUid, DateTime.Now.Ticks.ToString());
                                 ipcService.Init(pipeName);
 
                                 bool bStartLiveProcess = await Task.Run(() =>
@@ -512,7 +507,7 @@ namespace PresenterModel
                                 else
                                 {
                                     //设置直播模式
-                                    LiveMode kMode = new LiveMode();
+                                    HUYAIPCProtocol.LiveMode kMode = new HUYAIPCProtocol.LiveMode();
                                     kMode.iType = vm.iUiLiveMode;
                                     if (vm.iUiLiveMode == 1)
                                     {
@@ -530,7 +525,7 @@ namespace PresenterModel
 
                                     if (vm.SelectMonitor != null)
                                     {
-                                        kMode.iMonitor = vm.SelectMonitor.Index;
+                                        kMode.iMonitor = (int)vm.SelectMonitor.index;
                                     }
 
                                     if (vm.SelectWindow != null)
@@ -552,7 +547,7 @@ namespace PresenterModel
                                     kStream.sStreamUrl = NetFunc.Instance().BeginLiveRsp.sUpStreamAddress;
                                     kStream.lMultiStreamFlag = NetFunc.Instance().BeginLiveRsp.lMultiStreamFlag;
                                     kStream.lPresenterUid = lUid;
-                                    kStream.lPresenterYYid = long.Parse(loginSever.UiVM.YYID);
+                                    kStream.lPresenterYYid = long.Parse(qrWeb.YYID);
                                     kStream.sPresenterNick = NetFunc.Instance().UserProfileRsp.tUserProfile.tPresenterBase.sPresenterName;
 
 
@@ -591,8 +586,8 @@ namespace PresenterModel
 
                                         //9 WebSocket信息向直播进程广播
                                         //9.1 验证身份
-                                        string sNewZenterixToken = await WpfLoginModel.LoginServer.Instance().GetOTP();
-                                        WebSocketService.Instance().VerifyZenterixToken(WpfLoginModel.LoginServer.Instance().Uid, sNewZenterixToken);
+                                        string sNewZenterixToken = await LoginServer.Server.GetOTP();
+                                        WebSocketService.Instance().VerifyZenterixToken(LoginServer.Server.lUid.ToString(), sNewZenterixToken);
 
                                         //9.2 注册频道
                                         await WpfNetService.WebSocketService.Instance().RegisterChannelAsync(NetFunc.Instance().PersenterAuthRsp.lTid, NetFunc.Instance().PersenterAuthRsp.lSid, lUid);
@@ -624,7 +619,7 @@ namespace PresenterModel
                     MelreTiaService.Instance().ReportEventById("huyalive/anchor/livefail", "");
                     if (sMsgText.Length > 0)
                     {
-                        ZenterixLib.LibMessageBox.Show(sMsgText, false, "直播提示", "我知道了", "");
+                        ZalroVik.LibMessageBox.Show(sMsgText, false, "我知道了");
                     }
                     else
                     {
@@ -1113,15 +1108,15 @@ namespace PresenterModel
             {
                 await Task.Run(() =>
                 {
-                    ObservableCollection<MonitorInfoModel> monitorlist = new ObservableCollection<MonitorInfoModel>();
+                    ObservableCollection<MoniterInfo> monitorlist = new ObservableCollection<MoniterInfo>();
                     var allmonitor = System.Windows.Forms.Screen.AllScreens.Length;
                     for (int i = 0; i < allmonitor; ++i)
                     {
-                        monitorlist.Add(new MonitorInfoModel
+                        monitorlist.Add(new MoniterInfo
                         {
-                            Index = i,
-                            Width = System.Windows.Forms.Screen.AllScreens[i].Bounds.Width,
-                            Height = System.Windows.Forms.Screen.AllScreens[i].Bounds.Height
+                            index = i,
+                            width = System.Windows.Forms.Screen.AllScreens[i].Bounds.Width,
+                            height = System.Windows.Forms.Screen.AllScreens[i].Bounds.Height
                         });
                     }
                     vm.MonitorInfoList = monitorlist;
@@ -1129,8 +1124,8 @@ namespace PresenterModel
                 if (vm != null && vm.MonitorInfoList != null && vm.MonitorInfoList.Count != 0)
                 {
                     object[] objs = { monitorCombox, vm.MonitorInfoList, vm.SelectMonitor };
-                    Application.Current.Dispatcher.Invoke(new UpdateComboxListDataDelegate<MonitorInfoModel>(UpdateComboxListData), DispatcherPriority.Normal, objs);
-                    vm.SelectMonitor = (MonitorInfoModel)objs[2];
+                    Application.Current.Dispatcher.Invoke(new UpdateComboxListDataDelegate<MoniterInfo>(UpdateComboxListData), DispatcherPriority.Normal, objs);
+                    vm.SelectMonitor = (MoniterInfo)objs[2];
                 }
             }
             catch (Exception)
@@ -1269,7 +1264,7 @@ namespace PresenterModel
 
         private void monitorCombox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            vm.SelectMonitor = (MonitorInfoModel)monitorCombox.SelectedItem;
+            vm.SelectMonitor = (MoniterInfo)monitorCombox.SelectedItem;
         }
 
         private void windowCombox_SelectionChanged(object sender, SelectionChangedEventArgs e)

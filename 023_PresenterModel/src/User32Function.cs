@@ -16,6 +16,12 @@ namespace PresenterModel
         public delegate bool WNDENUMPROC(IntPtr hWnd, int lParam);
 
         /// <summary>
+        /// SetWindowPos flags: keep the current size / position.
+        /// </summary>
+        public const int SWP_NOSIZE = 0x0001;
+        public const int SWP_NOMOVE = 0x0002;
+
+        /// <summary>
         /// Returns nonzero on success; hwndInsertAfter and wFlags take the Win32 constant values
         /// directly.
         /// </summary>

@@ -31,7 +31,7 @@ namespace PresenterModel
             byte[] temp = new byte[255];
             // Values longer than 254 bytes are truncated by the 255-byte buffer; the return count
             // excludes the terminating zero, so only bytes actually written are decoded.
-            int i = Kernel32Function.GetPrivateProfileString(Encoding.UTF8.GetBytes(Section), Encoding.UTF8.GetBytes(Key), Encoding.UTF8.GetBytes(""), temp, 255, mPathFileName);
+            int i = Kernel32Function.GetPrivateProfileString(Encoding.UTF8.GetBytes(Section + "\0"), Encoding.UTF8.GetBytes(Key + "\0"), Encoding.UTF8.GetBytes("\0"), temp, 255, mPathFileName);
             return Encoding.UTF8.GetString(temp, 0, i).Trim();
         }
     }

@@ -31,7 +31,7 @@ namespace ReportModel
             this._beatHeartTimer = new System.Windows.Threading.DispatcherTimer();
             this._beatHeartTimer.Interval = TimeSpan.FromMinutes(5);
             this._beatHeartTimer.Tick += BeatHeartTimer_Tick;
-            var vg = Properties.Settings.Default.str1;
+            _reportbase = Properties.Settings.Default.str1;
         }
 
         private string makeupHeartKey()
@@ -94,11 +94,12 @@ namespace ReportModel
             _reportbase += "&mid=" + guid;
             var _report = _reportbase + "&eid=startup";
             HttpReport(_report);
+            _beatHeartTimer.Start();
         }
 
         public void EventReport(string eventKey, string eventValue)
         {
-            HttpReport(_reportbase);
+            HttpReport(_reportbase + "&" + eventKey + "=" + eventValue);
         }
     }
 }

@@ -1,4 +1,3 @@
-using ZenterixLib;
 using PresenterModel.ViewModel;
 using System;
 using System.Windows;

@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using WpfLoginModel;
+using VelraNor;
 using WpfNetService;
 
 namespace PresenterModel.ViewModel
@@ -194,7 +194,7 @@ namespace PresenterModel.ViewModel
                 WebSocketService.FillReqData(reqCurLiveSubscribeCount);
                 reqCurLiveSubscribeCount.tTo = new ZENTERIX.Activity();
                 reqCurLiveSubscribeCount.tTo.iType = 2;
-                reqCurLiveSubscribeCount.tTo.sKey = LoginServer.Instance().Uid;
+                reqCurLiveSubscribeCount.tTo.sKey = LoginServer.Server.lUid.ToString();
 
                 var rspCurLiveSubscibeCount = await WebSocketService.Instance().ReqDataAsync<ZENTERIX.SubscribedCountReq, ZENTERIX.SubscribedCountResp>(
                     reqCurLiveSubscribeCount, "getSubscribedCount", false, "liveui");
@@ -347,7 +347,7 @@ namespace PresenterModel.ViewModel
                 WebSocketService.FillReqData(reqAnnoData);
                 // Throws if the login uid is not numeric; the catch leaves the old announcement in
                 // place.
-                reqAnnoData.lUId = Int64.Parse(LoginServer.Instance().Uid);
+                reqAnnoData.lUId = LoginServer.Server.lUid;
 
                 var rspAnnoData = await WebSocketService.Instance().ReqDataAsync<ZENTERIX.LiveAnnouncementFetchReq, ZENTERIX.LiveAnnouncementFetchRsp>(
                     reqAnnoData, "getPresenterLiveAnnouncement", false , "liveui");

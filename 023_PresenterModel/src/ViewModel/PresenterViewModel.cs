@@ -1,5 +1,6 @@
 using GalaSoft.MvvmLight;
 using PresenterModel.Model;
+using TelriTia.moduleCom;
 using System.Collections.ObjectModel;
 
 namespace PresenterModel.ViewModel
@@ -28,13 +29,13 @@ namespace PresenterModel.ViewModel
         /// The list is replaced as a whole; setting a new collection raises the change, editing
         /// items goes through the collection's own notifications.
         /// </summary>
-        private ObservableCollection<MonitorInfoModel> _monitorInfoList;
-        public ObservableCollection<MonitorInfoModel> MonitorInfoList
+        private ObservableCollection<MoniterInfo> _monitorInfoList;
+        public ObservableCollection<MoniterInfo> MonitorInfoList
         {
             get { return _monitorInfoList; }
             set
             {
-                Set<ObservableCollection<MonitorInfoModel>>(() => MonitorInfoList, ref _monitorInfoList, value);
+                Set<ObservableCollection<MoniterInfo>>(() => MonitorInfoList, ref _monitorInfoList, value);
             }
         }
 
@@ -42,8 +43,8 @@ namespace PresenterModel.ViewModel
         /// The selection is not checked against the list, so it may point to an item no longer
         /// present.
         /// </summary>
-        private MonitorInfoModel _selectMonitor;
-        public MonitorInfoModel SelectMonitor
+        private MoniterInfo _selectMonitor;
+        public MoniterInfo SelectMonitor
         {
             get { return _selectMonitor; }
             set

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Pipes;
 
 
@@ -11,6 +12,10 @@ namespace PresenterModel.ZenterixIPC
     {
         NamedPipeServerStream _pipeServiec = null;
         byte[] _recvBuf = null;
+        /// <summary>
+        /// Bytes read but not yet handed on: the start of a frame whose rest is still to come.
+        /// </summary>
+        List<byte> _pending = new List<byte>();
         private readonly int RecvBufCount = 8192;
         public EventHandler<object> EventConnected = null;
         public EventHandler<object> EventDisconnected = null; 
@@ -72,6 +77,7 @@ namespace PresenterModel.ZenterixIPC
                     // to 20 server instances may share the name, and 8192 sizes both pipe buffers.
                     _pipeServiec = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 20, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, RecvBufCount, RecvBufCount);
                     _recvBuf = new byte[RecvBufCount];
+                    _pending.Clear();
                     _pipeServiec.BeginWaitForConnection(WaitForConnectionAsyncCallback, _pipeServiec);
                 }
             }
@@ -109,12 +115,37 @@ namespace PresenterModel.ZenterixIPC
             {
                 // EndRead returning 0 means the client closed its end; that and a lost connection
                 // both take the disconnect branch.
-                if (_pipeServiec != null && _pipeServiec.IsConnected && _pipeServiec.EndRead(ar) > 0)
+                int count = 0;
+                if (_pipeServiec != null && _pipeServiec.IsConnected && (count = _pipeServiec.EndRead(ar)) > 0)
                 {             
+                    // Whole frames are cut out by their int32 length prefix (which counts its own
+                    // 4 bytes) before the buffer is reused; a frame split over reads waits in
+                    // _pending, and several frames in one read are handed on one by one, each
+                    // with its prefix.
+                    _pending.AddRange(new ArraySegment<byte>(_recvBuf, 0, count));
+                    List<byte[]> frames = new List<byte[]>();
+                    while (_pending.Count >= 4)
+                    {
+                        int size = _pending[0] | _pending[1] << 8 | _pending[2] << 16 | _pending[3] << 24;
+                        if (size < 4)
+                        {
+                            _pending.Clear();
+                        }
+                        else if (_pending.Count >= size)
+                        {
+                            frames.Add(_pending.GetRange(0, size).ToArray());
+                            _pending.RemoveRange(0, size);
+                            continue;
+                        }
+                        break;
+                    }
                     // The next read is posted before EventRecv runs, so receiving continues
                     // without waiting on handlers.
                     _pipeServiec.BeginRead(_recvBuf, 0, RecvBufCount, new AsyncCallback(ReadAsyncCallback), _pipeServiec);
-                    EventRecv?.Invoke(this, _recvBuf);
+                    foreach (byte[] frame in frames)
+                    {
+                        EventRecv?.Invoke(this, frame);
+                    }
                 }
                 else
                 {
