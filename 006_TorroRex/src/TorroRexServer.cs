@@ -4,6 +4,8 @@ using ZenterixModuleBase;
 using TorroRex.ViewModel;
 using System.Windows;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Zenterix.Tests")]
+
 namespace TorroRex
 {
     /// <summary>

@@ -5,6 +5,8 @@ using ZenterixModuleBase;
 using System.Windows;
 using MiriTix;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Zenterix.Tests")]
+
 namespace IxvaNix
 {
     /// <summary>

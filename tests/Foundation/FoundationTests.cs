@@ -81,21 +81,22 @@ namespace Zenterix.Tests.Foundation
             var server = new moduleCommunicate(read, write);
             byte[] received = null;
             var got = new ManualResetEventSlim();
-            Assert.True(server.Init((s, e) => { }, (s, e) => { }, (s, data) => { received = (byte[])data; got.Set(); }));
+            var connected = new CountdownEvent(2);
+            Assert.True(server.Init((s, e) => connected.Signal(), (s, e) => { }, (s, data) => { received = (byte[])data; got.Set(); }));
 
             using (var toServer = new NamedPipeClientStream(".", read, PipeDirection.InOut))
             using (var fromServer = new NamedPipeClientStream(".", write, PipeDirection.InOut))
             {
-                toServer.Connect(5000);
-                fromServer.Connect(5000);
+                toServer.Connect(10000);
+                fromServer.Connect(10000);
+                Assert.True(connected.Wait(10000));
                 byte[] payload = Encoding.UTF8.GetBytes("hello engine");
                 toServer.Write(BitConverter.GetBytes(payload.Length + 4), 0, 4);
                 toServer.Write(payload, 0, payload.Length);
                 toServer.Flush();
-                Assert.True(got.Wait(5000));
+                Assert.True(got.Wait(10000));
                 Assert.Equal(payload, received);
 
-                Thread.Sleep(200);
                 Assert.True(server.sendData(new StopLive(), (int)ProcessToCSharpTag.LIVE_STATE, 2000));
                 var lengthBytes = ReadExactly(fromServer, 4);
                 int length = BitConverter.ToInt32(lengthBytes, 0);

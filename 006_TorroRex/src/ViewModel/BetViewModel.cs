@@ -38,6 +38,22 @@ namespace TorroRex.ViewModel
         }
 
         /// <summary>
+        /// The local check of a stake typed in BetWindow: the amount to send, or 0 when it is empty
+        /// and -1 when it is above the wallet balance (both refused, nothing is sent).
+        /// </summary>
+        public int CheckStake(string SilverStr)
+        {
+            SilverStr = SilverStr.Trim();
+            if (SilverStr.Length == 0)
+            {
+                return 0;
+            }
+            // The key filter lets only digits in; a value past Int32 range throws to the caller.
+            int BetNum = Convert.ToInt32(SilverStr);
+            return BetNum > WalletInfo.iItemWhiteBeanCount ? -1 : BetNum;
+        }
+
+        /// <summary>
         /// 请求用户钱包信息接口
         /// </summary>
         public async  System.Threading.Tasks.Task ReqWalletInfoAsync()

@@ -212,8 +212,8 @@ namespace TorroRex.Views
                     return;
                 }
 
-                string SilverStr = SilverTBox.Text.Trim();
-                if (SilverStr.Length == 0)
+                Int32 BetNum = BetVM.CheckStake(SilverTBox.Text);
+                if (BetNum == 0)
                 {
                     BetBtn.IsEnabled = true;
                     LibMessageBox.Show("种豆数为空，请重新输入！");
@@ -222,10 +222,7 @@ namespace TorroRex.Views
                 }
 
                 Point LT = new Point(Left, Top);
-                // This relies on the key filter allowing digits only; a value past Int32 range
-                // would throw here and be swallowed, leaving the button disabled.
-                Int32 BetNum = Convert.ToInt32(SilverStr);
-                if(BetNum > BetVM.WalletInfo.iItemWhiteBeanCount)
+                if(BetNum < 0)
                 {
                     if(TipWnd != null)
                     {

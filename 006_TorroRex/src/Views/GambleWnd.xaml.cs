@@ -1,4 +1,4 @@
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using MelreTia;
 using TorroRex.ViewModel;
 using System;

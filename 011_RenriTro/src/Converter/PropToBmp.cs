@@ -45,6 +45,13 @@ namespace RenriTro.Converter
         {
             return null;
         }
+
+        /// <summary>Empties the image cache, so the next lookups read the current cache files.</summary>
+        public static void ResetImage()
+        {
+            _dictProp.Clear();
+        }
+
         /// <summary>
         /// Entries are never removed, so a replaced file is not reloaded while the process runs.
         /// </summary>

@@ -5,7 +5,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Threading;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using System;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
@@ -84,7 +84,8 @@ namespace IxvaNix.ViewModel
         {
             // Subscribes to the static login events. The shown code never unsubscribes.
             VelraNor.LoginServer.Server.EventLoginSuccess += PlayViewModel_EventLoginSuccess;
-            VelraNor.LoginServer.Server.EventLoginOut += PlayViewModel_EventLoginOut;
+            // Logout resets the bound ItemsInfo: on the UI thread.
+            VelraNor.LoginServer.Server.EventLoginOut += (s, e) => DispatcherHelper.CheckBeginInvokeOnUI(() => PlayViewModel_EventLoginOut(s, e));
             _awardLeftTimer.Interval = (double)1000;  //一秒一跳
             _awardLeftTimer.Elapsed += AwardLeftTimer_Tick;
             _reqTimer.Interval = (double)kTimeOutStep * 1000;
@@ -146,7 +147,8 @@ namespace IxvaNix.ViewModel
             // ignored.
             if (e.iUri == 1020200)
             {
-                await TreasureBoxView_EventCleanAsync();
+                // Pushes arrive on the socket's thread; the reset and refetch change the bound ItemsInfo.
+                DispatcherHelper.CheckBeginInvokeOnUI(async () => await TreasureBoxView_EventCleanAsync());
             }
         }
 

@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using MiriTix;
 using ZenterixModuleBase;
 
