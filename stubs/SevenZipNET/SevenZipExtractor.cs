@@ -1,3 +1,4 @@
+using System.IO;
 using SharpCompress.Archives;
 using SharpCompress.Archives.SevenZip;
 using SharpCompress.Common;
@@ -21,6 +22,7 @@ namespace SevenZipNET
         /// <summary>Extracts every file to <paramref name="destination"/>, which is created if missing.</summary>
         public void ExtractAll(string destination, bool overwrite = false, bool keepStructure = true)
         {
+            Directory.CreateDirectory(destination);
             using (var archive = SevenZipArchive.Open(_archive, null))
             {
                 foreach (var entry in archive.Entries)
