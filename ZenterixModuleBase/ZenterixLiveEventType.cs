@@ -31,11 +31,21 @@ namespace ZenterixModuleBase
         NOTIFY_Reflesh,
         pullRefresh = NOTIFY_Reflesh,
         REFRESH_SUBSCRIBE = NOTIFY_Reflesh,
+        UpdateHomePage = NOTIFY_Reflesh,
 
-        // The room is left (its channel closes).
+        // The room is left (its page closes).
         ZenterixLiveEvent_PlayLeave,
         EventClear = ZenterixLiveEvent_PlayLeave,
         ChangeChannelStarting = ZenterixLiveEvent_PlayLeave,
+        RoomClose = ZenterixLiveEvent_PlayLeave,
+
+        // The video controls.
+        LIVE_SUSPEND,
+        PauseVideo = LIVE_SUSPEND,
+        LIVE_PLAY,
+        PlayVideo = LIVE_PLAY,
+        LIVE_VOLUME,
+        ChangeVolume = LIVE_VOLUME,
 
         ZenterixLiveEvent_VideoPlayError,
         ZenterixLiveEvent_RestartChangeEncodeType,
