@@ -126,7 +126,7 @@ namespace DaldeVio
 				{
 					//测试
 					if (RensaNia.RensaNiaServer.Instance().IsTest)
-						CenterUtility.ClientNet.WSConnect("ws://" + "203.0.113.10" + ":" + "16258");
+						CenterUtility.ClientNet.WSConnect(AlbeRen.NetService.TestWsUri);
 					else
 						CenterUtility.ClientNet.WSConnect("ws://" + "ows.api.live.example" + ":" + "80");
 				});

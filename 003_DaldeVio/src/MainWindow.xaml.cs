@@ -9,8 +9,6 @@ using System.Runtime.InteropServices;
 using Wup.Jce;
 using System.Threading.Tasks;
 
-using DaldeVio.Login;
-using DaldeVio.Report;
 using DaldeVio.TitleBar;
 using DaldeVio.LocalProtocol;
 using DaldeVio.ViewModel;
@@ -104,53 +102,17 @@ namespace DaldeVio
             {
                 Task.Run(() =>
                     {
-                        char keyword = '#';
-                        if (e.Contains('&'))
-                            keyword = '&';
-
-                        int index = e.IndexOf(keyword);
-                        long luid = Int64.Parse(e.Substring(0, index));
-                        string sguid = e.Substring(index + 1);
-
                         if (LocalDoLaunch == null)
                             LocalDoLaunch = new LocalDolaunchRecord();
 
-                        if (LocalDoLaunch.vDoLaunchList == null)
-                            LocalDoLaunch.vDoLaunchList = new List<LocalDoLaunchItem>();
-
-                        // There is one entry per uid. A known uid only has its guid replaced, and
-                        // no second entry is added.
-                        bool bIsInList = false;
-                        foreach (LocalDoLaunchItem item in LocalDoLaunch.vDoLaunchList)
-                        {
-                            if (item.lUid == luid)
-                            {
-                                bIsInList = true;
-                                item.sGuid = sguid;
-                                break;
-                            }
-                        }
-
-                        if (!bIsInList)
-                        {
-                            LocalDoLaunchItem it = new LocalDoLaunchItem();
-                            it.lUid = luid;
-                            it.sGuid = sguid;
-                            LocalDoLaunch.vDoLaunchList.Add(it);
-                        }
-
-                        JceOutputStream _os = new JceOutputStream();
-                        LocalDoLaunch.WriteTo(_os);
-                        _os.toByteArray();
+                        bool bForce = LocalDoLaunch.Apply(e);
                         // The record is stored as Base64 of its Jce serialization, which is the
                         // same format InitDoLaunch decodes on the next start.
-                        string exportStr = Convert.ToBase64String(_os.toByteArray());
-
-                        Properties.Settings.Default.DoLaunch = exportStr;
-                        if (keyword == '&') //强制提交
+                        Properties.Settings.Default.DoLaunch = LocalDoLaunch.ToBase64();
+                        if (bForce) //强制提交
                             reqDoLaunch();
 
-	                    string logStr = "EventDoLaunch Uid=" + luid + " Guid=" + sguid + " keyword" + keyword;
+	                    string logStr = "EventDoLaunch " + e;
                         LogUtility.MainLog.Info(logStr);
                     });
             }
@@ -175,11 +137,7 @@ namespace DaldeVio
                             string strLocalDl = Properties.Settings.Default.DoLaunch;
                             if (strLocalDl.Length > 0)
                             {
-                                // This local shadows the field, hence the explicit this. below.
-                                LocalDolaunchRecord LocalDoLaunch = new LocalDolaunchRecord();
-                                JceInputStream _is = new JceInputStream(Convert.FromBase64String(strLocalDl));
-                                LocalDoLaunch.ReadFrom(_is);
-                                this.LocalDoLaunch = LocalDoLaunch;
+                                this.LocalDoLaunch = LocalDolaunchRecord.FromBase64(strLocalDl);
                             }
                         }
                         catch
@@ -225,6 +183,8 @@ namespace DaldeVio
 
                 SubsNotifyWnd = new SubscribeNotifyWnd();
                 SubsNotifyWnd.Owner = this;
+                // The live-room modules open their windows over this one.
+                CenterUtility.SetParentWnd(this);
             }
             catch
             {}
@@ -300,14 +260,7 @@ namespace DaldeVio
                         }
                         lock (LocalDoLaunch)
                         {
-                            foreach (LocalDoLaunchItem item in LocalDoLaunch.vDoLaunchList)
-                            {
-                                if (item.lUid == luid)
-                                {
-                                    guid = item.sGuid;
-                                    break;
-                                }
-                            }
+                            guid = LocalDoLaunch.GetGuid(luid);
                         }
 
                         // The null-conditional calls skip sending while ClientNet or Reporter is
@@ -457,6 +410,8 @@ namespace DaldeVio
                     contentWin.Top = ContentLayout.PointToScreen(new System.Windows.Point(0, 0)).Y/CenterUtility.dDpiScale;
                 }
                 contentWin.UpdateLayout();
+                // The live room's tool window follows the same moves.
+                vm.MoveWinAction?.Invoke();
             }
         }
     }

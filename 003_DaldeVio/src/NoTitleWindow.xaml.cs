@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
-using Zenterix.Com.AvPlay;
 
 namespace DaldeVio
 {

@@ -427,7 +427,7 @@ namespace ElvoNia
 
                 if (ZenterixLaunchDirPath.Length == 0)
                 {
-                    Directory.CreateDirectory(ZenterixLaunchDirPath);
+                    return "";
                 }
 
                 ZenterixLaunchDirPath = Path.Combine(ZenterixLaunchDirPath, @"ZenterixLaunch");
@@ -787,7 +787,7 @@ namespace ElvoNia
 
                 Req.tId = new UserId();
 
-                string PcVersion = Assembly.GetEntryAssembly().GetName().Version.ToString();
+                string PcVersion = UpdateViewModel.Instance().CurrentVersion;
 
                 Req.tId.sZenteRixUA = string.Format("pc_exe&{0}&huyapc", PcVersion);
                 Req.iRuleId = RuleId;

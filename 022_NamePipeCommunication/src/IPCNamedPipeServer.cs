@@ -133,6 +133,7 @@ namespace NamePipeCommunication
                 while (iSize < len && _pipe != null && _pipe.IsConnected)
                 {
                     Int32 c = _pipe.Read(_recvTempData, iSize + offset, len- iSize);
+                    if (c <= 0) break;
                     iSize += c;
                 }
             }

@@ -27,6 +27,9 @@ namespace DaldeVio
 
         #region member/var
         public static VelraNor.LoginServer LoginServer { get { return VelraNor.LoginServer.Server; } }
+        public static MelreTia.Reporter Reporter { get { return MelreTia.Reporter.Instance(); } }
+        //直播间模块: 宝箱, 道具, 竞猜
+        public static IModuleInterface[] Modules { get; private set; } = new IModuleInterface[0];
         #endregion
 
        
@@ -68,15 +71,19 @@ namespace DaldeVio
                 VelraNor.LoginServer.Server.EventLoginedError += OnEventLoginedError;
                 VelraNor.LoginServer.Server.EventLoginOut += OnEventLoginOut;
 
-                Task.Run(() =>
+                Task.Run(async () =>
                 {
-                    Task.Delay(600);
+                    await Task.Delay(600);
                     ElvoNia.ZenterixUpdateServer.Instance().CheckAudienceUpdateAsync();
 
                     //初始化贵族，宝箱模块
-                    IxvaNix.IxvaNixServer.Instance().Initialize(ClientNet);
-                    RenriTro.ViewModel.PropSeverViewModel.Instance().Initialize(ClientNet);
+                    foreach (IModuleInterface module in Modules)
+                        module.Initialize(ClientNet);
                 });
+
+                // Created here (the task above waits 600 ms before it initializes them), so that
+                // SetParentWnd and MsgTo reach them from the start.
+                Modules = new IModuleInterface[] { IxvaNix.IxvaNixServer.Instance(), RenriTro.ViewModel.PropSeverViewModel.Instance(), TorroRex.TorroRexServer.Instance(), DravaTor.SubLayout.ChatView.RoomManager.RoomMgrViewModel.Instance() };
             }
             catch { }
         }
@@ -221,18 +228,50 @@ namespace DaldeVio
         }
 
         //发送直播事件消息 
-        public static void MsgTo(ZenterixLiveEventType EventType,long presenterUid)
+        public static void MsgTo(ZenterixLiveEventType EventType)
+        {
+            MsgTo(EventType, -1, 0, 0, 0);
+        }
+
+        public static void MsgTo(ZenterixLiveEventType EventType, long presenterUid, long TopSid, long SubSid, int GameId)
         {
             try
             {
                 Messenger.Default.Send(EventType, typeof(ZenterixLiveEventType));
 
-                IxvaNix.IxvaNixServer.Instance().LiveEvent(EventType, presenterUid);
-                RenriTro.ViewModel.PropSeverViewModel.Instance().LiveEvent(EventType, presenterUid);
+                foreach (IModuleInterface module in Modules)
+                    module.LiveEvent(EventType, presenterUid, TopSid, SubSid, GameId);
             }
             catch
             {
             }
+        }
+
+        //模块的父窗口 (主窗口)
+        public static void SetParentWnd(Window wnd)
+        {
+            foreach (IModuleInterface module in Modules)
+                module.SetParentWnd(wnd);
+        }
+
+        //用户心跳
+        public static void ReqUserHeartBeat(long uid, long lTid, long lSid)
+        {
+            try
+            {
+                Task.Run(async () =>
+                {
+                    ZENTERIX.UserHeartBeatReq ru = new ZENTERIX.UserHeartBeatReq();
+                    ru.tId = ClientNet.UserId;
+                    ru.lTid = lTid;
+                    ru.lSid = lSid;
+                    ru.lShortTid = lTid;
+                    ru.lPid = uid;
+
+                    ZENTERIX.UserHeartBeatRsp rp = await ClientNet.WSSendAsync<ZENTERIX.UserHeartBeatReq, ZENTERIX.UserHeartBeatRsp>(ru, "OnUserHeartBeat", "onlineui");
+                });
+            }
+            catch { }
         }
 
         #endregion

@@ -24,6 +24,7 @@ namespace IWshRuntimeLibrary
         string Hotkey { [return: MarshalAs(UnmanagedType.BStr)] [DispId(0x3ea), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] get; [DispId(0x3ea), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] set; }
         [DispId(0x3eb)]
         string IconLocation { [return: MarshalAs(UnmanagedType.BStr)] [DispId(0x3eb), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0x3eb)] set; }
+        void _VtblGap1_1(); // RelativePath (put only) holds this slot
         [DispId(0x3ed)]
         string TargetPath { [return: MarshalAs(UnmanagedType.BStr)] [DispId(0x3ed), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0x3ed)] set; }
         [DispId(0x3ee)]
@@ -34,6 +35,7 @@ namespace IWshRuntimeLibrary
         /// Changes to the properties above take effect on the shortcut file only after Save is
         /// called.
         /// </summary>
+        void _VtblGap2_1(); // Load
         [DispId(0x7d1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void Save();
     }

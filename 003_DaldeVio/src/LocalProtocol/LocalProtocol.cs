@@ -49,6 +49,55 @@ namespace DaldeVio.LocalProtocol
 
         public List<LocalDoLaunchItem> vDoLaunchList { set; get; }
 
+        /// <summary>
+        /// Applies a DoLaunch payload "&lt;uid&gt;#&lt;guid&gt;" or "&lt;uid&gt;&amp;&lt;guid&gt;". If '&amp;'
+        /// appears anywhere it wins and the split happens at its first occurrence; "42&amp;ab" gives
+        /// uid 42 and guid "ab". There is one entry per uid: a known uid only has its guid replaced.
+        /// Returns true for '&amp;', which asks for an immediate DoLaunch.
+        /// </summary>
+        public bool Apply(string e)
+        {
+            char keyword = '#';
+            if (e.Contains("&"))
+                keyword = '&';
+
+            int index = e.IndexOf(keyword);
+            long luid = long.Parse(e.Substring(0, index));
+            string sguid = e.Substring(index + 1);
+
+            if (vDoLaunchList == null)
+                vDoLaunchList = new List<LocalDoLaunchItem>();
+
+            LocalDoLaunchItem item = vDoLaunchList.Find(it => it.lUid == luid);
+            if (item != null)
+                item.sGuid = sguid;
+            else
+                vDoLaunchList.Add(new LocalDoLaunchItem { lUid = luid, sGuid = sguid });
+            return keyword == '&';
+        }
+
+        /// <summary>The guid recorded for uid, "" when there is none.</summary>
+        public string GetGuid(long luid)
+        {
+            LocalDoLaunchItem item = vDoLaunchList?.Find(it => it.lUid == luid);
+            return item?.sGuid ?? "";
+        }
+
+        /// <summary>The stored form (Settings.DoLaunch): Base64 of the Jce serialization.</summary>
+        public string ToBase64()
+        {
+            JceOutputStream _os = new JceOutputStream();
+            WriteTo(_os);
+            return System.Convert.ToBase64String(_os.toByteArray());
+        }
+
+        public static LocalDolaunchRecord FromBase64(string str)
+        {
+            LocalDolaunchRecord record = new LocalDolaunchRecord();
+            record.ReadFrom(new JceInputStream(System.Convert.FromBase64String(str)));
+            return record;
+        }
+
         public override void ReadFrom(JceInputStream _is)
         {
             // An absent list keeps the current value, which is null on a fresh instance.

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using MiriTix;
-using DaldeVio.Helpers;
 using System.Windows;
 using System.Threading.Tasks;
 using System.Windows.Input;

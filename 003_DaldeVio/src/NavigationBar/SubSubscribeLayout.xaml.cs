@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using DaldeVio.Helpers;
 using System.Windows;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -8,7 +8,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using ZENTERIX;
 using GarteNo;
-using MiriTix.Window;
 using GalaSoft.MvvmLight.Threading;
 
 namespace DaldeVio.SubscNotifyWnd

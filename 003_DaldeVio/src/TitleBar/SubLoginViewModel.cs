@@ -1,8 +1,7 @@
 using GalaSoft.MvvmLight;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using ZENTERIX;
 using GarteNo;
-using ZenterixNet;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -49,10 +48,10 @@ namespace DaldeVio.TitleBar
         {
             try
             {
-                bLogin = false;
                 this.GoldBeanCount = 0;
                 this.GoldTicketCount = 0;
                 this.SilverBeanCount = 0;
+                bLogin = false;
             }
             catch
             { }

@@ -12,11 +12,9 @@ using DaldeVio.TitleBar.SubMore;
 using MiriTix;
 using DaldeVio.Audience.SubSearch;
 using ZalroVik;
-using ZalroVik.Data.Const;
-using DaldeVio.PageNav;
 using ZENTERIX;
 using GarteNo;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using Point = System.Windows.Point;
 
 namespace DaldeVio.TitleBar
@@ -64,7 +62,7 @@ namespace DaldeVio.TitleBar
             {
                 this.notifyIcon = new System.Windows.Forms.NotifyIcon();
                 this.notifyIcon.Text = "星河直播客户端";
-                this.notifyIcon.Icon = Icon.ExtractAssociatedIcon(System.Windows.Forms.Application.ExecutablePath);//设置图标
+                this.notifyIcon.Icon = System.Drawing.Icon.ExtractAssociatedIcon(System.Windows.Forms.Application.ExecutablePath);//设置图标
                 this.notifyIcon.Visible = true;
                 //打开菜单项
                 System.Windows.Forms.MenuItem open = new System.Windows.Forms.MenuItem("显示");
@@ -190,6 +188,7 @@ namespace DaldeVio.TitleBar
                 // Clearing bLiveRoom leaves any open live room before the broadcaster page is
                 // shown.
                 ViewModel.MainViewModel.Instance().bLiveRoom = false;
+                vm.MainVM.bAnchorMode = true;
                 CenterUtility.NavToPage(typeof(DaldeVio.Anchor.AnchorPage), "ModePage");
                 CenterUtility.Reporter.ClickReport("Live broadcast");
                 LogUtility.MainLog.Info("Anchor_Click Live broadcast");
@@ -443,6 +442,8 @@ namespace DaldeVio.TitleBar
         {
             try
             {
+                // The popup's owner exists only now that the bar is in its window.
+                settingWin.Owner = Window.GetWindow(this);
                 if (vm != null)
                 {
                     // Ad rotation starts only when the ad request reports success. Otherwise the

@@ -3,10 +3,10 @@ namespace DravaTor
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
     using GalaSoft.MvvmLight.Threading;
-    using GarteNo.LogUtility;
+    using static GarteNo.LogUtility;
     using ModuleInterface;
     using RensaNia;
-    using VelraNor.LoginServer;
+    using static VelraNor.LoginServer;
     using AlbeRen;
     using ElvoNia;
     using System;
@@ -31,7 +31,7 @@ namespace DravaTor
         public delegate void ExitAppDelegate();
 
         public string sNick = "";
-        private AnchorViewModel.StartLiveState _iStartLiveState = AnchorViewModel.StartLiveState.Mode_OK;
+        private AnchorViewModel.StartLiveState _iStartLiveState = AnchorViewModel.StartLiveState.Mode_Login;
 
         public event EventHandler<object> EventPreviewStateChanged;
 
@@ -107,6 +107,11 @@ namespace DravaTor
                 this.PresenterNet.EventWSMsgReq += this.PresenterNet_EventWSMsgReq;
                 this.PresenterNet.EventWSMsgPush += this.PresenterNet_EventWSMsgPush;
                 VelraNor.LoginServer.Server.ExitAppEvent += this.ExitEventHandle;
+                // Created after the login (the host makes the panel when it is first shown): take that login's path now.
+                if (VelraNor.LoginServer.Server.bLoginSucceed)
+                {
+                    this.OnEventLoginSuccess(this, null);
+                }
             }
             catch
             { }
@@ -228,7 +233,7 @@ namespace DravaTor
             {
                 this.UserId.lUid = VelraNor.LoginServer.Server.lUid;
                 this.UserId.sToken = VelraNor.LoginServer.Server.sToken;
-                await this.HandleStartLivePathAsync();
+                await this.checkChannelAndVerified(true);
             }
             catch (Exception exception)
             {
@@ -366,14 +371,14 @@ namespace DravaTor
             return "";
         }
 
-        private async void checkChannelAndVerified(bool bisLogin)
+        private async Task checkChannelAndVerified(bool bisLogin)
         {
             LOG.LOGINFO(" checkChannelAndVerified(bisLogin={0},lTid={1},lSid={2})", bisLogin, lTid, lSid);
             this.iStartLiveState = AnchorViewModel.StartLiveState.Mode_Loading;
             string path = await DravaTorUpdateServer.Instance().CheckPresenterEngineVersionAsync(UserId.lUid);
-            // Unlike HandleStartLivePathAsync, a null or empty engine path stops the whole check
-            // here, and no state event is raised.
-            if ((path != null) && (path.Length != 0))
+            // A null engine path stops the whole check here, and no state event is raised. An empty
+            // one, as in HandleStartLivePathAsync, leaves the engine to ProcessModule's own path.
+            if (path != null)
             {
                 sLiveLaunchPath = path;
                 bool bVerified = await this.GetVerifiedAsync();

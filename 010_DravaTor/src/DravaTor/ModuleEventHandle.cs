@@ -1,4 +1,4 @@
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using ModuleInterface;
 using NamePipeCommunication;
 using System;

@@ -1,4 +1,4 @@
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 

@@ -11,7 +11,6 @@ using DaldeVio.Audience.SubLive;
 using DaldeVio.Audience.SubSubscribe;
 using DaldeVio.ViewModel;
 using ZenterixModuleBase;
-using ZenterixModuleBase.Login;
 using MiriTix;
 
 namespace DaldeVio.NavigationBar

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using GalaSoft.MvvmLight.Command;
 using GarteNo;
 using ZenterixModuleBase;
-using ZenterixModuleBase.Login;
 
 namespace DaldeVio.NavigationBar
 {

@@ -69,7 +69,7 @@ namespace DaldeVio.Audience.SubGame
                 // Type-2 tags open the sub-tag popup under the clicked radio; the popup's list
                 // binds to PlacementTarget.Tag.SubTags, so PlacementTarget has to be set before
                 // IsOpen.
-                if (lti.TagType == TelriTia.EM_LiveTagType.L_TAG_TYPE_2)
+                if (lti.TagType == (int)TelriTia.EM_LiveTagType.L_TAG_TYPE_2)
                 {
                     SubTagPopup.PlacementTarget = cmr;
                     SubTagPopup.IsOpen = true;

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Windows.Threading;
 using System.Threading.Tasks;
 using ZalroVik;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using DradaNo;
 
 namespace DaldeVio.TitleBar.SubLogin

@@ -8,8 +8,6 @@ using ZENTERIX;
 using MiriTix;
 using Wup.Jce;
 using GalaSoft.MvvmLight.Messaging;
-using MiriTix.Window;
-using AlbeRen.Wup;
 using ElvoNia;
 
 namespace DaldeVio.TitleBar.SubLogin

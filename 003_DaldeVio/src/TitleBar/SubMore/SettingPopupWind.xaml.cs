@@ -1,4 +1,3 @@
-using DaldeVio.Asset;
 using GarteNo;
 using ZenterixModuleBase;
 using MiriTix;

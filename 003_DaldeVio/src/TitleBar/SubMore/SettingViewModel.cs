@@ -56,18 +56,21 @@ namespace DaldeVio.TitleBar.SubMore
             }
         }
 
-        public void SaveSettingItems()
+        /// <summary>
+        /// Returns the task that writes and saves the record (callers need not wait for it).
+        /// </summary>
+        public Task SaveSettingItems()
         {
             try
             {
                 if (SettingItems == null)
                 {
-                    return;
+                    return Task.CompletedTask;
                 }
 
                 // Not awaited, so this returns before the record is written, and failures inside
                 // the task never reach the catch below.
-                Task.Run(() =>
+                return Task.Run(() =>
                 {
                     JceOutputStream stream_obj = new JceOutputStream();
                     SettingItems.WriteTo(stream_obj);
@@ -80,7 +83,7 @@ namespace DaldeVio.TitleBar.SubMore
             }
             catch
             {
-
+                return Task.CompletedTask;
             }
         }
 

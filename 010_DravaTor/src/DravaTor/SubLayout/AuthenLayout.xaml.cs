@@ -1,4 +1,4 @@
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using System;
 using System.Diagnostics;
 using System.Windows.Controls;

@@ -1,8 +1,7 @@
 using GalaSoft.MvvmLight.Threading;
 using GarteNo;
-using GarteNo.LogUtility;
+using static GarteNo.LogUtility;
 using VelraNor;
-using ZenterixModuleBase.com.zenterix.huyalive.callback;
 using MiriTix;
 using System;
 using System.Threading.Tasks;
@@ -288,7 +287,8 @@ namespace DravaTor.SubLayout
 
                 if (ModuleCommunication.Instance.pipeAndProcess != null)
                 {
-                    ModuleCommunication.Instance.pipeAndProcess.presenterModulePath = vm.sLiveLaunchPath + "\\presenterModule.exe";
+                    // No engine folder (none downloaded): "" lets ProcessModule use its own presenter\presenterModule.exe.
+                    ModuleCommunication.Instance.pipeAndProcess.presenterModulePath = vm.sLiveLaunchPath.Length == 0 ? "" : vm.sLiveLaunchPath + "\\presenterModule.exe";
                     if (ModuleCommunication.Instance.pipeAndProcess.startPresenterModule())
                     {
                         vm.bLiving = 0;

@@ -2,11 +2,10 @@ using DaldeVio.LocalProtocol;
 using DaldeVio.ViewModel;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using UIFrameLib.CustomControlLib;
-using UIFrameLib.ProgressWaitLib;
 
 namespace DaldeVio.Audience.SubClass
 {
@@ -62,6 +61,28 @@ namespace DaldeVio.Audience.SubClass
             }
         }
 
+        ObservableCollection<string> _vClassMark = new ObservableCollection<string>();
+        /// <summary>
+        /// The category names the page offers as filters.
+        /// </summary>
+        public ObservableCollection<string> vClassMark
+        {
+            get { return _vClassMark; }
+            set { Set("vClassMark", ref _vClassMark, value); }
+        }
+
+        ObservableCollection<CategoryTag> _vCategoryTag = new ObservableCollection<CategoryTag>();
+        /// <summary>
+        /// What the page shows: the selected category with the games paged in so far.
+        /// </summary>
+        public ObservableCollection<CategoryTag> vCategoryTag
+        {
+            get { return _vCategoryTag; }
+            set { Set("vCategoryTag", ref _vCategoryTag, value); }
+        }
+
+        const int iPageSize = 24;
+
         string _sSelectedMark = "";
         public string sSelectedMark
         {
@@ -77,16 +98,16 @@ namespace DaldeVio.Audience.SubClass
 
         #region 常用分类
         /// <summary>
-        /// Returns an empty string on success, otherwise a message to show the user. At most 12
-        /// favourites, unique by game id.
+        /// Returns an empty string on success, otherwise a message to show the user. At most 10
+        /// favourites (MainViewModel reloads no more), unique by game id.
         /// </summary>
         public string AddUsedList(int gameId, string gameName)
         {
             // The limit is checked before duplicates, so a full list reports the limit even for a
             // game already in it.
-            if (MainVM.vUsedClass.Count >= 12)
+            if (MainVM.vUsedClass.Count >= 10)
             {
-                return "最多添加12个常用分类，请将不常用的移除后再添加。";
+                return "最多添加10个常用分类，请将不常用的移除后再添加。";
             }
             foreach (var item in MainVM.vUsedClass)
             {
@@ -119,6 +140,34 @@ namespace DaldeVio.Audience.SubClass
             }
         }
         #endregion
+
+        /// <summary>
+        /// Shows the category named by sSelectedMark, from its first page of games.
+        /// </summary>
+        public void ClassCateChange()
+        {
+            CategoryTag cate = vCategory?.FirstOrDefault(c => c.CategoryName == sSelectedMark);
+            if (cate == null)
+                return;
+            vCategoryTag = new ObservableCollection<CategoryTag>
+            {
+                new CategoryTag { CategoryName = cate.CategoryName, vGameFixInfo = new ObservableCollection<ZENTERIX.GameFixInfo>() }
+            };
+            IncreaseClassItems();
+        }
+
+        /// <summary>
+        /// Adds the next page of the shown category's games.
+        /// </summary>
+        public void IncreaseClassItems()
+        {
+            CategoryTag shown = vCategoryTag?.FirstOrDefault();
+            CategoryTag cate = vCategory?.FirstOrDefault(c => c.CategoryName == shown?.CategoryName);
+            if (cate == null)
+                return;
+            foreach (var game in cate.vGameFixInfo.Skip(shown.vGameFixInfo.Count).Take(iPageSize).ToList())
+                shown.vGameFixInfo.Add(game);
+        }
 
         /// <summary>
         /// The request and list building run off the UI thread. If the response is null or the call
@@ -181,6 +230,8 @@ namespace DaldeVio.Audience.SubClass
                      {
                          vCategory = vCate;
                          sSelectedMark = sSelect;
+                         vClassMark = new ObservableCollection<string>(vCate.Select(c => c.CategoryName));
+                         ClassCateChange();
                      });
                 }
             }

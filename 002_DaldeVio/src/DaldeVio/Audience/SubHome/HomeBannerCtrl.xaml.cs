@@ -12,6 +12,8 @@ namespace DaldeVio.Audience.SubHome
     public partial class HomeBannerCtrl : Grid
     {
         private HomeViewModel vm = null;
+        // Banner rotation: the next banner every 5 s.
+        private DispatcherTimer AutoNextTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
 
         public HomeBannerCtrl()
         {
@@ -25,6 +27,19 @@ namespace DaldeVio.Audience.SubHome
                 // The view model comes from the inherited DataContext once loaded; clicks before
                 // that end in the catch.
                 vm = this.DataContext as HomeViewModel;
+                AutoNextTimer.Tick -= AutoNextTimer_Tick;
+                AutoNextTimer.Tick += AutoNextTimer_Tick;
+                AutoNextTimer.Start();
+            }
+            catch { }
+        }
+
+        private void AutoNextTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                vm.ShowNextBannerItem();
+                AnimTo();
             }
             catch { }
         }
@@ -35,7 +50,7 @@ namespace DaldeVio.Audience.SubHome
             {
                 // Fades the selected banner in over one second; its container is null until
                 // generated, and then nothing happens.
-                var presenter = this.itemsCtrl.ItemContainerGenerator.ContainerFromIndex(vm.iCurIndex) as ContentPresenter;
+                var presenter = this.itemsCtrl.ItemContainerGenerator.ContainerFromIndex(vm.CurIndex) as ContentPresenter;
 
                 DoubleAnimation doubleanimation = new DoubleAnimation()
                 {
@@ -58,10 +73,10 @@ namespace DaldeVio.Audience.SubHome
             try
             {
                 // Left from the first banner wraps to the last.
-                if (vm.iCurIndex <= 0)
-                    vm.iCurIndex = vm.vBanners.Count - 1;
+                if (vm.CurIndex <= 0)
+                    vm.ShowBannerItemByIndex(vm.vHomeBanner.Count - 1);
                 else
-                    vm.iCurIndex = vm.iCurIndex - 1;
+                    vm.ShowBannerItemByIndex(vm.CurIndex - 1);
 
                 AnimTo();
             }
@@ -78,10 +93,7 @@ namespace DaldeVio.Audience.SubHome
             try
             {
                 // Right from the last banner wraps back to the first.
-                if (vm.iCurIndex >= vm.vBanners.Count - 1)
-                    vm.iCurIndex = 0;
-                else
-                    vm.iCurIndex = vm.iCurIndex + 1;
+                vm.ShowNextBannerItem();
 
                 AnimTo();
             }
@@ -99,7 +111,7 @@ namespace DaldeVio.Audience.SubHome
             {
                 // Tag holds the banner's iIndex, bound in XAML, so it is parsed back to an int.
                 int index = int.Parse((sender as Control).Tag.ToString());
-                vm.iCurIndex = index;
+                vm.ShowBannerItemByIndex(index);
                 AnimTo();
             }
             catch { }
@@ -131,7 +143,12 @@ namespace DaldeVio.Audience.SubHome
             try
             {
                 var b = sender as FrameworkElement;
-                if (b != null)
+                // The banner shown is the view model's current item: its room opens.
+                if (b?.Tag is HomeBannerModel)
+                {
+                    vm.EnterLiveRoom();
+                }
+                else if (b != null)
                 {
                     // Tag is the BannerItem bound to the image; a null item ends in the catch.
                     var item = b.Tag as ZENTERIX.BannerItem;

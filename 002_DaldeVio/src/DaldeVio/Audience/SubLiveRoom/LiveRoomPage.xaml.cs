@@ -84,7 +84,7 @@ namespace DaldeVio.Audience.SubLiveRoom
         public async void PlayAsync(ZENTERIX.GameLiveInfo obj) {
             try {
                 
-                await vm.reqLivingInfoAsync(obj.lChannelId, obj.lSubchannel);
+                await vm.reqLivingInfoAsync(obj.lChannelId, obj.lSubchannel, obj.lUid);
             } catch { }
         }
 
@@ -97,7 +97,7 @@ namespace DaldeVio.Audience.SubLiveRoom
                 if (bool.Parse(e.NewValue.ToString()) == false)
                 {
                     if(!bFirst)
-                        CenterUtility.MsgTo(ZenterixLiveEventType.RoomClose, vm.lPresenterUid);
+                        CenterUtility.MsgTo(ZenterixLiveEventType.RoomClose, vm.lPresenterUid, vm.lTid, vm.lSid, 0);
                     bFirst = false;
                     if (null != toolWin) toolWin.Hide();
                 }

@@ -5,6 +5,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
     using GalaSoft.MvvmLight.Threading;
     using ZENTERIX;
     using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP;
+    using DravaTor.SubLayout.ChatView.Expression;
     using ZenterixModuleBase;
     using System;
     using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using System;
+using DravaTor.SubLayout.ChatView.RoomManager;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -12,7 +13,6 @@ using Wup.Jce;
 using GalaSoft.MvvmLight.Threading;
 using DaldeVio.TitleBar;
 using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager;
-using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.MobileSpeak;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
 {
@@ -69,7 +69,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
                 return SubLoginViewModel.Instance();
             }
         }
-        public BannerFlyoutCtrl _flyoutCtrl;
+        public DravaTor.SubLayout.ChatView.BannerFlyoutCtrl _flyoutCtrl;
         private VipBarListRsp _vipBarList = null;
         public VipBarListRsp VipBarList
         {

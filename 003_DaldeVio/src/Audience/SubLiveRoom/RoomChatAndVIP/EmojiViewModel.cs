@@ -5,8 +5,7 @@ using GalaSoft.MvvmLight.Messaging;
 using DependencyProperty = System.Windows.DependencyProperty;
 using Visibility = System.Windows.Visibility;
 using GalaSoft.MvvmLight.Threading;
-using DaldeVio.Audience.MainWindowPages.HotPage;
-using DaldeVio.Audience.MainWindowPages.HotPage.HDControl;
+using DravaTor.SubLayout.ChatView.Expression;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
 {    
@@ -34,10 +33,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
             // Filled as a local collection and swapped in whole, so the bound list is never
             // changed from a background thread.
             ObservableCollection<YYEmojiEntry> TempList = new ObservableCollection<YYEmojiEntry>();
-            var vList = YYEmojiSource.Instance().emojiList;
+            var vList = YYEmojiSource.Instance().EmojiList;
             for (int i = 0; i < vList.Count; i++)
             {
-                TempList.Add(vList[i]);
+                TempList.Add(new YYEmojiEntry { uri = vList[i].uri, Tag = vList[i].Tag, emojiTag = vList[i].emojiTag });
             }
             // Assigning on the dispatcher raises the property change on the UI thread where the
             // ItemsControl listens.

@@ -1,16 +1,15 @@
 using GalaSoft.MvvmLight.Messaging;
 using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.Views;
 using ZalroVik;
-using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.ViewModels;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using ZENTERIX;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DaldeVio.Audience.MainWindowPages.HotPage.HDControl;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Threading;
+using DravaTor.SubLayout.ChatView.Expression;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
 {
@@ -30,7 +29,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
 
             try
             {
-                YYEmojiSource.Instance().Init();
+                YYEmojiSource.Instance().Initialize();
             }
             catch
             {

@@ -13,7 +13,6 @@ using DaldeVio.Audience.SubSubscribe;
 using ZalroVik;
 using System.Windows.Input;
 using DaldeVio.Audience.SubGame;
-using DaldeVio.Common;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomInfo
 {

@@ -4,12 +4,11 @@ using DaldeVio.ViewModel;
 using System.Threading.Tasks;
 using ZenterixModuleBase;
 using GalaSoft.MvvmLight.Messaging;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using ZENTERIX;
 using Wup.Jce;
 using GalaSoft.MvvmLight.Command;
 using DaldeVio.Properties;
-using DaldeVio.UserControls.WPFControls;
 using ZalroVik;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomInfo

@@ -1,14 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Com.Zenterix.Util.Logger;
 using ZENTERIX;
 using DaldeVio.Audience.SubHome;
-using DaldeVio.Audience.SubLiveRoom.RoomPlayer;
 using DaldeVio.ViewModel;
 using GalaSoft.MvvmLight;
-using Zenterix.Com.AvPlay;
-using DaldeVio.Audience.SubLiveRoom.MessageBoard;
 using MiriTix;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomRecommend

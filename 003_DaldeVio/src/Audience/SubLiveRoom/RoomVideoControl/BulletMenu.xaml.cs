@@ -1,4 +1,4 @@
-using CenterUtility;
+using static DaldeVio.CenterUtility;
 using DaldeVio.Audience.SubLiveRoom.RoomBullet;
 using MiriTix;
 using System;

@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight.Messaging;
 using TimeSpan = System.TimeSpan;
 using DaldeVio.Audience.SubLiveRoom.RoomBullet;
 using System.Threading.Tasks;
-using DaldeVio.Common;
 using System.Diagnostics;
 using DaldeVio.ViewModel;
 

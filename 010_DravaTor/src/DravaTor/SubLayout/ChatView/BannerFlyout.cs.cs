@@ -1,4 +1,3 @@
-using DravaTor.Contacts;
 using RenriTro.Converter;
 using System;
 using System.Collections.Generic;
@@ -105,7 +104,7 @@ namespace DravaTor.SubLayout.ChatView
         /// Errors are swallowed so a bad announcement never reaches the caller. A repeat of a
         /// visible or queued gift only updates its combo.
         /// </summary>
-        public void InsertAnim(int iEffectType, int iPropId, int iPropCount, string sNick, uint iUserid = 0, int iComboCount = 0)
+        public void InsertAnim(int iEffectType, int iPropId, int iPropCount, string sNick, uint iUserid = 0, int iComboCount = 0, int iNobleLevel = 0)
         {
             try
             {
@@ -121,6 +120,7 @@ namespace DravaTor.SubLayout.ChatView
                 bfi.sNick = sNick;
                 bfi.iUserId = iUserid;
                 bfi.iComboCount = iComboCount;
+                bfi.iNobleLevel = iNobleLevel;
 
                 this._waitFlyoutList.Add(bfi);
                 InsertWaitRow();

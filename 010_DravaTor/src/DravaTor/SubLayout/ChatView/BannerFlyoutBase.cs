@@ -31,6 +31,10 @@ namespace DravaTor.SubLayout.ChatView
         /// 连击数
         /// </summary>
         public int iComboCount { get; set; }
+        /// <summary>
+        /// 发送人贵族等级 (the audience room passes it; 0 for none)
+        /// </summary>
+        public int iNobleLevel { get; set; }
     }
 
     /// <summary>

@@ -45,8 +45,9 @@ namespace DravaTor.SubLayout.ChatView
             set { Set(() => IsLogined, ref _isLogined, value); }
         }
         #endregion
-        //礼物播放窗口接口
-        public BannerFlyoutCtrl FlyoutCtrl = null;
+        //礼物播放窗口接口 (kept as object, so that the view model loads where WPF is missing, as in the tests under Mono)
+        private object _flyoutCtrl;
+        public BannerFlyoutCtrl FlyoutCtrl { get { return _flyoutCtrl as BannerFlyoutCtrl; } set { _flyoutCtrl = value; } }
 
         private static ChatViewModel _instance;
         public static ChatViewModel Instance()
@@ -71,6 +72,8 @@ namespace DravaTor.SubLayout.ChatView
 
                 VelraNor.LoginServer.Server.EventLoginSuccess += Server_EventLoginSuccess;
                 VelraNor.LoginServer.Server.EventLoginOut += Server_EventLoginOut;
+                // The panel may be made after the login.
+                IsLogined = VelraNor.LoginServer.Server.bLoginSucceed;
 
                 //初始化emoji表情
                 YYEmojiSource.Instance().Initialize();
@@ -323,9 +326,9 @@ namespace DravaTor.SubLayout.ChatView
                     // Negative iColorEffectType means the gift gets no banner animation. The uid
                     // is cast to uint, so values beyond 32 bits are truncated. InsertAnim is
                     // called on the push thread, not through the dispatcher.
-                    if (reply.iColorEffectType >= 0 && FlyoutCtrl != null)
+                    if (reply.iColorEffectType >= 0 && _flyoutCtrl != null)
                     {
-                        FlyoutCtrl.InsertAnim(reply.iColorEffectType, reply.iItemType, reply.iItemCount, reply.sSenderNick, (uint)reply.lSenderUid, reply.iItemGroup);
+                        InsertBanner(reply);
                     }
                 }
                 catch
@@ -356,6 +359,14 @@ namespace DravaTor.SubLayout.ChatView
                 catch
                 { }
             }
+        }
+
+        /// <summary>
+        /// Apart from the push handler, so that the handler names no WPF type (the tests run it under Mono).
+        /// </summary>
+        private void InsertBanner(SendItemSubBroadcastPacket reply)
+        {
+            FlyoutCtrl.InsertAnim(reply.iColorEffectType, reply.iItemType, reply.iItemCount, reply.sSenderNick, (uint)reply.lSenderUid, reply.iItemGroup);
         }
 
         /// <summary>

@@ -7,9 +7,8 @@ using GalaSoft.MvvmLight.Messaging;
 using ZENTERIX;
 using Wup.Jce;
 using DravaTor.SubLayout.ChatView.Expression;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 using System.Runtime.InteropServices;
-using RensaNia.Web;
 
 namespace DravaTor.SubLayout.ChatView
 {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using ZENTERIX;
-using DaldeVio.Shared.MVVM;
 using MiriTix;
 using System;
 using System.Diagnostics;

@@ -69,6 +69,19 @@ namespace DravaTor.SubLayout.ChatView.Expression
             }
         }
 
+        /// <summary>
+        /// Chat text for a place that shows no pictures (the audience's bullets): each emoji code
+        /// ("/{dx") becomes its text form ("{\/大笑}").
+        /// </summary>
+        public string formatSkTextUseEmojiTag(string text)
+        {
+            foreach (YYEmojiEntry e in EmojiList ?? new List<YYEmojiEntry>())
+            {
+                text = text.Replace(e.Tag, e.emojiTag);
+            }
+            return text;
+        }
+
         private void LoadResource()
         {
             try

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
-using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.ViewModels;
-using DaldeVio.Shared.MVVM;
 using System;
+using DravaTor.SubLayout.ChatView.RoomManager;
+using DravaTor.SubLayout.ChatView.RoomManager.Views;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

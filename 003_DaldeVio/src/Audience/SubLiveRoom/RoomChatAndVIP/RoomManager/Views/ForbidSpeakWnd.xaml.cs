@@ -1,5 +1,5 @@
-using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.ViewModels;
 using System;
+using DravaTor.SubLayout.ChatView.RoomManager;
 using System.Windows;
 
 namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.Views

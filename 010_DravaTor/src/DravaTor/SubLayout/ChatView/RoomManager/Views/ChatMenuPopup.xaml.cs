@@ -8,7 +8,7 @@ using ZENTERIX;
 using ZenterixModuleBase;
 using MelreTia;
 using ZalroVik;
-using VelraNor.LoginServer;
+using static VelraNor.LoginServer;
 
 //  A01-11 发言管理
 using System.Windows.Controls.Primitives;

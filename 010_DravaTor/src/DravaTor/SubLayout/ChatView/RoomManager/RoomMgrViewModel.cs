@@ -8,15 +8,18 @@ using AlbeRen;
 using System;
 using System.Threading.Tasks;
 using System.Timers;
+using System.Windows;
 using Wup.Jce;
 
-namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
+namespace DravaTor.SubLayout.ChatView.RoomManager
 {
     /// <summary>
     /// Holds the current viewer's moderation role, mute state and the room's moderator list. It is
     /// updated from live-room events, login events and server pushes.
+    /// One class for both rooms: the audience client's (a module of its host, which gives it the client
+    /// connection and sends the room's start and end) and the presenter's own channel (LiveEvent(type)).
     /// </summary>
-    class RoomMgrViewModel : ViewModelBase
+    public class RoomMgrViewModel : ViewModelBase, IModuleInterface
     {
         /// <summary>
         /// One shared instance. The constructor subscribes to global events, so creating a second
@@ -48,50 +51,77 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
         public EAuditorUserType UserRole = EAuditorUserType.EAUT_COMMON;
         private Timer ForbidSpeakTimer = new Timer();
 
+        /// <summary>The audience client's connection (Initialize), the watched presenter, and whether the room is the presenter's own.</summary>
+        private NetService _clientNet;
+        private long _presenterUid;
+        private bool _anchor;
+
+        private NetService Net => _anchor ? AnchorViewModel.Instance().PresenterNet : _clientNet;
+
+        private long PresenterUid => _anchor ? AnchorViewModel.Instance().UserId.lUid : _presenterUid;
+
+        /// <summary>A role-change tip for the audience room's chat (the presenter's goes to its own chat).</summary>
+        public event EventHandler<string> EventRoomMgrNotice;
+
         private RoomMgrViewModel()
         {
             try
             {
-                CenterUtility.EventLoginSucceed += CenterUtility_EventLoginSucceed;
-                CenterUtility.EventLoginOut += CenterUtility_EventLoginOut;
+                LoginServer.Server.EventLoginSuccess += CenterUtility_EventLoginSucceed;
+                LoginServer.Server.EventLoginOut += CenterUtility_EventLoginOut;
                 ForbidSpeakTimer.Elapsed += ForbidSpeakTimer_Elapsed;
 
                 // The login state is read once here. After that it is tracked only through the
                 // login and logout events.
                 IsLogined = LoginServer.Server.bLoginSucceed;
 
-                CenterUtility.ClientNet.EventWSMsgPush += ClientNet_EventWSMsgPush;
-
-                Messenger.Default.Register<ZenterixLiveEventType>(this, typeof(ZenterixLiveEventType), (EventType) =>
-                {
-                    try
-                    {
-                        // LiveUINotify and StartPlay are ignored. LiveEnd and EndLiving both reset
-                        // the state.
-                        if ((EventType != ZenterixLiveEventType.LiveUINotify) && (EventType != ZenterixLiveEventType.StartPlay))
-                        {
-                            if (EventType == ZenterixLiveEventType.LiveEnd)
-                            {
-                                HandleEndLivingEvent();
-                            }
-                            else if (EventType == ZenterixLiveEventType.StartLiving)
-                            {
-                                HandleStartLivingEvent();
-                            }
-                            else if (EventType == ZenterixLiveEventType.EndLiving)
-                            {
-                                HandleEndLivingEvent();
-                            }
-                        }
-                    }
-                    catch (Exception)
-                    {
-                    }
-                });
+                AnchorViewModel.Instance().PresenterNet.EventWSMsgPush += ClientNet_EventWSMsgPush;
             }
             catch (Exception)
             {
             }
+        }
+
+        public void Initialize(NetService net)
+        {
+            _clientNet = net;
+            net.EventWSMsgPush += ClientNet_EventWSMsgPush;
+        }
+
+        /// <summary>
+        /// The audience room: its start loads the role and the list (as StartLiving did), LiveEnd and
+        /// EndLiving reset the state.
+        /// </summary>
+        public void LiveEvent(ZenterixLiveEventType EventType, long presenterUid, long TopSid, long SubSid, int GameId)
+        {
+            if (EventType == ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart || EventType == ZenterixLiveEventType.StartLiving)
+            {
+                _anchor = false;
+                _presenterUid = presenterUid;
+                HandleStartLivingEvent();
+            }
+            else if (!_anchor && (EventType == ZenterixLiveEventType.LiveEnd || EventType == ZenterixLiveEventType.EndLiving))
+            {
+                HandleEndLivingEvent();
+            }
+        }
+
+        /// <summary>The presenter's own channel: LetSee when its live starts, Closed when it ends.</summary>
+        public void LiveEvent(ZenterixLiveEventType EventType)
+        {
+            if (EventType == ZenterixLiveEventType.LetSee)
+            {
+                _anchor = true;
+                HandleStartLivingEvent();
+            }
+            else if (_anchor && EventType == ZenterixLiveEventType.Closed)
+            {
+                HandleEndLivingEvent();
+            }
+        }
+
+        public void SetParentWnd(Window ParentWnd)
+        {
         }
 
         private async void HandleStartLivingEvent()
@@ -189,7 +219,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
         {
             try
             {
-                if (e is null)
+                if (e is null || sender != Net)
                 {
                     return;
                 }
@@ -220,15 +250,15 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
             try
             {
                 AlterAuditorReq req = new AlterAuditorReq();
-                req.tId = CenterUtility.ClientNet.UserId;
+                req.tId = Net.UserId;
                 req.lAuditorUid = AuditorUid;
-                req.lPresenterUid = LiveRoomViewModel.Instance().lPresenterUid;
+                req.lPresenterUid = PresenterUid;
                 req.iAction = (int)action;
 
-                AlterAuditorRsp rsp = await CenterUtility.ClientNet.ReqDataAsync<AlterAuditorReq, AlterAuditorRsp>(req, "alterAuditor");
+                AlterAuditorRsp rsp = await Net.ReqDataAsync<AlterAuditorReq, AlterAuditorRsp>(req, "alterAuditor");
                 // Only the host gets a refreshed list after the change. Other callers have their
                 // cached list cleared.
-                if (LoginServer.Server.lUid == LiveRoomViewModel.Instance().lPresenterUid)
+                if (LoginServer.Server.lUid == PresenterUid)
                 {
                     await ReqGetAuditorListAsync();
                 }
@@ -254,17 +284,17 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
             try
             {
                 MuteRoomUserReq req = new MuteRoomUserReq();
-                req.tId = CenterUtility.ClientNet.UserId;
+                req.tId = Net.UserId;
                 req.lUid = ForbidUid;
                 req.sText = Speak;
-                req.lPresenterUid = LiveRoomViewModel.Instance().lPresenterUid;
-                req.lSubcid = LiveRoomViewModel.Instance().lSid;
+                req.lPresenterUid = PresenterUid;
+                req.lSubcid = Net.lSid;
                 req.iMutedTime = ForbidTime;
                 req.iMutedAction = (int)action;
                 req.iReasonType = ReasonType;
                 req.sReason = Reason;
 
-                MuteRoomUserRsp rsp = await CenterUtility.ClientNet.ReqDataAsync<MuteRoomUserReq, MuteRoomUserRsp>(req, "muteRoomUser");
+                MuteRoomUserRsp rsp = await Net.ReqDataAsync<MuteRoomUserReq, MuteRoomUserRsp>(req, "muteRoomUser");
                 return rsp;
             }
             catch (Exception)
@@ -280,10 +310,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
             try
             {
                 GetAuditorListReq req = new GetAuditorListReq();
-                req.tId = CenterUtility.ClientNet.UserId;
-                req.lPresenterUid = LiveRoomViewModel.Instance().lPresenterUid;
+                req.tId = Net.UserId;
+                req.lPresenterUid = PresenterUid;
 
-                GetAuditorListRsp rsp = await CenterUtility.ClientNet.ReqDataAsync<GetAuditorListReq, GetAuditorListRsp>(req, "getAuditorList", true);
+                GetAuditorListRsp rsp = await Net.ReqDataAsync<GetAuditorListReq, GetAuditorListRsp>(req, "getAuditorList", true);
                 // A null response keeps the previous list instead of wiping it.
                 if (rsp != null)
                 {
@@ -301,13 +331,13 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
             {
                 GetAuditorRoleReq req = new GetAuditorRoleReq() 
                 {
-                    tId = CenterUtility.ClientNet.UserId,
-                    lPresenterUid = LiveRoomViewModel.Instance().lPresenterUid,
-                    lTid = CenterUtility.ClientNet.lTid,
-                    lSubcid = CenterUtility.ClientNet.lSid
+                    tId = Net.UserId,
+                    lPresenterUid = PresenterUid,
+                    lTid = Net.lTid,
+                    lSubcid = Net.lSid
                 };
 
-                AuditorEnterLiveNotice rsp = await CenterUtility.ClientNet.ReqDataAsync<GetAuditorRoleReq, AuditorEnterLiveNotice>(req, "getAuditorRole", true);
+                AuditorEnterLiveNotice rsp = await Net.ReqDataAsync<GetAuditorRoleReq, AuditorEnterLiveNotice>(req, "getAuditorRole", true);
                 // A null response is tolerated; the handler returns early on null.
                 HandleAuditorEnterLiveNotice(rsp);
             }
@@ -327,7 +357,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
 
                 // The notice only applies if it is for the logged-in user in the current
                 // sub-channel. Notices for other viewers or channels are ignored.
-                if ((Notice.lUid == LoginServer.Server.lUid) && (Notice.lSubcid == CenterUtility.ClientNet.lSid))
+                if ((Notice.lUid == LoginServer.Server.lUid) && (Notice.lSubcid == Net.lSid))
                 {
                     SendMsgSwitch = Notice.bSendMessagePopUp;
                     SendMsgTip = Notice.sSendMessageTips;
@@ -387,7 +417,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
 
                 // Same filter as the enter-live notice. Only this user's own role in this
                 // sub-channel is updated.
-                if ((ChangeNotice.lUid == LoginServer.Server.lUid) && (ChangeNotice.lSubcid == CenterUtility.ClientNet.lSid))
+                if ((ChangeNotice.lUid == LoginServer.Server.lUid) && (ChangeNotice.lSubcid == Net.lSid))
                 {
                     UserRole = (EAuditorUserType)ChangeNotice.iNewUserType;
                     SendMsgSwitch = ChangeNotice.bSendMessagePopUp;
@@ -410,7 +440,14 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
                 // for another user.
                 if (ChangeNotice.bPopUp)
                 {
-                    LiveRoomViewModel.Instance().InsertRoomMgrNotice(ChangeNotice.sSystemTips);
+                    if (_anchor)
+                    {
+                        ChatViewModel.Instance().InsertRoomManagerNotice(ChangeNotice.sSystemTips);
+                    }
+                    else
+                    {
+                        EventRoomMgrNotice?.Invoke(this, ChangeNotice.sSystemTips);
+                    }
                 }
 
                 // The list is refreshed after every role change notice, including other users'
@@ -435,7 +472,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager
                 else
                 {
                     // The host always counts as a manager, whatever role the server reports.
-                    if ((UserRole == EAuditorUserType.EAUT_ADMIN) || (UserRole == EAuditorUserType.EAUT_SUPER) || (LoginServer.Server.lUid == LiveRoomViewModel.Instance().lPresenterUid))
+                    if ((UserRole == EAuditorUserType.EAUT_ADMIN) || (UserRole == EAuditorUserType.EAUT_SUPER) || (LoginServer.Server.lUid == PresenterUid))
                     {
                         return true;
                     }

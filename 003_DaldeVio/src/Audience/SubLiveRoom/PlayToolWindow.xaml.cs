@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace DaldeVio.Audience.SubLiveRoom
+{
+    /// <summary>
+    /// The transparent window that LiveRoomPage lays over the video (a native renderer covers the page
+    /// itself): the bullets, the line choice and the video controls.
+    /// </summary>
+    public partial class PlayToolWindow : Window
+    {
+        public PlayToolWindow()
+        {
+            InitializeComponent();
+            DataContext = LiveRoomViewModel.Instance();
+        }
+    }
+}
