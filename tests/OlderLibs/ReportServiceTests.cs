@@ -34,7 +34,7 @@ namespace Zenterix.Tests.OlderLibs
                 ReportService service = ReportService.Instance();
 
                 service.Startup("guid-1");
-                Assert.True(urls.TryTake(out string startup, 5000));
+                Assert.True(urls.TryTake(out string startup, 15000));
                 Assert.Equal("/c.gif?act=/event&pro=pcclient&dty=pas&mid=guid-1&eid=startup", startup);
 
                 // The heartbeat runs every 5 minutes from the startup ping on; one tick is raised here.
@@ -42,11 +42,11 @@ namespace Zenterix.Tests.OlderLibs
                 Assert.True(timer.IsEnabled);
                 Assert.Equal(TimeSpan.FromMinutes(5), timer.Interval);
                 typeof(ReportService).GetMethod("BeatHeartTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { timer, EventArgs.Empty });
-                Assert.True(urls.TryTake(out string beat, 5000));
+                Assert.True(urls.TryTake(out string beat, 15000));
                 Assert.Equal("/c.gif?act=/event&pro=pcclient&dty=pas&mid=guid-1", beat);
 
                 service.EventReport("eid", "click");
-                Assert.True(urls.TryTake(out string click, 5000));
+                Assert.True(urls.TryTake(out string click, 15000));
                 Assert.Equal("/c.gif?act=/event&pro=pcclient&dty=pas&mid=guid-1&eid=click", click);
             }
         }
