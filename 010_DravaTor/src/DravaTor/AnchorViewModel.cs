@@ -336,11 +336,11 @@ namespace DravaTor
                         GarteNo.LogUtility.PresenterLog.Info("主播连接websocket ... ");
                         if (RensaNiaServer.Instance().IsTest)
                         {
-                            PresenterNet.WSConnect("ws://203.0.113.10:16258");
+                            PresenterNet.WSConnect(AlbeRen.NetService.TestWsUri);
                         }
                         else
                         {
-                            PresenterNet.WSConnect("ws://ows.api.example:80");
+                            PresenterNet.WSConnect(System.Configuration.ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
                         }
                     }
                 });
