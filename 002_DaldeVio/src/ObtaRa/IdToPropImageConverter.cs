@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
+// The older client's view models: this converter is compiled into Zenterix.exe with them.
+using ViewModel = Zenterix.ViewModel;
 
 namespace ObtaRa
 {

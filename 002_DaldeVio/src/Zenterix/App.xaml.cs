@@ -35,8 +35,10 @@ namespace Zenterix
             ProgramStarted = new EventWaitHandle(false, EventResetMode.AutoReset, "huyapcexe_1.0_0xxx0", out bRet);
             if (!bRet)   //已存在进程 
             {
-                ZenterixLib.LibMessageBox.Show("程序已经启动",true);
+                ZalroVik.LibMessageBox.Show("程序已经启动",true);
                 Current.Shutdown();
+                // Without this the quitting copy would still raise Startup and connect.
+                return;
             }
 
             base.OnStartup(e);   //Setting 默认的行为继续
@@ -48,10 +50,12 @@ namespace Zenterix
             // Connects on a pool thread so startup isn't blocked.
             await Task.Run(() =>
             {
-                WpfNetService.WebSocketService.Init("ws://ows.api.example:80");
+                WpfNetService.WebSocketService.Init(RensaNia.RensaNiaServer.Instance().IsTest ? WpfNetService.WebSocketService.TestWsUri : ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
                 WpfNetService.WebSocketService.Instance().StartConnect();
                 return;
             });
+
+            await VelraNor.LoginServer.Server.Init();
 
         }
     }

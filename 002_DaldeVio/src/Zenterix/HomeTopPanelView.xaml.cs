@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using ZenterixIM;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

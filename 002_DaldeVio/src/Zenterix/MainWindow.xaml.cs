@@ -2,7 +2,7 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
-using WpfLoginModel;
+using VelraNor;
 using System;
 using Zenterix.ViewModel;
 
@@ -40,8 +40,8 @@ namespace Zenterix
             nav_playPage = new PlayPage(this);
 
             Messenger.Default.Register<PlayVideoMessage>(this, OnPalyViewMessage);
-            LoginServer.Instance().EventLoginSuccess += LoginServer_EventLoginSuccess;
-            LoginServer.Instance().EventLoginOut += MainWindow_EventLoginOut;
+            LoginServer.Server.EventLoginSuccess += LoginServer_EventLoginSuccess;
+            LoginServer.Server.EventLoginOut += MainWindow_EventLoginOut;
             WebSocketService.Instance().EventWSConnect += MainWindow_EventWSConnect;
         }
 
@@ -51,10 +51,10 @@ namespace Zenterix
         /// </summary>
         private void MainWindow_EventWSConnect(object sender, EventArgs e)
         {
-            if (LoginServer.Instance().Uid != null && LoginServer.Instance().Token != null)
+            if (LoginServer.Server.lUid != 0 && LoginServer.Server.sToken != null)
             {
-                string uid = LoginServer.Instance().Uid;
-                string token = LoginServer.Instance().Token;
+                string uid = LoginServer.Server.lUid.ToString();
+                string token = LoginServer.Server.sToken;
                 if (uid.Length > 0 && token.Length > 0)
                 {
                     WebSocketService.Instance().VerifyZenterixToken(uid, token);
@@ -69,8 +69,8 @@ namespace Zenterix
         {
             if (WebSocketService.Instance().bWsConnect)
             {
-                string uid = LoginServer.Instance().Uid;
-                string token = LoginServer.Instance().Token;
+                string uid = LoginServer.Server.lUid.ToString();
+                string token = LoginServer.Server.sToken;
                 WebSocketService.Instance().VerifyZenterixToken(uid, token);
             }
         }
@@ -78,7 +78,7 @@ namespace Zenterix
         /// <summary>
         /// Logout clears the uid and token held by the socket service.
         /// </summary>
-        private void MainWindow_EventLoginOut(object sender, EventArgs e)
+        private void MainWindow_EventLoginOut(object sender, object e)
         {
             try
             {
@@ -149,7 +149,6 @@ namespace Zenterix
                     Settings.Default.DoLaunch = WebSocketService.Instance().UserId.sGuid;
                     Settings.Default.Save();
                 }
-                await WebSocketService.Instance().DoLaunchAsync();
                 ReportModel.ReportService.Instance().Startup(WebSocketService.Instance().UserId.sGuid);
 
                 
@@ -165,15 +164,27 @@ namespace Zenterix
             }
         }
 
+        private bool bCanClose = false;
+
         /// <summary>
         /// Closing is cancelled unless the presenter check allows stopping the live broadcast.
+        /// WPF reads Cancel when this returns, before the check answers: the close is held here
+        /// and made again once it allows it (a broadcast stopped, or none running).
         /// </summary>
         protected async override void OnClosing(CancelEventArgs e)
         {
-            var res =  await PresenterViewModel.Instance().NoticeIsLivingToStop();
-            if (!res)
+            base.OnClosing(e);
+            if (bCanClose || e.Cancel)
             {
-                e.Cancel = true;
+                return;
+            }
+            e.Cancel = true;
+            bool bLiving = PresenterViewModel.Instance().livingState;
+            var res =  await PresenterViewModel.Instance().NoticeIsLivingToStop();
+            if (res || !bLiving)
+            {
+                bCanClose = true;
+                Dispatcher.BeginInvoke(new Action(Close));
             }
         }
     }

@@ -145,6 +145,13 @@ namespace Zenterix
 
         private async  void PlayPage_EventStreamSetting(object sender, object e)
         {
+            // Pushes arrive on the socket's thread; the player and the bound stream lists are
+            // touched on the UI thread.
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => PlayPage_EventStreamSetting(sender, e)));
+                return;
+            }
             try
             {
                 // Set false during the await so overlapping notices are ignored; an exception
@@ -162,6 +169,11 @@ namespace Zenterix
 
         private async void PlayPage_EventBeginLiveNoticed(object sender, object e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => PlayPage_EventBeginLiveNoticed(sender, e)));
+                return;
+            }
             try
             {
                 if (!bEventBeginLiveNoticedReady) return;

@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using ZenterixLib;
 using Zenterix.Properties;
-using WpfLoginModel;
+using VelraNor;
 using WpfNetService;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
@@ -238,8 +238,8 @@ namespace Zenterix.ViewModel
         /// </summary>
         private PlayViewModel()
         {
-            LoginServer.Instance().EventLoginSuccess += PlayViewModel_EventLoginSuccess;
-            LoginServer.Instance().EventLoginOut += PlayViewModel_EventLoginOut;
+            LoginServer.Server.EventLoginSuccess += PlayViewModel_EventLoginSuccess;
+            LoginServer.Server.EventLoginOut += PlayViewModel_EventLoginOut;
             WebSocketService.Instance().EventAuditorEnterLiveNotice += PlayViewModel_EventAuditorEnterLiveNotice;
             WebSocketService.Instance().EventAttendeeCountNotice += PlayViewModel_EventAttendeeCountNotice;
             _init();
@@ -279,7 +279,7 @@ namespace Zenterix.ViewModel
             IsLogin = true;
         }
 
-        private void PlayViewModel_EventLoginOut(object sender, EventArgs e)
+        private void PlayViewModel_EventLoginOut(object sender, object e)
         {
             IsLogin = false;
         }

@@ -7,7 +7,8 @@ using GalaSoft.MvvmLight.Command;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using WpfNetService;
-using WpfLoginModel;
+using VelraNor;
+using TreasureBoxItemInfo = IxvaNix.ViewModel.TreasureBoxItemInfo;
 using System.Security.Cryptography;
 using System.Windows;
 using GalaSoft.MvvmLight.Threading;
@@ -141,8 +142,8 @@ namespace Zenterix.ViewModel
             PlayViewModel.Instance().EventLivingStart += TreasureBoxView_EventlivingStartingAsync;
             WebSocketService.Instance().EventLiveEnd += TreasureBoxView_EventlivingEnd;
             WebSocketService.Instance().EventTreasureClean += TreasureBoxView_EventCleanAsync;
-            LoginServer.Instance().EventLoginSuccess += PlayViewModel_EventLoginSuccess;
-            LoginServer.Instance().EventLoginOut += PlayViewModel_EventLoginOut;
+            LoginServer.Server.EventLoginSuccess += PlayViewModel_EventLoginSuccess;
+            LoginServer.Server.EventLoginOut += PlayViewModel_EventLoginOut;
             _awardLeftTimer.Interval = TimeSpan.FromSeconds(1);
             _awardLeftTimer.Tick += AwardLeftTimer_Tick;
             _reqTimer.Interval = TimeSpan.FromSeconds(kTimeOutStep);
@@ -171,7 +172,7 @@ namespace Zenterix.ViewModel
             catch (Exception) { }
         }
 
-        private void PlayViewModel_EventLoginOut(object sender, EventArgs e)
+        private void PlayViewModel_EventLoginOut(object sender, object e)
         {
             try
             {
@@ -517,7 +518,7 @@ namespace Zenterix.ViewModel
             req.lSid = PlayViewModel.Instance().lTopSid;
             req.lSubSid = PlayViewModel.Instance().lSubSid;
             req.iTaskId = Convert.ToInt32(taskId);
-            req.sPassport = LoginServer.Instance().UiVM.Passport;
+            req.sPassport = LoginServer.Server.sPassPort;
             req.iFromType = 10;
             req.fVersion = 1.0F;
             // The local time string is part of the signed text, so it must be the same value that
@@ -587,7 +588,7 @@ namespace Zenterix.ViewModel
             req.lSid = PlayViewModel.Instance().lTopSid;
             req.lSubSid = PlayViewModel.Instance().lSubSid;
             req.iTaskId = Convert.ToInt32(taskId);
-            req.sPassport = LoginServer.Instance().UiVM.Passport;
+            req.sPassport = LoginServer.Server.sPassPort;
             req.iFromType = 10;
             req.fVersion = 1.0F;
             req.sTime = DateTime.Now.ToString();
@@ -663,14 +664,25 @@ namespace Zenterix.ViewModel
         /// </summary>
         async void TreasureBoxView_EventCleanAsync(object sender, object e)
         {
-            CanAwardCount = 0;
-            _timeKeeping = 0;
-            ShowTime = 0;
-            ResetTaskItemInfo();
-            if (IsWatching && IsLogin)
+            // The push arrives on the socket's thread; the boxes are bound, so the reset runs on
+            // the UI thread.
+            if (!DispatcherHelper.UIDispatcher.CheckAccess())
             {
-                await reqTreasureBoxInfoDataAsync();
+                DispatcherHelper.UIDispatcher.BeginInvoke(new Action(() => TreasureBoxView_EventCleanAsync(sender, e)));
+                return;
             }
+            try
+            {
+                CanAwardCount = 0;
+                _timeKeeping = 0;
+                ShowTime = 0;
+                ResetTaskItemInfo();
+                if (IsWatching && IsLogin)
+                {
+                    await reqTreasureBoxInfoDataAsync();
+                }
+            }
+            catch (Exception) { }
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using Zenterix.Design;
 using Zenterix.Model;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Zenterix.ViewModel
 {

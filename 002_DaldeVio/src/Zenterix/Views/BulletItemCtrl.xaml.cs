@@ -9,12 +9,8 @@ using System.Windows.Markup;
 
 namespace Zenterix.Views
 {
-	public class BulletItemCtrl : UserControl, IComponentConnector
+	public partial class BulletItemCtrl : UserControl
 	{
-		internal TextBlock tx;
-
-		private bool _contentLoaded;
-
 		public BulletItemCtrl()
 		{
 			InitializeComponent();
@@ -28,32 +24,6 @@ namespace Zenterix.Views
 		public string GetText()
 		{
 			return tx.Text;
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Application.LoadComponent(this, new Uri("/Zenterix;component/views/bulletitemctrl.xaml", UriKind.Relative));
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			if (connectionId == 1)
-			{
-				tx = (TextBlock)target;
-			}
-			else
-			{
-				_contentLoaded = true;
-			}
 		}
 	}
 }

@@ -11,10 +11,8 @@ using System.Windows.Markup;
 
 namespace Zenterix.Views
 {
-	public class BulletinBoardCtrl : UserControl, IComponentConnector
+	public partial class BulletinBoardCtrl : UserControl
 	{
-		private bool _contentLoaded;
-
 		public BulletinBoardCtrl()
 		{
 			InitializeComponent();
@@ -29,32 +27,6 @@ namespace Zenterix.Views
 			}
 			catch
 			{
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Application.LoadComponent(this, new Uri("/Zenterix;component/views/bulletinboardctrl.xaml", UriKind.Relative));
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			if (connectionId == 1)
-			{
-				((BulletinBoardCtrl)target).Loaded += UserControl_Loaded;
-			}
-			else
-			{
-				_contentLoaded = true;
 			}
 		}
 	}

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight.Threading;
 using Zenterix.ViewModel;
-using ZenterixLib;
+using ZalroVik;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
@@ -14,15 +14,9 @@ using System.Windows.Markup;
 
 namespace Zenterix.Views
 {
-	public class InputBoardCtrl : UserControl, IComponentConnector
+	public partial class InputBoardCtrl : UserControl
 	{
 		private PlayViewModel vm;
-
-		internal TextBox tb;
-
-		internal Popup loginPopup;
-
-		private bool _contentLoaded;
 
 		public InputBoardCtrl()
 		{
@@ -32,12 +26,12 @@ namespace Zenterix.Views
 		private void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
 			vm = (PlayViewModel)base.DataContext;
-			WpfLoginModel.LoginServer.Instance().EventLoginSuccess += InputBoardCtrl_EventLoginSuccess;
+			VelraNor.LoginServer.Server.EventLoginSuccess += InputBoardCtrl_EventLoginSuccess;
 		}
 
 		private void UserControl_Unloaded(object sender, RoutedEventArgs e)
 		{
-			WpfLoginModel.LoginServer.Instance().EventLoginSuccess -= InputBoardCtrl_EventLoginSuccess;
+			VelraNor.LoginServer.Server.EventLoginSuccess -= InputBoardCtrl_EventLoginSuccess;
 			tb.Text = "";
 		}
 
@@ -84,47 +78,6 @@ namespace Zenterix.Views
 			if (e.Key == Key.Return)
 			{
 				SendMessage();
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Application.LoadComponent(this, new Uri("/Zenterix;component/views/inputboardctrl.xaml", UriKind.Relative));
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				((InputBoardCtrl)target).Loaded += UserControl_Loaded;
-				((InputBoardCtrl)target).Unloaded += UserControl_Unloaded;
-				break;
-			case 2:
-				tb = (TextBox)target;
-				tb.KeyDown += tb_KeyDown;
-				break;
-			case 3:
-				((LibLoginTipButton)target).Click += LoginBtn_Click;
-				break;
-			case 4:
-				loginPopup = (Popup)target;
-				break;
-			case 5:
-				((Button)target).Click += SendBtn_Click;
-				break;
-			default:
-				_contentLoaded = true;
-				break;
 			}
 		}
 	}

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using WpfLoginModel;
+using VelraNor;
 
 namespace Zenterix.Views
 {
@@ -16,11 +16,11 @@ namespace Zenterix.Views
         }
 
         /// <summary>
-        /// Sets the personal-centre UI mode to 0 on every load.
+        /// Puts the login view back to its first mode (no verification step) on every load.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            LoginServer.Instance().UiVM.UiPersonUIMode = 0;
+            LoginServer.Server.LoginVM?.ResetLoginInfo();
         }
     }
 }

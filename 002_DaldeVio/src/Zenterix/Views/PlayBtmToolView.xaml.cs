@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
 using ZenterixLib;
-using WpfLoginModel;
 
 namespace Zenterix.Views
 {

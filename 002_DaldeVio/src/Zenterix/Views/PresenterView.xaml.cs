@@ -12,7 +12,7 @@ namespace Zenterix.Views
         /// Shared instance, so this view shows the same presenter state as the rest of the
         /// application.
         /// </summary>
-        ViewModel.PresenterViewModel vm = ViewModel.PresenterViewModel.Instance();
+        PresenterModel.PresenterViewModel vm = PresenterModel.PresenterViewModel.Instance();
         public PresenterView()
         {
             InitializeComponent();

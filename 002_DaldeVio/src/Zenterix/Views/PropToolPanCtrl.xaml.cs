@@ -3,8 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ZENTERIX;
-using ZenterixLib;
-using WpfLoginModel;
+using ZalroVik;
+using VelraNor;
 using WpfNetService;
 using Zenterix.ViewModel;
 
@@ -122,8 +122,8 @@ namespace Zenterix.Views
                     return;
                 }
 
-                // A non-zero LoginAction, or an empty uid or token, counts as not logged in.
-                if (LoginServer.Instance().LoginAction != 0 || LoginServer.Instance().Uid == "" || LoginServer.Instance().Token == "")
+                // A login not finished, or an empty uid or token, counts as not logged in.
+                if (!LoginServer.Server.bLoginSucceed || LoginServer.Server.lUid == 0 || string.IsNullOrEmpty(LoginServer.Server.sToken))
                 {
                     LibMessageBox.Show("请您登录后再使用道具功能！", true);
                     return;
@@ -144,7 +144,7 @@ namespace Zenterix.Views
 
                 // The one-time password is fetched for each send and passed with the prop id and
                 // count.
-                string sOtp = await LoginServer.Instance().GetOTP();
+                string sOtp = await LoginServer.Server.GetOTP();
                 int iStatus = await PlayViewModel.Instance().SendPropAsync(propItem.iPropsId, iCount, sOtp);
                 // Any non-zero status is turned into a message. Success shows nothing.
                 if (iStatus != (int)PayRespCode.ER_PAYRESPCODE_OK)

@@ -1,7 +1,7 @@
 using System; 
 using System.Windows;
 using System.Windows.Controls; 
-using ZenterixLib;
+using MiriTix;
 using Zenterix.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 
@@ -71,7 +71,7 @@ namespace Zenterix.Views
         #endregion
         private void LibGameAvatarCtrl_Click(object sender, RoutedEventArgs e)
         {
-            LibGameAvatarCtrl ctrl = sender as LibGameAvatarCtrl;
+            GameShowControl ctrl = sender as GameShowControl;
 
             if(ctrl == null)
             {

@@ -37,8 +37,8 @@ namespace Zenterix.Views
         private void LibGameAvatarCtrl_Click(object sender, RoutedEventArgs e)
         {
 
-            // Only a LibGameAvatarCtrl sender is handled; any other control is ignored.
-            var _sender = sender as ZenterixLib.LibGameAvatarCtrl;
+            // Only a GameShowControl sender is handled; any other control is ignored.
+            var _sender = sender as MiriTix.GameShowControl;
             if (_sender == null) return;
             var tagData = (_sender.Tag as GameLiveInfo);
             if (tagData == null) return;

@@ -39,5 +39,19 @@ namespace Zenterix.Views
         {
             treasurePopup.IsOpen = false;
         }
+
+        /// <summary>
+        /// Claims the prize of a finished box; Tag is its task id.
+        /// </summary>
+        private async void AwardBtn_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                await TreasureBoxViewModel.Instance().reqAwardBoxPrizeDataAsync((uint)((FrameworkElement)sender).Tag);
+            }
+            catch
+            {
+            }
+        }
     }
 }
