@@ -31,22 +31,12 @@ namespace Zenterix.Tests.Login
 
         public LoginFixture()
         {
-            // A fresh user.config for VelraNor's settings (Mono keeps it under XDG_DATA_HOME), outside the home folder.
+            // Its tests need WPF: under Mono they are skipped, and nothing here runs.
             if (Type.GetType("Mono.Runtime") != null)
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "velranor-" + Guid.NewGuid().ToString("N")));
+                return;
             // Init builds the sign-in SDK wrapper once per process, as the host does at start; another test may have set one.
             LoginServer.Server.login = null;
-            var ready = new ManualResetEventSlim();
-            var thread = new Thread(() =>
-            {
-                DispatcherHelper.Reset();
-                DispatcherHelper.Initialize();
-                _ui = Dispatcher.CurrentDispatcher;
-                ready.Set();
-                Dispatcher.Run();
-            }) { IsBackground = true };
-            thread.Start();
-            ready.Wait();
+            _ui = UiThread.Dispatcher;
             Task init = null;
             OnUi(() => init = LoginServer.Server.Init());
             Assert.True(init.Wait(10000));

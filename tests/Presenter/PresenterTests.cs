@@ -41,16 +41,7 @@ namespace Zenterix.Tests.Presenter
             Directory.CreateDirectory(Server.DataDir);
             if (Type.GetType("Mono.Runtime") != null && Environment.GetEnvironmentVariable("XDG_DATA_HOME") == null)
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "dravator-" + Guid.NewGuid().ToString("N")));
-            var ready = new ManualResetEventSlim();
-            new Thread(() =>
-            {
-                DispatcherHelper.Reset();
-                DispatcherHelper.Initialize();
-                Ui = Dispatcher.CurrentDispatcher;
-                ready.Set();
-                Dispatcher.Run();
-            }) { IsBackground = true }.Start();
-            ready.Wait();
+            Ui = UiThread.Dispatcher;
             LoginServer server = LoginServer.Server;
             try
             {
