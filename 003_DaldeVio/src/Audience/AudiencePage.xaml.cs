@@ -76,6 +76,11 @@ namespace DaldeVio.Audience
                                 this.audienceFrame.Navigate(new Uri("Audience/Subhome/HomePage.xaml", UriKind.Relative));
                                 ViewModel.MainViewModel.Instance().LiveRoomPath = "首页";
                             }
+                            if (args == typeof(DaldeVio.Audience.SubLive.LivePage))
+                            {
+                                this.audienceFrame.Navigate(new Uri("Audience/SubLive/LivePage.xaml", UriKind.Relative));
+                                ViewModel.MainViewModel.Instance().LiveRoomPath = "直播";
+                            }
                             if (args == typeof(DaldeVio.Audience.SubClass.ClassPage))
                             {
                                 this.audienceFrame.Navigate(new Uri("Audience/SubClass/ClassPage.xaml", UriKind.Relative));

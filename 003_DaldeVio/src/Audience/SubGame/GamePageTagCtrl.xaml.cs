@@ -66,9 +66,9 @@ namespace DaldeVio.Audience.SubGame
                     vm.ChangeSelectedTag(lti.TagId, lti.TagType);
                 }
 
-                // Type-2 tags open the sub-tag popup under the clicked radio; the popup's list
-                // binds to PlacementTarget.Tag.SubTags, so PlacementTarget has to be set before
-                // IsOpen.
+                // Type-2 tags open the sub-tag popup under the clicked radio; the popup lists
+                // vSecondTags, which ChangeSelectedTag has just built, and GamePageTagItemCtrl_Click
+                // reads the parent from PlacementTarget, so it has to be set before IsOpen.
                 if (lti.TagType == (int)TelriTia.EM_LiveTagType.L_TAG_TYPE_2)
                 {
                     SubTagPopup.PlacementTarget = cmr;
