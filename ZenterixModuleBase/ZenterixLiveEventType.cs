@@ -16,12 +16,16 @@ namespace ZenterixModuleBase
         RoomOpen = ZenterixLiveEvent_PresenterPlayStart,
         LiveStart = ZenterixLiveEvent_PresenterPlayStart,
         OpenChannel = ZenterixLiveEvent_PresenterPlayStart,
+        // The audience room's chat (a new stream: chat reset, VIP list) and its chat/VIP tabs.
+        LiveStreamStart = ZenterixLiveEvent_PresenterPlayStart,
+        LVET_LIVESHOW_START = ZenterixLiveEvent_PresenterPlayStart,
 
         // The presenter's stream ends.
         ZenterixLiveEvent_PresenterPlayEnd,
         PlayStop = ZenterixLiveEvent_PresenterPlayEnd,
         EventLivingEnd = ZenterixLiveEvent_PresenterPlayEnd,
         LiveEnd = ZenterixLiveEvent_PresenterPlayEnd,
+        LVET_LIVESHOW_END = ZenterixLiveEvent_PresenterPlayEnd,
 
         // The title bar minimises the program.
         NOTIFY_Min,
@@ -38,6 +42,12 @@ namespace ZenterixModuleBase
         EventClear = ZenterixLiveEvent_PlayLeave,
         ChangeChannelStarting = ZenterixLiveEvent_PlayLeave,
         RoomClose = ZenterixLiveEvent_PlayLeave,
+        ExitLiveRoom = ZenterixLiveEvent_PlayLeave,
+        LIVE_ROOM_CLOSED_SHOW_REPORT = ZenterixLiveEvent_PlayLeave,
+
+        // The audience room page has loaded a room (its info panel and chat list start).
+        ENTER_ROOM_SCENE_LOADED,
+        EnterLiveRoom = ENTER_ROOM_SCENE_LOADED,
 
         // The video controls.
         LIVE_SUSPEND,
@@ -46,6 +56,9 @@ namespace ZenterixModuleBase
         PlayVideo = LIVE_PLAY,
         LIVE_VOLUME,
         ChangeVolume = LIVE_VOLUME,
+        // The refresh stops the video (the room then plays its stream again).
+        LIVE_FRESH,
+        StopVideo = LIVE_FRESH,
 
         ZenterixLiveEvent_VideoPlayError,
         ZenterixLiveEvent_RestartChangeEncodeType,
@@ -56,17 +69,11 @@ namespace ZenterixModuleBase
         LoadingStart,
         ENTER_ROOM_SUCCEED,
         LEAVE_ROOM_SUCCEED,
-        ENTER_ROOM_SCENE_LOADED,
         ENTER_ROOM_REFRESH_ALL,
-        LIVE_ROOM_CLOSED_SHOW_REPORT,
         HideCoverToMain,
         ON_APP_RESTORE,
         ChangeLine,
-        LIVE_FRESH,
-        LVET_LIVESHOW_START,
-        LVET_LIVESHOW_END,
         LVET_PRESENT_END,
-        LiveStreamStart,
         HoverLive,
         LiveUINotify,
         StartPlay,
@@ -80,10 +87,7 @@ namespace ZenterixModuleBase
         跨线暂停,
         LetSee,
         Closed,
-        StopVideo,
         RefreshButtonClick,
-        EnterLiveRoom,
-        ExitLiveRoom,
         LeaveLiveRoom,
         BackLiveRoom,
         LeaveChannel,

@@ -190,7 +190,6 @@ namespace DaldeVio.Audience.SubLiveRoom
                 //清晰度切换定时器
                 changeLineTimer.Interval = new TimeSpan(0, 0, 3);
                 changeLineTimer.Tick += new EventHandler(ChangeLineTimer_Tick);
-                DravaTor.SubLayout.ChatView.RoomManager.RoomMgrViewModel.Instance().EventRoomMgrNotice += (s, tip) => InsertRoomMgrNotice(tip);
 
                 //直播生命周期消息事件，0:开播，1:下播
                 Messenger.Default.Register<ZenterixLiveEventType>(this, typeof(ZenterixLiveEventType), obj =>
@@ -282,6 +281,7 @@ namespace DaldeVio.Audience.SubLiveRoom
                 // Push notices may arrive off the UI thread, so the handler forwards collection
                 // and playback work to the dispatcher.
                 CenterUtility.ClientNet.EventWSMsgPush += ClientNet_EventWSMsgPush;
+                DravaTor.SubLayout.ChatView.RoomManager.RoomMgrViewModel.Instance().EventRoomMgrNotice += (s, tip) => InsertRoomMgrNotice(tip);
             }
             catch
             {

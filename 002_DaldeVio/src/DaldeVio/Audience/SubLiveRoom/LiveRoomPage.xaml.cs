@@ -85,6 +85,8 @@ namespace DaldeVio.Audience.SubLiveRoom
             try {
                 
                 await vm.reqLivingInfoAsync(obj.lChannelId, obj.lSubchannel, obj.lUid);
+                // The room is loaded, live or not: its info panel and chat list start.
+                CenterUtility.MsgTo(ZenterixLiveEventType.ENTER_ROOM_SCENE_LOADED, vm.lPresenterUid, vm.lTid, vm.lSid, vm.iGameId);
             } catch { }
         }
 

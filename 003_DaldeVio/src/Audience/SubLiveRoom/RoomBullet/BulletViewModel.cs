@@ -57,16 +57,17 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             Properties.Settings.Default.BulletTransparency = (int)TransparentMode;
         }
 
-        BulletCtrl _bulletCtrl;
+        // Held as an object, so that the view model loads without the control's type (the settings logic needs none).
+        object _bulletCtrl;
         public BulletCtrl BulletCtrl
         {
             get
             {
-                return _bulletCtrl;
+                return _bulletCtrl as BulletCtrl;
             }
             set
             {
-                Set("BulletViewCtrl", ref _bulletCtrl, value);
+                Set("BulletCtrl", ref _bulletCtrl, value);
             }
         }
 
@@ -94,7 +95,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             }
             set
             {
-                Set("BulletViewMode", ref _bulletViewMode, value);
+                Set("ViewMode", ref _bulletViewMode, value);
             }
         }
 
@@ -107,7 +108,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             }
             set
             {
-                Set("BulletTransparentMode", ref _transparentMode, value);
+                Set("TransparentMode", ref _transparentMode, value);
             }
         }
     }

@@ -69,7 +69,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
                 return SubLoginViewModel.Instance();
             }
         }
-        public DravaTor.SubLayout.ChatView.BannerFlyoutCtrl _flyoutCtrl;
+        public DravaTor.SubLayout.ChatView.IBannerFlyout _flyoutCtrl;
         private VipBarListRsp _vipBarList = null;
         public VipBarListRsp VipBarList
         {
@@ -150,7 +150,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
                                     // must be set before this event arrives.
                                     this.PublicMsg.Clear();
                                     this.InsertSystemMessage();
-                                    BannerFlyout.Clear();
+                                    ClearBannerFlyout();
                                     this._flyoutCtrl.Clear();
 
                                     MobileBindText = await ReadDynamicConfigMobileBindText();
@@ -191,6 +191,13 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
             {
             }
         }
+
+        // A method of its own, so that the event handler above loads without the banner control's type.
+        private static void ClearBannerFlyout()
+        {
+            BannerFlyout.Clear();
+        }
+
         /// <summary>
         /// Adds the fixed platform notice; callers clear PublicMsg first so it stays the first
         /// line.

@@ -291,7 +291,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomInfo
 
                     if (rsp.sMessage.Length != 0)
                     {
-                        LibMessageBox.Show(rsp.sMessage);
+                        ShowRefusal(rsp.sMessage);
                     }
                 }
             }
@@ -299,6 +299,12 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomInfo
             {
 
             }
+        }
+
+        // A method of its own, so that the subscribe logic above loads without the message box's window type.
+        private static void ShowRefusal(string sMessage)
+        {
+            LibMessageBox.Show(sMessage);
         }
 
         public async Task UnSubscribeHandle()

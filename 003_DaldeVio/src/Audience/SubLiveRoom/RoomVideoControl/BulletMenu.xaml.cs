@@ -120,6 +120,9 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomVideoControl
 
         private void Window_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
+            // A click elsewhere closes the menu; one inside it (the pointer is over it) keeps it open.
+            if (!IsMouseEnter)
+                this.Hide();
         }
 
         /// <summary>

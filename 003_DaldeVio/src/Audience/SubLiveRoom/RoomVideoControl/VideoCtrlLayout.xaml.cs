@@ -58,6 +58,9 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomVideoControl
 
                 Messenger.Default.Register<ZenterixLiveEventType>(this, typeof(ZenterixLiveEventType), liveEvent =>
                 {
+                    // The change-line hint over the video (VideoChangeLine) opens the line and quality list.
+                    if (liveEvent == ZenterixLiveEventType.ChangeLine)
+                        linePop.IsOpen = true;
                 });
             }
             catch { }
@@ -233,7 +236,8 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomVideoControl
             try
             {
                 // Only the event is sent here; receivers read the level from the view model
-                // instead of from e.NewValue.
+                // instead of from e.NewValue, so the level is stored there first.
+                LiveRoomViewModel.Instance().LiveVolume = (int)e.NewValue;
                 CenterUtility.MsgTo(ZenterixModuleBase.ZenterixLiveEventType.LIVE_VOLUME);
             }
             catch { }

@@ -12,7 +12,7 @@ using System.Windows.Threading;
 
 namespace DravaTor.SubLayout.ChatView
 {
-    public partial class BannerFlyoutCtrl : UserControl
+    public partial class BannerFlyoutCtrl : UserControl, IBannerFlyout
     {
         public const int _rowSpace = 40;
         public const int _enterTime = 400;

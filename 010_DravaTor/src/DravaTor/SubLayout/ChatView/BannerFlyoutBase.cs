@@ -38,6 +38,15 @@ namespace DravaTor.SubLayout.ChatView
     }
 
     /// <summary>
+    /// The gift banner as the audience room's chat drives it (BannerFlyoutCtrl).
+    /// </summary>
+    public interface IBannerFlyout
+    {
+        void Clear();
+        void InsertAnim(int iEffectType, int iPropId, int iPropCount, string sNick, uint iUserid = 0, int iComboCount = 0, int iNobleLevel = 0);
+    }
+
+    /// <summary>
     /// 飘屏单个对象
     /// </summary>
     public class BannerFlyoutCartoonItem

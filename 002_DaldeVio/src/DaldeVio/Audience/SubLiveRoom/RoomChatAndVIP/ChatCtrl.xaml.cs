@@ -100,6 +100,27 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
         }
 
         /// <summary>
+        /// A chat or gift line's nick opens the room manager's menu on that user, for a room manager and
+        /// not on an anonymous sender, oneself or the presenter.
+        /// </summary>
+        private void Nick_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var msg = (sender as FrameworkElement)?.Tag as PublicMessage;
+                if (msg == null || !DravaTor.SubLayout.ChatView.RoomManager.RoomMgrViewModel.Instance().IsRoomManager()
+                    || msg.Uid == 0 || msg.Uid == CenterUtility.lUid || msg.Uid == LiveRoomViewModel.Instance().lPresenterUid)
+                    return;
+                // Paused so new lines don't scroll the nick away while the menu is anchored to it.
+                bAutoScroll = false;
+                ChatNickPopup.Initialize(msg.Uid, msg.YYImid, msg.Nick, msg.SpeakContent);
+                ChatNickPopup.PlacementTarget = sender as UIElement;
+                ChatNickPopup.IsOpen = true;
+            }
+            catch { }
+        }
+
+        /// <summary>
         /// The DataContext is inherited from the parent layout, so it is only read once the control
         /// has loaded.
         /// </summary>

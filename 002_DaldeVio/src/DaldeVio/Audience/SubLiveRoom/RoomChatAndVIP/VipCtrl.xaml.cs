@@ -18,12 +18,13 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
     public partial class VipCtrl : Grid
     {
         /// <summary>
-        /// Header text and fan list come from the XAML layout; this constructor only loads it, with
-        /// no data wiring.
+        /// Header text and fan list come from the XAML layout, on the panel's own view model: the
+        /// week's contributors and the fan support groups.
         /// </summary>
         public VipCtrl()
         {
             InitializeComponent();
+            DataContext = new RoomVip.VipViewModel();
         }
     }
 }
