@@ -1,3 +1,4 @@
+// Stand-in for the SevenZipNET library (outside code that no registry serves): it hands on to SharpCompress.
 using System.IO;
 using SharpCompress.Archives;
 using SharpCompress.Archives.SevenZip;
