@@ -47,7 +47,6 @@ namespace Zenterix.Tests.DaldeVioPages
     {
         public readonly ConcurrentQueue<UniPacket> HttpRequests = new ConcurrentQueue<UniPacket>();
         private readonly HttpListener _recorder = new HttpListener();
-        private readonly UiLoop _ui = new UiLoop();
 
         public PagesServer() : base(16400)
         {
@@ -104,31 +103,10 @@ namespace Zenterix.Tests.DaldeVioPages
         }
 
         /// <summary>Runs call on the UI thread (the pages' handlers run there) and returns what it returned.</summary>
-        public T OnUi<T>(Func<T> call)
-        {
-            var done = new TaskCompletionSource<T>();
-            _ui.Post(_ =>
-            {
-                try { done.SetResult(call()); }
-                catch (Exception e) { done.SetException(e); }
-            }, null);
-            Assert.True(done.Task.Wait(20000));
-            return done.Task.Result;
-        }
+        public T OnUi<T>(Func<T> call) => UiThread.Run(call);
 
-        /// <summary>
-        /// A push as CenterUtility's connection hands it on, on the UI thread: Mono's Dispatcher lacks the BeginInvoke that
-        /// DispatcherHelper uses from the connection's thread.
-        /// </summary>
-        public void Push(long uri, JceStruct msg)
-        {
-            var os = new JceOutputStream();
-            msg.WriteTo(os);
-            var push = new WSPushMessage { iUri = uri, sMsg = os.toByteArray().ToList() };
-            NetService net = CenterUtility.ClientNet;
-            var handlers = (EventHandler<WSPushMessage>)typeof(NetService).GetField("EventWSMsgPush", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
-            OnUi(() => { handlers(net, push); return 0; });
-        }
+        /// <summary>A push as CenterUtility's connection hands it on, on the UI thread.</summary>
+        public void Push(long uri, JceStruct msg) => UiThread.Push(CenterUtility.ClientNet, uri, msg);
 
         public new void Dispose()
         {
@@ -141,24 +119,6 @@ namespace Zenterix.Tests.DaldeVioPages
             var t = new T();
             t.ReadFrom(new JceInputStream(Convert.FromBase64String(base64)));
             return t;
-        }
-    }
-
-    /// <summary>
-    /// Runs what is posted on the test run's UI thread (DispatcherHelper's), with this context current, so that the
-    /// continuations of what runs there come back to it.
-    /// </summary>
-    public sealed class UiLoop : SynchronizationContext
-    {
-        public override void Post(SendOrPostCallback d, object state)
-        {
-            UiThread.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
-            {
-                SynchronizationContext old = Current;
-                SetSynchronizationContext(this);
-                try { d(state); }
-                finally { SetSynchronizationContext(old); }
-            }));
         }
     }
 

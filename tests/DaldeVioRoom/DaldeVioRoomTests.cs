@@ -36,18 +36,15 @@ namespace Zenterix.Tests.DaldeVioRoom
     }
 
     /// <summary>
-    /// What the live room has in the program: a UI thread, and CenterUtility's connection to a protocol stand-in whose
-    /// data is the stand-in's plus this folder's (data/), each test free to change it. The process-wide settings the
-    /// room's code reads (DispatcherHelper's UI thread, the HTTP fallback's address) point here only during a test
-    /// (Use): xunit may make the other collections' fixtures, which set them too, at the same time as this one.
+    /// What the live room has in the program: the UI thread, and CenterUtility's connection to a protocol stand-in whose
+    /// data is the stand-in's plus this folder's (data/), each test free to change it. The HTTP fallback's address, which
+    /// the room's code reads, points here only during a test (Use): xunit may make the other collections' fixtures,
+    /// which set it too, at the same time as this one.
     /// </summary>
     public class RoomFixture : StandIn
     {
         private static readonly string Own = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DaldeVioRoom", "data");
-        private static readonly PropertyInfo UiDispatcher = typeof(DispatcherHelper).GetProperty("UIDispatcher");
         private static string _urlBefore;
-
-        public Dispatcher Ui { get; private set; }
 
         public RoomFixture() : base(Keep(16420))
         {
@@ -61,18 +58,6 @@ namespace Zenterix.Tests.DaldeVioRoom
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
             }
             Server.DataDir = dir;
-            var ready = new ManualResetEventSlim();
-            var ui = new Thread(() =>
-            {
-                Ui = Dispatcher.CurrentDispatcher;
-                ready.Set();
-                // A frame of its own: under Mono, Dispatcher.Run on two threads (another collection runs one) stalls one of them.
-                Dispatcher.PushFrame(new DispatcherFrame());
-            }) { IsBackground = true };
-            // WPF's controls (the Windows-only tests) want a single-threaded apartment.
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            ready.Wait();
             // CenterUtility's start checks for an update: here no window opens.
             ElvoNia.ZenterixUpdateServer.Instance().ShowUpdateWindow = () => { };
             var opened = new ManualResetEventSlim();
@@ -89,17 +74,14 @@ namespace Zenterix.Tests.DaldeVioRoom
             return port;
         }
 
-        /// <summary>Points DispatcherHelper, the HTTP fallback and the reconnect address here until disposed, then back.</summary>
+        /// <summary>Points the HTTP fallback and the reconnect address here until disposed, then back.</summary>
         public IDisposable Use()
         {
-            object ui = UiDispatcher.GetValue(null);
             string url = WupHelper.Url, ws = NetService.TestWsUri;
-            UiDispatcher.SetValue(null, Ui);
             WupHelper.Url = "http://127.0.0.1:" + (Port + 1) + "/";
             NetService.TestWsUri = WsUri;
             return new Restore(() =>
             {
-                UiDispatcher.SetValue(null, ui);
                 WupHelper.Url = url;
                 NetService.TestWsUri = ws;
             });
@@ -132,17 +114,7 @@ namespace Zenterix.Tests.DaldeVioRoom
         }
 
         /// <summary>Runs call on the UI thread, in a UiContext, and returns what it returned.</summary>
-        public T OnUi<T>(Func<T> call)
-        {
-            var done = new TaskCompletionSource<T>();
-            Ui.BeginInvoke(DispatcherPriority.Normal, new Action(() => new UiContext().Run(() =>
-            {
-                try { done.SetResult(call()); }
-                catch (Exception e) { done.SetException(e); }
-            })));
-            Assert.True(done.Task.Wait(20000));
-            return done.Task.Result;
-        }
+        public T OnUi<T>(Func<T> call) => UiThread.Run(call);
 
         /// <summary>Signs in on the sign-in stand-in (stubs/UdbLogin), as the title bar's login does; Windows only (LoginServer.Init needs PresentationCore).</summary>
         public void LogIn()
@@ -155,19 +127,8 @@ namespace Zenterix.Tests.DaldeVioRoom
             Assert.True(Until(() => CenterUtility.lUid == 10001, 10000), "no login");
         }
 
-        /// <summary>
-        /// A push as CenterUtility's connection hands it on, on the UI thread: Mono's Dispatcher lacks the
-        /// BeginInvoke that DispatcherHelper uses from other threads.
-        /// </summary>
-        public void Push(long uri, JceStruct msg)
-        {
-            var os = new JceOutputStream();
-            msg.WriteTo(os);
-            var push = new WSPushMessage { iUri = uri, sMsg = os.toByteArray().ToList() };
-            NetService net = CenterUtility.ClientNet;
-            var handlers = (EventHandler<WSPushMessage>)typeof(NetService).GetField("EventWSMsgPush", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
-            OnUi(() => { handlers(net, push); return 0; });
-        }
+        /// <summary>A push as CenterUtility's connection hands it on, on the UI thread.</summary>
+        public void Push(long uri, JceStruct msg) => UiThread.Push(CenterUtility.ClientNet, uri, msg);
     }
 
     /// <summary>The gift banner as the chat drives it, recorded.</summary>

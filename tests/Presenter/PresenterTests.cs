@@ -33,15 +33,12 @@ namespace Zenterix.Tests.Presenter
     /// </summary>
     public class PresenterFixture : StandIn
     {
-        public Dispatcher Ui { get; private set; }
-
         public PresenterFixture() : base(16390)
         {
             Server.DataDir = Path.Combine(Path.GetTempPath(), "dravator-standin-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Server.DataDir);
             if (Type.GetType("Mono.Runtime") != null && Environment.GetEnvironmentVariable("XDG_DATA_HOME") == null)
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "dravator-" + Guid.NewGuid().ToString("N")));
-            Ui = UiThread.Dispatcher;
             LoginServer server = LoginServer.Server;
             try
             {
@@ -76,41 +73,7 @@ namespace Zenterix.Tests.Presenter
         }
 
         /// <summary>Runs call on the UI thread, in a UiContext, and returns what it returned.</summary>
-        public T OnUi<T>(Func<T> call)
-        {
-            var done = new TaskCompletionSource<T>();
-            Ui.BeginInvoke(DispatcherPriority.Normal, new Action(() => new UiContext().Run(() =>
-            {
-                try { done.SetResult(call()); }
-                catch (Exception e) { done.SetException(e); }
-            })));
-            Assert.True(done.Task.Wait(20000));
-            return done.Task.Result;
-        }
-    }
-
-    /// <summary>
-    /// What WPF's Dispatcher does on its UI thread and Mono's does not: continuations of the code started there
-    /// come back to it, so DispatcherHelper runs their UI updates at once (Mono's Dispatcher lacks the
-    /// BeginInvoke it uses from other threads).
-    /// </summary>
-    public sealed class UiContext : SynchronizationContext
-    {
-        private readonly Dispatcher _ui = Dispatcher.CurrentDispatcher;
-
-        public override void Post(SendOrPostCallback d, object state)
-        {
-            _ui.BeginInvoke(DispatcherPriority.Normal, new Action(() => Run(() => d(state))));
-        }
-
-        /// <summary>Runs action on this (the UI) thread with this context current.</summary>
-        public void Run(Action action)
-        {
-            SynchronizationContext old = Current;
-            SetSynchronizationContext(this);
-            try { action(); }
-            finally { SetSynchronizationContext(old); }
-        }
+        public T OnUi<T>(Func<T> call) => UiThread.Run(call);
     }
 
     /// <summary>A test that moves the application data folder, which only Mono lets a test do (XDG_CONFIG_HOME).</summary>
@@ -199,19 +162,7 @@ namespace Zenterix.Tests.Presenter
             return os.toByteArray().ToList();
         }
 
-        /// <summary>
-        /// A push as the presenter's connection hands it on, on the UI thread: Mono's Dispatcher lacks the
-        /// BeginInvoke that DispatcherHelper uses from other threads.
-        /// </summary>
-        private void Push(long uri, JceStruct msg)
-        {
-            var os = new JceOutputStream();
-            msg.WriteTo(os);
-            var push = new WSPushMessage { iUri = uri, sMsg = os.toByteArray().ToList() };
-            var net = AnchorViewModel.Instance().PresenterNet;
-            var handlers = (EventHandler<WSPushMessage>)typeof(NetService).GetField("EventWSMsgPush", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
-            _f.OnUi(() => { handlers(net, push); return 0; });
-        }
+        private static void Push(long uri, JceStruct msg) => UiThread.Push(AnchorViewModel.Instance().PresenterNet, uri, msg);
 
         /// <summary>The chat line of the given sender, once it is in the list.</summary>
         private PublicMessage LineOf(long uid)
