@@ -89,7 +89,7 @@ namespace Wup.Jce
                 case JceType.Float: _pos += 4; break;
                 case JceType.Double: _pos += 8; break;
                 case JceType.String1: _pos += 1 + _buf[_pos]; break;
-                case JceType.String4: _pos += 4 + (int)ReadBigEndian(4); _pos -= 4; break;
+                case JceType.String4: { int len = (int)ReadBigEndian(4); _pos += len; break; }
                 case JceType.Map:
                     {
                         int n = (int)ReadNumber(0);

@@ -16,7 +16,7 @@ namespace Zenterix.Tests.Foundation
         [Fact]
         public void StartParamSurvivesEncodeAndDecode()
         {
-            var param = new StartParam { lUid = 1L << 40, lTid = 7, lSid = -3, hWnd = 0, sNick = "主播", sPipe1 = "p1", sPipe2 = new string('x', 300) };
+            var param = new StartParam { lUid = 1L << 40, lTid = 7, lSid = -3, hWnd = 0, sNick = new string('x', 300), sPipe1 = "p1", sPipe2 = "主播" };
             var os = new JceOutputStream();
             param.WriteTo(os);
             var back = new StartParam();
@@ -25,6 +25,8 @@ namespace Zenterix.Tests.Foundation
             Assert.Equal(param.lSid, back.lSid);
             Assert.Equal(param.sNick, back.sNick);
             Assert.Equal(param.sPipe2, back.sPipe2);
+            // A reader that wants a later field skips the long string before it.
+            Assert.Equal("p1", new JceInputStream(os.toByteArray()).Read("", 5, true));
         }
 
         [Fact]
