@@ -45,12 +45,7 @@ namespace Wup
             {
                 return (T)(object)data.ToArray();
             }
-            var proto = defaultValue;
-            if (proto == null && typeof(JceStruct).IsAssignableFrom(typeof(T)))
-            {
-                proto = Activator.CreateInstance<T>();
-            }
-            return new JceInputStream(data.ToArray()).Read(proto, 0, true);
+            return new JceInputStream(data.ToArray()).Read(defaultValue, 0, true);
         }
 
         public byte[] Encode()
