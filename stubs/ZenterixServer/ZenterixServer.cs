@@ -16,6 +16,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
+using TorroRex.Model;
 using WebSocketSharp;
 using WebSocketSharp.Server;
 using Wup;
@@ -54,13 +55,14 @@ namespace ZenterixServer
             "OnLiveHeartBeat PresentHeartBeatRsp OnUserEvent UserEventReq OnUserHeartBeat UserHeartBeatRsp " +
             "getLiveTicket GetLiveTicketRsp getPcTermAdInfo GetPcTermAdInfoRsp");
 
-        /// <summary>Push uri -> struct carried in WSPushMessage.sMsg (same section).</summary>
+        /// <summary>Push uri -> struct carried in WSPushMessage.sMsg (same section; the quiz pushes carry the quiz module's own).</summary>
         private static readonly Dictionary<string, string> Pushes = Table(
             "1001 NobleNotice 1400 MessageNotice 3104 SubscribeInfoNotify 6110 VipEnterBanner 6210 VipBarListRsp " +
             "6220 WeekRankListRsp 6223 FansSupportListRsp 6501 SendItemSubBroadcastPacket " +
             "6502 SendItemNoticeWordBroadcastPacket 8000 BeginLiveNotice 8001 EndLiveNotice 8002 StreamSettingNotice " +
             "8006 AttendeeCountNotice 10040 AuditorEnterLiveNotice 10041 AuditorRoleChangeNotice " +
-            "42008 LinkMicStatusChangeNotice 1000104 LiveSharedNotify 1024000 WSBeginLivePopupMsg");
+            "42008 LinkMicStatusChangeNotice 1000104 LiveSharedNotify 1024000 WSBeginLivePopupMsg " +
+            "7101 LocalGambleInfo 7102 LocalSettleInfo");
 
         private readonly List<HttpServer> _servers = new List<HttpServer>();
 
@@ -256,7 +258,7 @@ namespace ZenterixServer
 
         private static Type Type(string name)
         {
-            return typeof(WSUserInfo).Assembly.GetType("ZENTERIX." + name, true);
+            return typeof(WSUserInfo).Assembly.GetType("ZENTERIX." + name) ?? typeof(LocalGambleInfo).Assembly.GetType("TorroRex.Model." + name, true);
         }
 
         private static T Read<T>(byte[] data) where T : JceStruct, new()
