@@ -4,7 +4,10 @@
 // token, heartbeat, WUP request) over WebSocket on PORT, and the same WUP requests posted over HTTP (the
 // WupHelper fallback) on PORT+1. A WUP reply echoes request id, servant and function and carries the
 // response type the calling code reads (table below), filled from data/<function>.json when there is
-// one, else empty; an unknown function gets return code -1. Pushes (WSPushMessage) go to every client on
+// one, else empty; an unknown function gets return code -1. getMLiveList keeps the lives of the asked
+// section (a game id; 0 keeps all). getMobileUpdateInfo answers the asking kind and version, taken from
+// the UA "kind&version&...": data/getMobileUpdateInfo.<kind>.json offers its version only when it is
+// newer than the asked one (an empty reply otherwise). Pushes (WSPushMessage) go to every client on
 // the console line "push URI JSON" or on POST /push?uri=URI with the JSON as body (a raw sMsg body for
 // a uri without a struct). The console line "close" drops every client's connection (they reconnect).
 // Usage: mono ZenterixServer.exe [PORT]   (default 16258, HTTP on 16259)
@@ -209,10 +212,26 @@ namespace ZenterixServer
             rsp.Put(UniPacket.ReturnCodeName, known ? 0 : -1);
             if (known)
             {
-                string file = Path.Combine(DataDir, req.FuncName + ".json");
+                string name = req.FuncName;
+                string[] ua = null;
+                if (name == "getMobileUpdateInfo")
+                {
+                    ua = req.Get("tReq", new GetMobileUpdateInfoReq()).tId.sZenteRixUA.Split('&');
+                    name += "." + ua[0];
+                }
+                string file = Path.Combine(DataDir, name + ".json");
                 object content = typeName == "object" ? new byte[0]
                     : File.Exists(file) ? JsonConvert.DeserializeObject(File.ReadAllText(file), Type(typeName))
                     : Activator.CreateInstance(Type(typeName));
+                if (content is MGetLiveListRsp lives)
+                {
+                    int section = req.Get("tReq", new MGetLiveListReq()).iSectionId;
+                    lives.vLives = lives.vLives.Where(l => section == 0 || l.iGameId == section).ToList();
+                }
+                else if (content is GetMobileUpdateInfoRsp update && !(Version.TryParse(update.sNewVersion, out Version offered) && offered > new Version(ua[1])))
+                {
+                    content = new GetMobileUpdateInfoRsp();
+                }
                 rsp.Put("tRsp", content);
             }
             return rsp.Encode();

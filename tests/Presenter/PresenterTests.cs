@@ -122,7 +122,7 @@ namespace Zenterix.Tests.Presenter
         public void LoginReachesAuthenticationWhenUnverifiedAndReadyWhenVerified()
         {
             FreshAppData();
-            _f.Data("getMobileUpdateInfo", "{ \"iIsUpdate\": 0 }");
+            _f.Data("getMobileUpdateInfo.pc_engine", "{ \"iIsUpdate\": 0 }");
             _f.Data("getMobilePresenterChannel", "{ \"tChannelPair\": { \"lTid\": 700, \"lSid\": 701 } }");
             _f.Data("getUserProfile", "{ \"tUserProfile\": { \"tPresenterBase\": { \"iCertified\": 0 } } }");
             AnchorViewModel vm = AnchorViewModel.Instance();
@@ -230,7 +230,7 @@ namespace Zenterix.Tests.Presenter
             byte[] package = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Presenter", "data", "engine.7z"));
             using (var packages = new PackageServer("engine/zenterix_engine_2.3.4.15.7z", package))
             {
-                _f.Data("getMobileUpdateInfo", Offered("2.3.4.15", packages.Url));
+                _f.Data("getMobileUpdateInfo.pc_engine", Offered("2.3.4.15", packages.Url));
                 string path = await _f.OnUi(() => DravaTorUpdateServer.Instance().CheckPresenterEngineVersionAsync(10001));
                 Assert.Equal(Path.Combine(launch, "2030415"), path);
                 Assert.Equal("2.3.4.15", File.ReadAllText(Path.Combine(path, "version.txt")).Trim());
@@ -240,7 +240,7 @@ namespace Zenterix.Tests.Presenter
                 Assert.True(StandIn.Until(() => _f.Count("http mobileui.reportMobileUpdateResult") == 2));
 
                 // A package that can't be had: reported, and the lowest version on disk is used.
-                _f.Data("getMobileUpdateInfo", Offered("2.4.0.0", packages.Url + ".missing"));
+                _f.Data("getMobileUpdateInfo.pc_engine", Offered("2.4.0.0", packages.Url + ".missing"));
                 path = await _f.OnUi(() => DravaTorUpdateServer.Instance().CheckPresenterEngineVersionAsync(10001));
                 Assert.Equal(Path.Combine(launch, "1020000"), path);
                 Assert.True(StandIn.Until(() => _f.Count("http mobileui.reportMobileUpdateResult") == 3));

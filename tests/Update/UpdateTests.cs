@@ -24,7 +24,7 @@ namespace Zenterix.Tests.Update
         {
             Server.DataDir = Path.Combine(Path.GetTempPath(), "zx-update-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Server.DataDir);
-            File.WriteAllText(Path.Combine(Server.DataDir, "getMobileUpdateInfo.json"), json);
+            File.WriteAllText(Path.Combine(Server.DataDir, "getMobileUpdateInfo.pc_exe.json"), json);
             return "http://127.0.0.1:" + (Port + 1) + "/";
         }
     }
