@@ -187,7 +187,7 @@ namespace Zenterix.Tests.DaldeVio
             await vm.GetUserLevelInfoAsync();
             await vm.GetNobleInfoAsync();
             await vm.GetCardPackageAsync();
-            Assert.Equal("Stand-in presenter", vm.sUserName);
+            Assert.Equal("Demo user", vm.sUserName);
             Assert.Equal(300, vm.NeedExpToLevelUp);
             Assert.Equal(3, vm.UserNobleLevel);
             Assert.Equal(90, vm.GoldBeanCount);

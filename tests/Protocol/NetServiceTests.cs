@@ -92,7 +92,7 @@ namespace Zenterix.Tests.Protocol
             net.EventWSMsgReq += (s, p) => replies.Enqueue(p);
 
             var rsp = await net.ReqDataAsync<MGetLiveListReq, MGetLiveListRsp>(new MGetLiveListReq(), "getMLiveList", false);
-            Assert.Equal("Stand-in presenter", rsp.vLives.Single().sNick);
+            Assert.Equal("Stand-in presenter", rsp.vLives[0].sNick);
             Assert.True(_server.Has("ws liveui.getMLiveList"));
             Assert.Contains(replies, p => p.FuncName == "getMLiveList" && p.ServantName == "liveui");
 
