@@ -360,6 +360,11 @@ namespace DaldeVio
                     titleVm.MainVM.WinThickness = new Thickness(15);
                     titleVm.IsMaxState = false;
                 }
+                // Back from a minimise (the taskbar or the tray) the content shows again.
+                if (WindowState != WindowState.Minimized)
+                {
+                    TitleBarCtrl.ShowContent();
+                }
             }
             catch
             {}

@@ -30,6 +30,8 @@ namespace DaldeVio.TitleBar
         //托盘图标
         private System.Windows.Forms.NotifyIcon notifyIcon;
         private DispatcherTimer AutoNextTimer;
+        //最小化后还没有恢复
+        private bool bMinimized = false;
 
         public TitleBarLayout()
         {
@@ -87,7 +89,7 @@ namespace DaldeVio.TitleBar
                     Window win = Window.GetWindow(this);
                     // Minimize and close collapse the content window, so it is made visible again
                     // before the main window is restored.
-                    vm.MainVM.ContentWin.Visibility = System.Windows.Visibility.Visible;
+                    ShowContent();
                     //如果是最小化图标
                     if (win.WindowState == WindowState.Minimized)
                     {
@@ -115,6 +117,7 @@ namespace DaldeVio.TitleBar
                 // The minimize notice is sent before the window state changes, whichever minimize
                 // mode applies.
                 CenterUtility.MsgTo(ZenterixModuleBase.ZenterixLiveEventType.NOTIFY_Min, -1, 0, 0, 0);	
+                bMinimized = true;
                 // Missing settings count as mode 0, which minimizes to the taskbar. Any other mode
                 // hides the window, taking it off the taskbar, so the tray icon is the way back.
                 if (DaldeVio.TitleBar.SubMore.SettingViewModel.Instance().SettingItems == null || DaldeVio.TitleBar.SubMore.SettingViewModel.Instance().SettingItems.MinShowMode == 0)
@@ -132,6 +135,20 @@ namespace DaldeVio.TitleBar
             }
             catch
             {
+            }
+        }
+
+        /// <summary>
+        /// Shows the content window again (the tray, or MainWindow when it comes back from the
+        /// taskbar). Back from a minimise it also sends ON_APP_RESTORE, which answers NOTIFY_Min.
+        /// </summary>
+        public void ShowContent()
+        {
+            vm.MainVM.ContentWin.Visibility = Visibility.Visible;
+            if (bMinimized)
+            {
+                bMinimized = false;
+                CenterUtility.MsgTo(ZenterixModuleBase.ZenterixLiveEventType.ON_APP_RESTORE, -1, 0, 0, 0);
             }
         }
 
@@ -324,7 +341,7 @@ namespace DaldeVio.TitleBar
             try
             {
                 Window win = Window.GetWindow(this);
-                vm.MainVM.ContentWin.Visibility = System.Windows.Visibility.Visible;
+                ShowContent();
                 // Same restore order as the tray double-click: make the content window visible,
                 // then either un-minimize or show the window, then activate it.
                 if (win.WindowState == WindowState.Minimized)
