@@ -229,6 +229,8 @@ namespace DaldeVio.TitleBar
             {
                 vm.MainVM.bAnchorMode = false;
                 CenterUtility.NavToPage(typeof(DaldeVio.Audience.AudiencePage), "ModePage");
+                this.searchCtrl.Visibility = Visibility.Visible;
+                FreshCtrl.Visibility = Visibility.Visible;
                 CenterUtility.Reporter.ClickReport("Watch live broadcast");
                 LogUtility.MainLog.Info("Audience_Click Watch live broadcast");
             }
