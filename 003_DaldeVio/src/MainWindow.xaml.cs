@@ -164,6 +164,8 @@ namespace DaldeVio
 
                 contentWin = new ContentWindow();
                 contentWin.Loaded += ContentWin_Loaded;
+                // In full screen the keyboard is in the content window: Esc gets the same handling.
+                contentWin.KeyDown += Window_KeyDown;
                 // The content window is owned by this window so it stays above it. ArrangeCtrl
                 // places it once it has loaded.
                 contentWin.Owner = this;
@@ -320,7 +322,7 @@ namespace DaldeVio
             {}
         }
 
-        private void Window_KeyDown(object sender, KeyEventArgs e)
+        internal void Window_KeyDown(object sender, KeyEventArgs e)
         {
             try
             {

@@ -12,6 +12,8 @@ namespace DaldeVio.Audience.SubLiveRoom
         {
             InitializeComponent();
             DataContext = LiveRoomViewModel.Instance();
+            // After a click on the video controls (full screen) the keyboard is here: Esc gets the main window's handling.
+            KeyDown += (s, e) => (DaldeVio.ViewModel.MainViewModel.Instance().MainWin as MainWindow)?.Window_KeyDown(s, e);
         }
     }
 }
