@@ -30,19 +30,27 @@ namespace DaldeVio
         [DllImport("kernel32.dll")]
         private static extern uint GetCurrentThreadId();
 
+        /// <summary>False when no dump was written (no dbghelp, a bad path): the crash handlers go on to the repair tool.</summary>
         public static bool TryDump(string dmpPath, Option dumpType)
         {
-            using (FileStream stream = new FileStream(dmpPath, FileMode.Create))
+            try
             {
-                Process process = Process.GetCurrentProcess();
-                MiniDumpExceptionInformation info = new MiniDumpExceptionInformation
+                using (FileStream stream = new FileStream(dmpPath, FileMode.Create))
                 {
-                    ThreadId = GetCurrentThreadId(),
-                    ExceptionPointers = Marshal.GetExceptionPointers(),
-                    ClientPointers = 1,
-                };
-                return MiniDumpWriteDump(process.Handle, (uint)process.Id, stream.SafeFileHandle, (uint)dumpType,
-                    ref info, IntPtr.Zero, IntPtr.Zero);
+                    Process process = Process.GetCurrentProcess();
+                    MiniDumpExceptionInformation info = new MiniDumpExceptionInformation
+                    {
+                        ThreadId = GetCurrentThreadId(),
+                        ExceptionPointers = Marshal.GetExceptionPointers(),
+                        ClientPointers = 1,
+                    };
+                    return MiniDumpWriteDump(process.Handle, (uint)process.Id, stream.SafeFileHandle, (uint)dumpType,
+                        ref info, IntPtr.Zero, IntPtr.Zero);
+                }
+            }
+            catch
+            {
+                return false;
             }
         }
     }
