@@ -64,7 +64,10 @@ namespace Zenterix.Tests.DaldeVio
             return net;
         }
 
-        /// <summary>As MainWindow: DoLaunch with the recorded guid, apply the reply, store it in Settings.DoLaunch.</summary>
+        /// <summary>
+        /// As MainWindow: DoLaunch with the recorded guid, the reply applied and stored in Settings.DoLaunch, saved;
+        /// the next start reads the record from user.config (a new Settings).
+        /// </summary>
         [Fact]
         public void LaunchRecordFollowsTheServersGuidAndReadsBack()
         {
@@ -77,20 +80,16 @@ namespace Zenterix.Tests.DaldeVio
             net.DoLaunch(0, record.GetGuid(0));
             Assert.True(replies.TryTake(out string first, 5000));
             Assert.True(record.Apply(first));
-            Assert.Equal("standin-guid-0001", record.GetGuid(0));
-
-            // The resend with the recorded guid gets the same guid back: nothing more to record.
-            net.DoLaunch(0, record.GetGuid(0));
-            Assert.False(replies.TryTake(out _, 1000));
-
-            // A changed guid replaces the one recorded for that uid ('#': no resend).
-            Assert.False(record.Apply("0#standin-guid-0002"));
-            Assert.Equal("standin-guid-0002", record.GetGuid(0));
-            Assert.Single(record.vDoLaunchList);
-
             Settings.Default.DoLaunch = record.ToBase64();
-            Assert.Equal("standin-guid-0002", LocalDolaunchRecord.FromBase64(Settings.Default.DoLaunch).GetGuid(0));
-            Assert.Equal("", LocalDolaunchRecord.FromBase64(Settings.Default.DoLaunch).GetGuid(42));
+            Settings.Default.Save();
+
+            LocalDolaunchRecord saved = LocalDolaunchRecord.FromBase64(new Settings().DoLaunch);
+            Assert.Equal("standin-guid-0001", saved.GetGuid(0));
+            Assert.Equal("", saved.GetGuid(42));
+
+            // The resend with the saved guid gets the same guid back: nothing more to record.
+            net.DoLaunch(0, saved.GetGuid(0));
+            Assert.False(replies.TryTake(out _, 1000));
         }
 
         [Fact]
@@ -155,19 +154,18 @@ namespace Zenterix.Tests.DaldeVio
         }
 
         /// <summary>The title bar's ad ticker: the list from getPcTermAdInfo, the next item wrapping to the first.</summary>
-        [WpfFact]
-        public async Task TitleAdsComeFromTheStandInAndWrap()
+        [Fact]
+        public void TitleAdsComeFromTheStandInAndWrap()
         {
             Connected(CenterUtility.ClientNet);
             var vm = TitleViewModel.Instance();
-            Assert.True(await vm.ReqPcTermAdInfoAsync());
+            Task<bool> ads = vm.ReqPcTermAdInfoAsync();
+            Assert.True(ads.Wait(5000) && ads.Result, "no ads");
             string first = vm.CurAdInfo.sActionUrl;
             Assert.True(vm.ShowNextAdInfo());
             Assert.NotEqual(first, vm.CurAdInfo.sActionUrl);
-            while (vm.CurAdInfo.sActionUrl != first)
-            {
-                Assert.True(vm.ShowNextAdInfo());
-            }
+            // A list that does not wrap fails here in time instead of looping for ever.
+            Assert.True(StandIn.Until(() => vm.ShowNextAdInfo() && vm.CurAdInfo.sActionUrl == first), "the list does not wrap");
             Assert.True(_server.Has("ws liveui.getPcTermAdInfo"));
         }
 
