@@ -155,12 +155,13 @@ namespace Zenterix.Tests.DaldeVio
 
         /// <summary>The title bar's ad ticker: the list from getPcTermAdInfo, the next item wrapping to the first.</summary>
         [Fact]
-        public void TitleAdsComeFromTheStandInAndWrap()
+        public async Task TitleAdsComeFromTheStandInAndWrap()
         {
             Connected(CenterUtility.ClientNet);
             var vm = TitleViewModel.Instance();
             Task<bool> ads = vm.ReqPcTermAdInfoAsync();
-            Assert.True(ads.Wait(5000) && ads.Result, "no ads");
+            Assert.Same(ads, await Task.WhenAny(ads, Task.Delay(5000)));
+            Assert.True(await ads, "no ads");
             string first = vm.CurAdInfo.sActionUrl;
             Assert.True(vm.ShowNextAdInfo());
             Assert.NotEqual(first, vm.CurAdInfo.sActionUrl);
