@@ -37,7 +37,7 @@ namespace VelraNor
 
         public EventHandler<int> ExitAppEvent;
 
-        public LoginViewModel LoginVM;
+        public LoginViewModel LoginVM { get; set; }
 
         public LoginWrapper login;
 

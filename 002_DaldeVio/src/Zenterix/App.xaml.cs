@@ -46,6 +46,9 @@ namespace Zenterix
 
         private async void App_Startup(object sender, StartupEventArgs e)
         {
+            // Init makes LoginServer's view model before its first wait, so before MainWindow, whose chat
+            // board embeds the sign-in on it.
+            Task login = VelraNor.LoginServer.Server.Init();
 
             // Connects on a pool thread so startup isn't blocked.
             await Task.Run(() =>
@@ -55,7 +58,7 @@ namespace Zenterix
                 return;
             });
 
-            await VelraNor.LoginServer.Server.Init();
+            await login;
 
         }
     }

@@ -82,9 +82,10 @@ namespace VelraNor.Views
             {
                 MelreTia.Reporter.Instance().ClickReport("Sign in/wechat");
 
-                // The login window is closed before the modal third-party window opens. The new
-                // window is owned by the main window, not by the one just closed.
-                Window.GetWindow(this).Close();
+                // The login window is closed before the modal third-party window opens; a window
+                // that embeds this layout stays. The new window is owned by the main window, not
+                // by the one just closed.
+                (Window.GetWindow(this) as LoginWindow)?.Close();
                 ThirdLoginWnd = new ThirdLoginWindow();
                 ThirdLoginWnd.Owner = Application.Current.MainWindow;
                 ThirdLoginWnd.InitLoginInfo(ThirdLoginWindow.ThirdLoginMode.LoginMode_Weixin);
@@ -123,7 +124,7 @@ namespace VelraNor.Views
                     return;
                 }
 
-                Window.GetWindow(this).Close();
+                (Window.GetWindow(this) as LoginWindow)?.Close();
                 ThirdLoginWnd = new ThirdLoginWindow();
                 ThirdLoginWnd.Owner = Application.Current.MainWindow;
                 ThirdLoginWnd.InitLoginInfo(ThirdLoginWindow.ThirdLoginMode.LoginMode_QQ);
@@ -153,7 +154,7 @@ namespace VelraNor.Views
             {
                 MelreTia.Reporter.Instance().ClickReport("Sign in/weibo");
 
-                Window.GetWindow(this).Close();
+                (Window.GetWindow(this) as LoginWindow)?.Close();
                 ThirdLoginWnd = new ThirdLoginWindow();
                 ThirdLoginWnd.Owner = Application.Current.MainWindow;
                 ThirdLoginWnd.InitLoginInfo(ThirdLoginWindow.ThirdLoginMode.LoginMode_Sina);
@@ -185,7 +186,7 @@ namespace VelraNor.Views
 
                 // Same order as the third-party logins: close the login window, then show the QR
                 // window modally over the main window.
-                Window.GetWindow(this).Close();
+                (Window.GetWindow(this) as LoginWindow)?.Close();
                 QRCodeLoginWnd = new QRCodeWnd();
                 QRCodeLoginWnd.Owner = Application.Current.MainWindow;
                 QRCodeLoginWnd.ShowDialog();
