@@ -139,6 +139,16 @@ namespace Zenterix.Tests.OlderClient
             Assert.Equal(new[] { 1L, 2L }, saved.vRecords.Single().vDays.Select(r => r.lUid));
         }
 
+        /// <summary>A room opened while the player shows (MainWindow hands it to the shown PlayPage) registers its channel.</summary>
+        [WpfFact]
+        public async Task ASecondRoomFromThePlayerRegistersItsChannel()
+        {
+            // The lambda captures the room, so no static field of this class names PlayPage (which Mono cannot load).
+            var room = new PlayVideoMessage { Uid = 10001, TopSid = 2101, SubSid = 2102 };
+            await UiThread.Run(() => new PlayPage(new System.Windows.Window()) { PlayInfo = room }.EntryLiveChannelAsync(true));
+            Assert.True(_server.WaitFor("register tid=2101 sid=2102 uid=0"));
+        }
+
         [Fact]
         public async Task ThePropListGivesEachGiftItsImage()
         {

@@ -97,7 +97,8 @@ namespace Zenterix
 
         /// <summary>
         /// Fetches channel data, then the stream URL; on failure shows the recommended-live panel
-        /// instead of playing.
+        /// instead of playing. bClean is a room entered while the page shows (MainWindow): its
+        /// channel is registered as Page_Loaded registers the first room's.
         /// </summary>
         public async Task EntryLiveChannelAsync(bool bClean = false)
         {
@@ -118,6 +119,7 @@ namespace Zenterix
             {
                 vm.RecommendLiveVisible = Visibility.Visible;
             }
+            if (bClean) await WpfNetService.WebSocketService.Instance().RegisterChannelAsync(PlayInfo.TopSid, PlayInfo.SubSid);
         }
 
         private async void Page_Loaded(object sender, RoutedEventArgs e)
