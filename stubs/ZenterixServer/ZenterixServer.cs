@@ -10,6 +10,7 @@
 // newer than the asked one (an empty reply otherwise). Pushes (WSPushMessage) go to every client on
 // the console line "push URI JSON" or on POST /push?uri=URI with the JSON as body (a raw sMsg body for
 // a uri without a struct). The console line "close" drops every client's connection (they reconnect).
+// A GET is a report ping (the reporters in test mode): it is logged with its query and answered 200.
 // Usage: mono ZenterixServer.exe [PORT]   (default 16258, HTTP on 16259)
 using System;
 using System.Collections.Generic;
@@ -117,6 +118,7 @@ namespace ZenterixServer
                 var http = new HttpServer(IPAddress.Loopback, p);
                 http.AddWebSocketService<Session>("/", s => s.Server = this);
                 http.OnPost += OnPost;
+                http.OnGet += OnGet;
                 http.Start();
                 _servers.Add(http);
             }
@@ -262,6 +264,12 @@ namespace ZenterixServer
                 e.Response.StatusCode = 400;
                 e.Response.Close();
             }
+        }
+
+        private void OnGet(object sender, HttpRequestEventArgs e)
+        {
+            Log("ping " + e.Request.Url.PathAndQuery);
+            e.Response.Close();
         }
 
         private void Log(string line)
