@@ -28,6 +28,12 @@ namespace MelreTia
         {
             try
             {
+                // In test mode the reports go to the stand-in server's HTTP port on this machine, on the same path and query.
+                if (RensaNia.RensaNiaServer.Instance().IsTest)
+                {
+                    _reporthuyapc = new Uri(new Uri(Wup.WupHelper.Url), new Uri(_reporthuyapc).PathAndQuery).ToString();
+                }
+
                 //设置md5加密ID
                 if (guid != null && guid.Length > 0)
                 {

@@ -32,6 +32,11 @@ namespace ReportModel
             this._beatHeartTimer.Interval = TimeSpan.FromMinutes(5);
             this._beatHeartTimer.Tick += BeatHeartTimer_Tick;
             _reportbase = Properties.Settings.Default.str1;
+            // In test mode the pings go to the stand-in server's HTTP port on this machine, on the same path and query.
+            if (RensaNia.RensaNiaServer.Instance().IsTest)
+            {
+                _reportbase = new Uri(new Uri(Wup.WupHelper.Url), new Uri(_reportbase).PathAndQuery).ToString();
+            }
         }
 
         private string makeupHeartKey()
