@@ -62,15 +62,14 @@ namespace Zenterix.Tests.OlderLibs
             Directory.Delete(Dir, true);
         }
 
-        /// <summary>Logs in an account of stubs/UdbLogin/UdbLogin.accounts.txt.</summary>
+        /// <summary>Logs in an account of stubs/UdbLogin/UdbLogin.accounts.txt; the stand-in answers on this thread.</summary>
         public void Login(string user, string password)
         {
-            var done = new ManualResetEventSlim();
-            EventHandler<object> handler = (s, e) => done.Set();
-            LoginServer.Server.EventLoginSuccess += handler;
+            string token = LoginServer.Server.sToken;
             LoginServer.Server.Login(user, password, "", 0);
-            Assert.True(done.Wait(10000), "no login");
-            LoginServer.Server.EventLoginSuccess -= handler;
+            // What OnLoginSuccess keeps, not EventLoginSuccess: under Mono the process's first OnLoginSuccess stops
+            // before raising it, at SaveLoginSetting, whose LoginViewModel (PresentationCore) cannot load.
+            Assert.True(LoginServer.Server.bLoginSucceed && LoginServer.Server.sToken != token, "no login");
         }
     }
 
@@ -124,11 +123,12 @@ namespace Zenterix.Tests.OlderLibs
                 {
                     pipe.Connect(5000);
                     var param = new StreamPushParam { url = net.BeginLiveRsp.sUpStreamAddress, code = code, translate = net.BeginLiveRsp.lMultiStreamFlag };
-                    // As ModuleCommunicateInterface.SendStructData2Back(5L, param) sends it (that class
-                    // reaches PresenterViewModel, which cannot load here).
-                    var os = new JceOutputStream();
-                    param.WriteTo(os);
-                    Assert.True(IPCCommunicate.SendData(IPCTopEvent_Define.IPC_SendTo_Back, 5L, os.toByteArray(), false, false, 5000));
+                    bool sent;
+                    // Under Mono the process's first call cannot compile _SendData's restart branch (its PresenterViewModel
+                    // is PresentationCore's) and throws; Mono compiles it on the next call, where that branch is not taken.
+                    try { sent = await ModuleCommunicateInterface.SendStructData2Back(5L, param, false, 5000); }
+                    catch (TypeLoadException) { sent = await ModuleCommunicateInterface.SendStructData2Back(5L, param, false, 5000); }
+                    Assert.True(sent);
                     IPCCommand cmd = IPCServiceTests.ReadFrame(pipe);
                     Assert.Equal((int)IPCTopEvent_Define.IPC_SendTo_Back, cmd.iCmdType);
                     Assert.Equal(5, cmd.iSecPackType);
