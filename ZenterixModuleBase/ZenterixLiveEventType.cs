@@ -44,10 +44,16 @@ namespace ZenterixModuleBase
         RoomClose = ZenterixLiveEvent_PlayLeave,
         ExitLiveRoom = ZenterixLiveEvent_PlayLeave,
         LIVE_ROOM_CLOSED_SHOW_REPORT = ZenterixLiveEvent_PlayLeave,
+        // The audience page's presence: the room left (heartbeat 0, deregister).
+        LEAVE_ROOM_SUCCEED = ZenterixLiveEvent_PlayLeave,
 
         // The audience room page has loaded a room (its info panel and chat list start).
         ENTER_ROOM_SCENE_LOADED,
         EnterLiveRoom = ENTER_ROOM_SCENE_LOADED,
+        // The audience page's presence (heartbeat, channel-enter event) and the VIP panel's ranks.
+        ENTER_ROOM_SUCCEED = ENTER_ROOM_SCENE_LOADED,
+        考虑本撸Livetime = ENTER_ROOM_SCENE_LOADED,
+        获取LivetimeSuccUI = ENTER_ROOM_SCENE_LOADED,
 
         // The video controls.
         LIVE_SUSPEND,
@@ -67,8 +73,6 @@ namespace ZenterixModuleBase
         ZenterixLiveEvent_VideoBulletMsgSub,
         PresenterChange,
         LoadingStart,
-        ENTER_ROOM_SUCCEED,
-        LEAVE_ROOM_SUCCEED,
         ENTER_ROOM_REFRESH_ALL,
         HideCoverToMain,
         ON_APP_RESTORE,
@@ -82,8 +86,6 @@ namespace ZenterixModuleBase
         Room_CallBak_Cmd_Stop_Recv_Message,
         Room_CallBak_Cmd_Clear_Message,
         Room_CallBak_Cmd_Wait_Clear_Message,
-        考虑本撸Livetime,
-        获取LivetimeSuccUI,
         跨线暂停,
         LetSee,
         Closed,

@@ -15,7 +15,6 @@ namespace DaldeVio.Audience.SubLiveRoom
     {
         LiveRoomViewModel vm = null;
         PlayToolWindow toolWin = null;
-        bool bFirst = true;
         public LiveRoomPage()
         {
             InitializeComponent();
@@ -94,13 +93,11 @@ namespace DaldeVio.Audience.SubLiveRoom
         {
             try
             {
-                // The first time the page is hidden, no RoomClose is sent. Every later hide closes
-                // the room for lPresenterUid. The tool window follows the page's visibility.
+                // Every hide closes the room for lPresenterUid (the live frame starts collapsed, so
+                // the first hide is a leave too). The tool window follows the page's visibility.
                 if (bool.Parse(e.NewValue.ToString()) == false)
                 {
-                    if(!bFirst)
-                        CenterUtility.MsgTo(ZenterixLiveEventType.RoomClose, vm.lPresenterUid, vm.lTid, vm.lSid, 0);
-                    bFirst = false;
+                    CenterUtility.MsgTo(ZenterixLiveEventType.RoomClose, vm.lPresenterUid, vm.lTid, vm.lSid, 0);
                     if (null != toolWin) toolWin.Hide();
                 }
                 else if (null != toolWin)
