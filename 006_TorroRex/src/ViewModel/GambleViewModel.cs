@@ -52,13 +52,13 @@ namespace TorroRex.ViewModel
             }
         }
 
-        /// <summary>A room entry or presenter change starts a new room with no quiz; the end of play closes the panel.</summary>
+        /// <summary>A room entry (its load, live or not), play start or presenter change starts a new room with no quiz; the end of play and the room's leave close the panel.</summary>
         public void LiveEvent(ZenterixLiveEventType EventType, long presenterUid, long TopSid, long SubSid)
         {
-            if (EventType == ZenterixLiveEventType.Play || EventType == ZenterixLiveEventType.PresenterChange)
+            if (EventType == ZenterixLiveEventType.Play || EventType == ZenterixLiveEventType.PresenterChange || EventType == ZenterixLiveEventType.EnterLiveRoom)
             {
                 PresenterUid = presenterUid;
-                // A start pushed while in the room (8000) carries no channel ids: the room's stay.
+                // An event without channel ids keeps the room's.
                 if (TopSid != 0)
                 {
                     ChanTopSid = TopSid;
@@ -66,7 +66,7 @@ namespace TorroRex.ViewModel
                 }
                 ClearGambles();
             }
-            else if (EventType == ZenterixLiveEventType.PlayStop)
+            else if (EventType == ZenterixLiveEventType.PlayStop || EventType == ZenterixLiveEventType.RoomClose)
             {
                 ClearGambles();
                 DispatcherHelper.CheckBeginInvokeOnUI(() => Messenger.Default.Send("CloseGambleWnd"));
@@ -120,10 +120,11 @@ namespace TorroRex.ViewModel
                 {
                     var settle = new LocalSettleInfo();
                     settle.ReadFrom(new JceInputStream(e.sMsg.ToArray()));
-                    SettleInfoList.Add(settle);
-                    // The stake window closes and the result window opens: both on the UI thread.
+                    // The list (which the result window reads and clears), the stake window's close and
+                    // the result window's open: all on the UI thread.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        SettleInfoList.Add(settle);
                         Messenger.Default.Send(settle);
                         Messenger.Default.Send("ShowSettleWnd");
                     });

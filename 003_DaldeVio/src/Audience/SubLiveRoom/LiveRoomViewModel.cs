@@ -413,9 +413,9 @@ namespace DaldeVio.Audience.SubLiveRoom
                             PlayStream(PlayingStreamInfo);
                         }
                         //开始通知订阅侧流程
-                        CenterUtility.MsgTo(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart, lPresenterUid, 0, 0, iGameId);
+                        CenterUtility.MsgTo(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart, lPresenterUid, lTid, lSid, iGameId);
                         //开启视频的弹幕订阅
-                        CenterUtility.MsgTo(ZenterixLiveEventType.ZenterixLiveEvent_VideoBulletMsgSub, lPresenterUid, 0, 0, iGameId);
+                        CenterUtility.MsgTo(ZenterixLiveEventType.ZenterixLiveEvent_VideoBulletMsgSub, lPresenterUid, lTid, lSid, iGameId);
                     });
                 }
                 else if (e.iUri == 8001)//停播通知
