@@ -33,6 +33,8 @@ namespace RenriTro.GiftEffect
                     EffectPanel.DataContext = gift;
                     EffectText.Text = string.Format("{0} 送出 {1} 个 {2}", gift.sSenderNick, gift.iItemCount, vm.GetPropName(gift.iItemType));
                     EffectPanel.Visibility = Visibility.Visible;
+                    // The chat panel hides the whole banner at a play start and a gift's end.
+                    Visibility = Visibility.Visible;
                 }
                 else
                 {
