@@ -16,6 +16,8 @@ namespace DaldeVio.Audience.SubGame
         /// DataContext is not a GameViewModel, and the arrow handlers return early in that case.
         /// </summary>
         GameViewModel vm { get; set; }
+        /// <summary>The banners share one cell: the current one is raised above the others, so it is the one shown and clicked.</summary>
+        int topZIndex = 0;
 
         public GamePageBanner()
         {
@@ -67,6 +69,7 @@ namespace DaldeVio.Audience.SubGame
                 {
                     return;
                 }
+                Panel.SetZIndex(cp, ++topZIndex);
                 cp.BeginAnimation(ContentPresenter.OpacityProperty, da);
             }
             catch
