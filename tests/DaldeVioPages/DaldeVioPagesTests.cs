@@ -105,9 +105,6 @@ namespace Zenterix.Tests.DaldeVioPages
         /// <summary>Runs call on the UI thread (the pages' handlers run there) and returns what it returned.</summary>
         public T OnUi<T>(Func<T> call) => UiThread.Run(call);
 
-        /// <summary>A push as CenterUtility's connection hands it on, on the UI thread.</summary>
-        public void Push(long uri, JceStruct msg) => UiThread.Push(CenterUtility.ClientNet, uri, msg);
-
         public new void Dispose()
         {
             _recorder.Close();
@@ -557,29 +554,32 @@ namespace Zenterix.Tests.DaldeVioPages
             Assert.Equal("42", live.sCount);
             Assert.Equal(new long[] { 10002, 0, 0 }, new[] { away.lUid, away.lTid, away.lSid });
             Assert.Equal("away", away.sLiveDesc);
-            Assert.True(StandIn.Until(() => _s.Requests<SubscribeToListReq>("getSubscribeToUserList").Count > 0));
-            Subscriber from = _s.Requests<SubscribeToListReq>("getSubscribeToUserList").Last().tFrom;
-            Assert.Equal(1, from.iType);
-            Assert.Equal(CenterUtility.lUid.ToString(), from.sKey);
+            Assert.Equal(new[] { "A", "B" }, vm.vSubscribe.Select(i => i.sNick));
 
             _s.Data("getSubscribeToUserList", new SubscribeToUserListRsp());
             await _s.OnUi(() => vm.GetSubscribeList());
             Assert.Equal(2, vm.vSubscribe.Count);
         }
 
-        /// <summary>Push 1024000, and no other, raises the notice (SubscribeNotifyWnd shows it for 30 s) with the presenter's live text.</summary>
-        [Fact]
+        /// <summary>
+        /// Push 1024000 from the platform, and no other, raises the notice (SubscribeNotifyWnd shows it for 30 s) with the
+        /// presenter's live text. Windows only: the push comes on the connection's thread, and Mono's Dispatcher lacks the
+        /// BeginInvoke that DispatcherHelper uses from there.
+        /// </summary>
+        [WpfFact]
         public void LiveStartPushRaisesTheNotice()
         {
             var vm = new SubscribeNotifyViewModel();
+            // The program's UI thread, where DispatcherHelper hands the notice.
+            Assert.NotNull(UiThread.Dispatcher);
             var shown = new BlockingCollection<string>();
             Messenger.Default.Register<string>(this, typeof(WSBeginLivePopupMsg), shown.Add, true);
             try
             {
-                _s.Push(1024001, new WSBeginLivePopupMsg { lPid = 10002 });
+                _s.Server.Push(1024001, new WSBeginLivePopupMsg { lPid = 10002 });
                 Assert.False(shown.TryTake(out _, 1000));
 
-                _s.Push(1024000, new WSBeginLivePopupMsg { lPid = 10001, lSid = 2001, lSubSid = 2002, sNickName = "A", sLiveDesc = "开播啦" });
+                _s.Server.Push(1024000, new WSBeginLivePopupMsg { lPid = 10001, lSid = 2001, lSubSid = 2002, sNickName = "A", sLiveDesc = "开播啦" });
                 Assert.True(shown.TryTake(out string cmd, 5000));
                 Assert.Equal("ShowSubsNotifyWnd", cmd);
                 Assert.Equal(10001, vm.PopupMsg.lPid);

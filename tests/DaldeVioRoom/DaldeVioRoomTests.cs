@@ -9,11 +9,13 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using AlbeRen;
 using DaldeVio;
+using DaldeVio.Audience;
 using DaldeVio.Audience.SubLiveRoom;
 using DaldeVio.Audience.SubLiveRoom.RoomBullet;
 using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP;
 using DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP.RoomManager.Views;
 using DaldeVio.Audience.SubLiveRoom.RoomInfo;
+using DaldeVio.ViewModel;
 using DravaTor.SubLayout.ChatView.Expression;
 using DravaTor.SubLayout.ChatView.RoomManager;
 using GalaSoft.MvvmLight.Messaging;
@@ -429,6 +431,76 @@ namespace Zenterix.Tests.DaldeVioRoom
             _f.Data("getAuditorRole", "{ \"lUid\": 10001, \"lSubcid\": 2002, \"iUserType\": " + role + ", \"bSendMessagePopUp\": true, \"sSendMessageTips\": \"muted for 30 minutes\", \"iSendMessagePopUpAmtTime\": 1800 }");
             _f.OnUi(() => { CenterUtility.MsgTo(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart, 10001, 2001, 2002, 1); return 0; });
             Assert.True(StandIn.Until(() => (int)RoomMgrViewModel.Instance().UserRole == role, 10000), "no role");
+        }
+
+        /// <summary>A room opened and left: the audience page's heartbeat and channel-enter event on its load, the heartbeat and the deregister on the leave.</summary>
+        [WpfFact]
+        public void RoomEntryAndLeaveReachTheAudiencePresence()
+        {
+            _f.Data("getLivingInfo");
+            _f.LogIn();
+            // The audience page with the room page in its live frame, as the program shows a room; its home frame loads
+            // nothing here (that page is found through the program's own resources).
+            var window = _f.OnUi(() =>
+            {
+                var audience = new AudiencePage();
+                audience.audienceFrame.StopLoading();
+                audience.liveFrame.Navigate(new LiveRoomPage());
+                var w = new System.Windows.Window { Width = 1000, Height = 600, ShowInTaskbar = false, Content = audience };
+                w.Show();
+                return w;
+            });
+            try
+            {
+                Assert.True(StandIn.Until(() => _f.OnUi(() => ((AudiencePage)window.Content).liveFrame.Content is LiveRoomPage)), "no room page");
+                int beats = _f.Count("OnUserHeartBeat"), enters = _f.Count("OnUserEvent");
+                _f.OnUi(() => { CenterUtility.NavToPlay(new GameLiveInfo { lUid = 10001, lChannelId = 2001, lSubchannel = 2002 }); return 0; });
+                Assert.True(StandIn.Until(() => _f.Count("OnUserHeartBeat") > beats && _f.Count("OnUserEvent") > enters, 10000), "no presence on entry");
+
+                // The title bar's back leaves the room: its page hides.
+                beats = _f.Count("OnUserHeartBeat");
+                int deregisters = _f.Lines.Count(l => l.StartsWith("deregister"));
+                _f.OnUi(() => { MainViewModel.Instance().bLiveRoom = false; return 0; });
+                Assert.True(StandIn.Until(() => _f.Lines.Count(l => l.StartsWith("deregister")) > deregisters && _f.Count("OnUserHeartBeat") > beats, 10000), "still registered after the leave");
+            }
+            finally
+            {
+                _f.OnUi(() => { Messenger.Default.Unregister(window.Content); window.Close(); return 0; });
+            }
+        }
+
+        /// <summary>The room's load asks for the VIP panel's week rank and fan groups.</summary>
+        [WpfFact]
+        public void RoomEntryAsksForTheVipWeekRank()
+        {
+            _f.Data("getLivingInfo");
+            int ranks = _f.Count("getWeekRankList"), fans = _f.Count("getFansSupportList");
+            var room = _f.OnUi(() => new LiveRoomPage());
+            _f.OnUi(() => { room.PlayAsync(new GameLiveInfo { lUid = 10001, lChannelId = 2001, lSubchannel = 2002 }); return 0; });
+            Assert.True(StandIn.Until(() => _f.Count("getWeekRankList") > ranks && _f.Count("getFansSupportList") > fans, 10000), "no VIP ranks asked");
+        }
+
+        /// <summary>From a live room to an offline one: the quiz's stakes go to the new room.</summary>
+        [WpfFact]
+        public async Task AnOfflineRoomBecomesTheQuizStakeTarget()
+        {
+            TorroRex.ViewModel.GambleViewModel quiz = TorroRex.ViewModel.GambleViewModel.Instance();
+            _f.Data("getLivingInfo");
+            Assert.True(await _f.OnUi(() => LiveRoomViewModel.Instance().reqLivingInfoAsync(2001, 2002, 10001)));
+            Assert.Equal(2001, quiz.ChanTopSid);
+
+            _f.Data("getLivingInfo", "{ \"bIsLiving\": 0, \"tNotice\": { \"lPresenterUid\": 10002 } }");
+            try
+            {
+                var room = _f.OnUi(() => new LiveRoomPage());
+                _f.OnUi(() => { room.PlayAsync(new GameLiveInfo { lUid = 10002, lChannelId = 3001, lSubchannel = 3002 }); return 0; });
+                Assert.True(StandIn.Until(() => quiz.ChanTopSid == 3001, 10000), "the stake still goes to the previous room");
+                Assert.Equal(new long[] { 10002, 3001, 3002 }, new[] { quiz.PresenterUid, quiz.ChanTopSid, quiz.ChanSubSid });
+            }
+            finally
+            {
+                _f.Data("getLivingInfo");
+            }
         }
 
         [WpfFact]

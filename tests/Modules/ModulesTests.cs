@@ -196,10 +196,13 @@ namespace Zenterix.Tests.Modules
             Assert.True(_server.WaitFor("ws gameui.buyBet"));
         }
 
+        /// <summary>A quiz push becomes the room's current quiz (the end of play drops it); a settlement push fills the list the result window reads, on the UI thread.</summary>
         [WpfFact]
-        public void QuizPushBecomesTheCurrentQuiz()
+        public void QuizAndSettlementPushesFillThePanelAndTheResults()
         {
             GambleViewModel vm = GambleViewModel.Instance();
+            // The program's UI thread, where DispatcherHelper hands the settlement.
+            Assert.NotNull(UiThread.Dispatcher);
             TorroRexServer.Instance().LiveEvent(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart, 300, 11, 12, 0);
             _server.Server.Push(GambleViewModel.GambleInfoUri, new LocalGambleInfo { UnitAId = 31, UnitAName = "Red", UnitAOdd = 15, UnitBId = 32, UnitBName = "Blue", GambleState = 1 });
             Assert.True(StandIn.Until(() => vm.CurGambleInfo != null), "no quiz");
@@ -209,15 +212,10 @@ namespace Zenterix.Tests.Modules
             Assert.False(vm.IsBetExisted(32));
             TorroRexServer.Instance().LiveEvent(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayEnd, 0, 0, 0, 0);
             Assert.Null(vm.CurGambleInfo);
-        }
 
-        [WpfFact]
-        public void SettlementPushFillsSettleInfoList()
-        {
-            GambleViewModel vm = GambleViewModel.Instance();
-            vm.CleanSettleInfoList();
+            UiThread.Run(() => { vm.CleanSettleInfoList(); return 0; });
             _server.Server.Push(GambleViewModel.GambleSettleUri, new LocalSettleInfo { WinnerNick = "", GambleTime = 3600, BetType = (int)EBetType.EBetType_Bad });
-            Assert.True(StandIn.Until(() => vm.SettleInfoList.Count == 1), "no settlement");
+            Assert.True(StandIn.Until(() => UiThread.Run(() => vm.SettleInfoList.Count) == 1), "no settlement");
             Assert.Equal(3600, vm.SettleInfoList[0].GambleTime);
             Assert.Equal((int)EBetType.EBetType_Bad, vm.SettleInfoList[0].BetType);
         }
