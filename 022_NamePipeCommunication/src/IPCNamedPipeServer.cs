@@ -64,7 +64,7 @@ namespace NamePipeCommunication
            
             return createPipeAndWait();
         }
-        bool createPipeAndWait()
+        public bool createPipeAndWait()
         {
             if(bExit)
             {

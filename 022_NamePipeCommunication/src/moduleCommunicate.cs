@@ -49,9 +49,9 @@ namespace NamePipeCommunication
         public void resetPipe()
         {
             if (_readPipe != null)
-                _readPipe.ResetPipe();
+                _readPipe.createPipeAndWait();
             if (_writePipe != null)
-                _writePipe.ResetPipe();
+                _writePipe.createPipeAndWait();
         }
         public bool sendData<T>(T data,int iProtocolId,int waitTime = 0)
         {

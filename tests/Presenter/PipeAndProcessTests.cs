@@ -62,19 +62,31 @@ namespace Zenterix.Tests.Presenter
             return msg;
         }
 
-        [Fact]
-        public void EngineStandInTalksOverThePipesAndStartsAgainAfterItExits()
+        /// <summary>Pipes of a name of their own, served as the panel serves them, for the engine stand-in; their drops go to dropped.</summary>
+        private PipeAndProcess Pipes(string name, BlockingCollection<string> dropped)
         {
-            string name = "zx-engine-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var pipes = new PipeAndProcess();
             pipes.ModuleParam.sPipe1 = pipes.ModuleParam.sPipe2 = name;
             pipes.ModuleParam.lTid = 700;
             pipes.ModuleParam.lSid = 701;
-            var dropped = new BlockingCollection<string>();
             pipes.ModuleDisconnectEvent += (s, pipe) => dropped.Add(pipe as string);
             pipes.DataEvent += OnData;
             Assert.True(pipes.initPipe(name + "1", name + "2"));
             pipes.presenterModulePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "presenterModule.exe");
+            return pipes;
+        }
+
+        private static void Kill(PipeAndProcess pipes)
+        {
+            ((Process)typeof(NamePipeCommunication.ProcessModule).GetField("_process", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pipes.processModule)).Kill();
+        }
+
+        [Fact]
+        public void EngineStandInTalksOverThePipesAndTheyTakeANewEngineAfterItExits()
+        {
+            string name = "zx-engine-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var dropped = new BlockingCollection<string>();
+            var pipes = Pipes(name, dropped);
 
             Assert.True(pipes.startPresenterModule());
             Next(ProcessToCSharpTag.GET_USER_INFO);
@@ -100,9 +112,8 @@ namespace Zenterix.Tests.Presenter
             Assert.Equal(1, Read(new LiveState(), Next(ProcessToCSharpTag.LIVE_STATE)).state);
 
             // The engine goes away: the read pipe's drop is reported (LiveLayout restarts on it), and a new start
-            // connects to the same pipes again.
-            var process = (Process)typeof(NamePipeCommunication.ProcessModule).GetField("_process", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pipes.processModule);
-            process.Kill();
+            // (here the test's own) connects to the same pipes again.
+            Kill(pipes);
             Assert.True(StandIn.Until(() => dropped.Contains(name + "1"), 10000));
             Assert.True(pipes.startPresenterModule());
             Next(ProcessToCSharpTag.GET_USER_INFO);
@@ -110,6 +121,28 @@ namespace Zenterix.Tests.Presenter
             Assert.Equal(1, Read(new LiveState(), Next(ProcessToCSharpTag.LIVE_STATE)).state);
             pipes.LoginState(0);
             Assert.Equal(0, Read(new LiveState(), Next(ProcessToCSharpTag.LIVE_STATE)).state);
+        }
+
+        [Fact]
+        public void AfterALogoutResetsThePipesANewEnginesLiveStateArrives()
+        {
+            string name = "zx-engine-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var dropped = new BlockingCollection<string>();
+            var pipes = Pipes(name, dropped);
+            Assert.True(pipes.startPresenterModule());
+            Next(ProcessToCSharpTag.GET_USER_INFO);
+
+            // The engine exits, then the presenter logs out: LiveLayout sends LOGIN_STATE 0, and the pipes are reset.
+            Kill(pipes);
+            Assert.True(StandIn.Until(() => dropped.Contains(name + "1"), 10000));
+            pipes.LoginState(0);
+            Assert.True(StandIn.Until(() => pipes.processModule == null, 10000));
+
+            // The next login's engine.
+            Assert.True(pipes.startPresenterModule());
+            Next(ProcessToCSharpTag.GET_USER_INFO);
+            pipes.LoginState(1);
+            Assert.Equal(1, Read(new LiveState(), Next(ProcessToCSharpTag.LIVE_STATE)).state);
         }
     }
 }
