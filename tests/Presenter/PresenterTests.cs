@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -35,6 +36,7 @@ namespace Zenterix.Tests.Presenter
     {
         public PresenterFixture() : base(16390)
         {
+            NetService.TestWsUri = WsUri;
             Server.DataDir = Path.Combine(Path.GetTempPath(), "dravator-standin-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Server.DataDir);
             if (Type.GetType("Mono.Runtime") != null && Environment.GetEnvironmentVariable("XDG_DATA_HOME") == null)
@@ -126,12 +128,22 @@ namespace Zenterix.Tests.Presenter
             _f.Data("getMobilePresenterChannel", "{ \"tChannelPair\": { \"lTid\": 700, \"lSid\": 701 } }");
             _f.Data("getUserProfile", "{ \"tUserProfile\": { \"tPresenterBase\": { \"iCertified\": 0 } } }");
             AnchorViewModel vm = AnchorViewModel.Instance();
+            // The presenter socket, as the live panel connects it.
+            vm.WSConnect();
+            Assert.True(StandIn.Until(() => vm.PresenterNet.IsWsConnected(), 10000));
             var states = new BlockingCollection<object>();
             var channels = new BlockingCollection<string>();
+            var ready = new BlockingCollection<string>();
             EventHandler<object> onState = (s, e) => states.Add(e);
             EventHandler<object> onChannel = (tid, sid) => channels.Add(tid + "/" + sid);
+            PropertyChangedEventHandler onReady = (s, e) =>
+            {
+                if (vm.iStartLiveState == AnchorViewModel.StartLiveState.Mode_OK)
+                    ready.Add(vm.lTid + "/" + vm.lSid);
+            };
             vm.EventLoginState += onState;
             vm.EventOfChannelIsOk += onChannel;
+            vm.PropertyChanged += onReady;
             try
             {
                 LogIn();
@@ -140,10 +152,16 @@ namespace Zenterix.Tests.Presenter
                 Assert.Equal(10001L, vm.UserId.lUid);
 
                 _f.Data("getUserProfile", "{ \"tUserProfile\": { \"tPresenterBase\": { \"iCertified\": 1 } } }");
+                int verified = _f.Count("verify uid=10001");
                 LogIn();
+                // The panel is ready (it starts the engine) with the channel known.
+                Assert.Equal("700/701", Take(ready));
                 Assert.Equal("700/701", Take(channels));
                 Assert.Equal(AnchorViewModel.StartLiveState.Mode_OK, Take(states));
                 Assert.Equal(AnchorViewModel.StartLiveState.Mode_OK, vm.iStartLiveState);
+                // The login verifies the presenter's token on the socket.
+                Assert.True(StandIn.Until(() => _f.Count("verify uid=10001") == verified + 1));
+                Assert.EndsWith(" type=1", _f.Lines.Last(l => l.StartsWith("verify uid=10001 ")));
                 // No engine was offered or is on disk: the panel starts the one beside the program.
                 Assert.Equal("", vm.sLiveLaunchPath);
             }
@@ -151,6 +169,7 @@ namespace Zenterix.Tests.Presenter
             {
                 vm.EventLoginState -= onState;
                 vm.EventOfChannelIsOk -= onChannel;
+                vm.PropertyChanged -= onReady;
             }
         }
 

@@ -384,8 +384,15 @@ namespace DravaTor
                 bool bVerified = await this.GetVerifiedAsync();
                 if (bVerified)
                 {
-                    this.iStartLiveState = AnchorViewModel.StartLiveState.Mode_OK;
+                    // The panel is ready (and starts the engine) only once the channel is known.
                     await this.getPresenterChannelID();
+                    this.iStartLiveState = AnchorViewModel.StartLiveState.Mode_OK;
+                    // As in HandleStartLivePathAsync, the token is checked with a fresh OTP.
+                    string otp = await VelraNor.LoginServer.Server.GetOTP();
+                    if (this.PresenterNet != null)
+                    {
+                        await this.PresenterNet.VerifyZenterixToken(UserId.lUid, otp, false);
+                    }
                     if ((lTid == 0L) || (lSid == 0L))
                     {
                         // A channel is created only on a login-driven check; other checks just
