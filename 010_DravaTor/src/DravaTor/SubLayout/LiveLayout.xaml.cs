@@ -321,10 +321,9 @@ namespace DravaTor.SubLayout
         {
             LOG.LOGINFO("连接断开：{0}", (String)obj2);
             vm.bLiving = 0;
-            vm.iStartLiveState = AnchorViewModel.StartLiveState.Mode_Login;
             vm.ChangePreviewState(0);
             // Restarts only for the connection whose name is sPipe1 followed by "1", and only
-            // while the panel is visible.
+            // while the panel is visible (the state stays, so a logged-in presenter keeps the panel).
             if (bIsVisiable == true && (String)obj2 == ModuleCommunication.Instance.pipeAndProcess.ModuleParam.sPipe1 + "1")
             {
                 Task.Run(async () =>
