@@ -4,7 +4,7 @@ using GalaSoft.MvvmLight.Threading;
 
 namespace ElvoNia.PresenterView
 {
-    class PresenterUpdateViewMode : ViewModelBase
+    public class PresenterUpdateViewMode : ViewModelBase
     {
         private static PresenterUpdateViewMode _instance = null;
 

@@ -9,11 +9,13 @@ namespace DravaTor.SubLayout
     public partial class LoadingLayout : System.Windows.Controls.Grid
     {
         /// <summary>
-        /// This view has no logic beyond its layout.
+        /// The progress shows the engine update's state; the panel itself keeps the presenter's
+        /// model, which its visibility is bound to.
         /// </summary>
         public LoadingLayout()
         {
             InitializeComponent();
+            UpdateProgress.DataContext = ElvoNia.PresenterView.PresenterUpdateViewMode.Instance();
         }
     }
 }
