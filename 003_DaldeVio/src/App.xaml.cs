@@ -128,7 +128,7 @@ namespace DaldeVio
 					if (RensaNia.RensaNiaServer.Instance().IsTest)
 						CenterUtility.ClientNet.WSConnect(AlbeRen.NetService.TestWsUri);
 					else
-						CenterUtility.ClientNet.WSConnect(System.Configuration.ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
+						CenterUtility.ClientNet.WSConnect(AlbeRen.NetService.OwsWsUri);
 				});
 
 				await VelraNor.LoginServer.Server.Init();

@@ -26,6 +26,9 @@ namespace AlbeRen
         /// </summary>
         public static string TestWsUri { get; set; } = "ws://127.0.0.1:16258";
 
+        /// <summary>The platform's server outside test mode: the setting OwsWsUri.</summary>
+        public static string OwsWsUri => ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80";
+
         #region 属性
 
         public NetService()
@@ -137,7 +140,7 @@ namespace AlbeRen
                             }
                             else
                             {
-                                WSConnect(ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
+                                WSConnect(OwsWsUri);
                             }
                         }
                     }

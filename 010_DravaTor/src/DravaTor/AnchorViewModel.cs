@@ -340,7 +340,7 @@ namespace DravaTor
                         }
                         else
                         {
-                            PresenterNet.WSConnect(System.Configuration.ConfigurationManager.AppSettings["OwsWsUri"] ?? "ws://ows.api.example:80");
+                            PresenterNet.WSConnect(AlbeRen.NetService.OwsWsUri);
                         }
                     }
                 });
