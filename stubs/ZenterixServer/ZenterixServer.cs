@@ -5,7 +5,7 @@
 // WupHelper fallback) on PORT+1. A WUP reply echoes request id, servant and function and carries the
 // response type the calling code reads (table below), filled from data/<function>.json when there is
 // one, else empty; an unknown function gets return code -1. getMLiveList keeps the lives of the asked
-// section (a game id; 0 keeps all). getMobileUpdateInfo answers the asking kind and version, taken from
+// section (a game id; 0 keeps all); getCdnTokenInfo the asked stream name. getMobileUpdateInfo answers the asking kind and version, taken from
 // the UA "kind&version&...": data/getMobileUpdateInfo.<kind>.json offers its version only when it is
 // newer than the asked one (an empty reply otherwise). Pushes (WSPushMessage) go to every client on
 // the console line "push URI JSON" or on POST /push?uri=URI with the JSON as body (a raw sMsg body for
@@ -229,6 +229,10 @@ namespace ZenterixServer
                 {
                     int section = req.Get("tReq", new MGetLiveListReq()).iSectionId;
                     lives.vLives = lives.vLives.Where(l => section == 0 || l.iGameId == section).ToList();
+                }
+                else if (content is GetCdnTokenRsp token)
+                {
+                    token.stream_name = req.Get("tReq", new GetCdnTokenReq()).stream_name;
                 }
                 else if (content is GetMobileUpdateInfoRsp update && !(Version.TryParse(update.sNewVersion, out Version offered) && offered > new Version(ua[1])))
                 {

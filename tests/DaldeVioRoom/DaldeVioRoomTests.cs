@@ -211,6 +211,15 @@ namespace Zenterix.Tests.DaldeVioRoom
             Assert.Equal("OLD_YY_500", Vm.sPlayingCheckTag);
         }
 
+        /// <summary>The stand-in's own room (its shipped data): the token reply names the asked stream, so the address has its name and bitrate.</summary>
+        [Fact]
+        public async Task TheShippedRoomPlaysItsStreamAtItsBitrateWithTheAntiCode()
+        {
+            _f.Data("getLivingInfo", File.ReadAllText(Path.Combine(new ZenterixServer.StandInServer().DataDir, "getLivingInfo.json")));
+            BlockingCollection<string> played = await Load();
+            Assert.Equal("http://127.0.0.1:16259/flv/room2001_2000.flv?wsSecret=standin&wsTime=0&uuid=20001", Take(played));
+        }
+
         [Fact]
         public async Task RoomLoadShowsItsDetailsGuestsAndRecordsTheVisit()
         {
