@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using AlbeRen;
@@ -10,9 +12,13 @@ using DaldeVio.LocalProtocol;
 using DaldeVio.Properties;
 using DaldeVio.TitleBar;
 using DaldeVio.TitleBar.SubMore;
+using DravaTor;
+using DravaTor.SubLayout.ChatView.RoomManager;
 using Xunit;
 using Zenterix.Tests.Login;
+using Zenterix.Tests.Presenter;
 using Zenterix.Tests.Protocol;
+using ZenterixServer;
 
 namespace Zenterix.Tests.DaldeVio
 {
@@ -198,6 +204,101 @@ namespace Zenterix.Tests.DaldeVio
             Assert.Equal(0, vm.GoldBeanCount);
             Assert.Equal(0, vm.GoldTicketCount);
             Assert.Equal(0, vm.SilverBeanCount);
+        }
+    }
+
+    /// <summary>
+    /// The audience client's start and a sign-in in a process of its own (the test assembly run as a program), where
+    /// no presenter view model exists yet: "probe: signed-in" once signed in, then, after a line on its input,
+    /// presenter mode opened: "probe: tid sid nick" once it has the channel.
+    /// </summary>
+    public static class AudienceSignInProbe
+    {
+        public static int Run(string port)
+        {
+            RensaNia.RensaNiaServer.Instance().IsTest = true;
+            Wup.WupHelper.Url = "http://127.0.0.1:" + (int.Parse(port) + 1) + "/";
+            NetService.TestWsUri = "ws://127.0.0.1:" + port;
+            ElvoNia.ZenterixUpdateServer.Instance().ShowUpdateWindow = () => { };
+            PresenterFixture.InitLogin();
+            // CenterUtility's start creates its modules, the room manager among them; the title bar's account panel takes the nick.
+            SubLoginViewModel.Instance();
+            var opened = new ManualResetEventSlim();
+            CenterUtility.ClientNet.EventWSConnected += (s, e) => opened.Set();
+            CenterUtility.ClientNet.WSConnect(NetService.TestWsUri);
+            if (!opened.Wait(5000) || RoomMgrViewModel._instance == null)
+                return 4;
+            UiThread.Run(() => { LoginServer.Server.Login("demo", "demo123", "", 0); return 0; });
+            if (!StandIn.Until(() => CenterUtility.lUid == 10001, 10000))
+                return 5;
+            // What a sign-in's handlers send goes out now.
+            Thread.Sleep(1500);
+            Console.WriteLine("probe: signed-in");
+            Console.ReadLine();
+            AnchorViewModel vm = AnchorViewModel.Instance();
+            StandIn.Until(() => vm.lSid != 0, 10000);
+            Console.WriteLine("probe: {0} {1} {2}", vm.lTid, vm.lSid, vm.sNick);
+            return 0;
+        }
+    }
+
+    public class AudienceSignInTests
+    {
+        /// <summary>The probe's next line of its own (the runtime may write its own lines there too).</summary>
+        private static string Said(Process probe)
+        {
+            string line;
+            while ((line = probe.StandardOutput.ReadLine()) != null && !line.StartsWith("probe: "))
+            {
+            }
+            return line?.Substring("probe: ".Length);
+        }
+
+        /// <summary>
+        /// A viewer's sign-in, with CenterUtility's modules made, sends none of presenter mode's requests; presenter
+        /// mode opened after it takes that sign-in's channel and nick. Windows only: the modules need PresentationFramework.
+        /// </summary>
+        [WpfFact]
+        public void ASignInMakesNoPresenterRequestUntilPresenterModeOpens()
+        {
+            var server = new StandInServer();
+            var lines = new ConcurrentQueue<string>();
+            server.Logged += lines.Enqueue;
+            server.Start(16450);
+            try
+            {
+                string exe = new Uri(typeof(AudienceSignInProbe).Assembly.CodeBase).LocalPath;
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                var info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + "audience-signin 16450")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                };
+                string home = Path.Combine(Path.GetTempPath(), "audience-signin-" + Guid.NewGuid().ToString("N"));
+                info.EnvironmentVariables["XDG_DATA_HOME"] = home;
+                info.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
+                using (Process probe = Process.Start(info))
+                {
+                    try
+                    {
+                        Assert.Equal("signed-in", Said(probe));
+                        string[] presenter = { "getPresenterConfig", "getPresenterAuth", "getMobilePresenterChannel" };
+                        Assert.Empty(lines.Where(l => presenter.Any(f => l.Contains("." + f + " "))));
+                        probe.StandardInput.WriteLine();
+                        Assert.Equal("700 701 Demo user", Said(probe));
+                    }
+                    finally
+                    {
+                        if (!probe.WaitForExit(5000))
+                            probe.Kill();
+                    }
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
     }
 }

@@ -123,11 +123,16 @@ namespace Zenterix.Tests.Foundation
         }
     }
 
-    /// <summary>The test assembly run as a program: exit code 2 when RensaNia reports the test environment, 3 when not.</summary>
+    /// <summary>
+    /// The test assembly run as a program: exit code 2 when RensaNia reports the test environment, 3 when not;
+    /// with "audience-signin" first, the audience client's sign-in (AudienceSignInProbe).
+    /// </summary>
     public static class RensaNiaProbe
     {
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "audience-signin")
+                return DaldeVio.AudienceSignInProbe.Run(args[1]);
             return RensaNiaServer.Instance().IsTest ? 2 : 3;
         }
     }

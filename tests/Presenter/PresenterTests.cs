@@ -41,11 +41,17 @@ namespace Zenterix.Tests.Presenter
             Directory.CreateDirectory(Server.DataDir);
             if (Type.GetType("Mono.Runtime") != null && Environment.GetEnvironmentVariable("XDG_DATA_HOME") == null)
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "dravator-" + Guid.NewGuid().ToString("N")));
+            InitLogin();
+        }
+
+        /// <summary>The login server on the sign-in stand-in, as the host's start makes it.</summary>
+        public static void InitLogin()
+        {
             LoginServer server = LoginServer.Server;
             try
             {
                 if (server.login == null)
-                    OnUi(() => server.Init()).Wait(10000);
+                    UiThread.Run(() => server.Init()).Wait(10000);
             }
             catch (Exception)
             {

@@ -107,9 +107,10 @@ namespace DravaTor
                 this.PresenterNet.EventWSMsgReq += this.PresenterNet_EventWSMsgReq;
                 this.PresenterNet.EventWSMsgPush += this.PresenterNet_EventWSMsgPush;
                 VelraNor.LoginServer.Server.ExitAppEvent += this.ExitEventHandle;
-                // Created after the login (the host makes the panel when it is first shown): take that login's path now.
+                // Created after the login (the host makes the panel when it is first shown): take that login's nick and path now.
                 if (VelraNor.LoginServer.Server.bLoginSucceed)
                 {
+                    this.sNick = VelraNor.LoginServer.Server.sNick;
                     this.OnEventLoginSuccess(this, null);
                 }
             }
@@ -496,6 +497,11 @@ namespace DravaTor
                     string url = string.Format("{0}?type=0&uid={1}&name={2}&typeStr={3}&userIp={4}&ticket={5}&from=mobile_server&templateId=67108867", new object[] { "http://channel.example/mobile/create.action", UserId.lUid, this.sNick, "", sip, ticket });
                     if (Uri.IsWellFormedUriString(url, UriKind.Absolute))
                     {
+                        // In test mode the request goes to the stand-in server's HTTP port on this machine, on the same path and query.
+                        if (RensaNiaServer.Instance().IsTest)
+                        {
+                            url = new Uri(new Uri(Wup.WupHelper.Url), new Uri(url).PathAndQuery).ToString();
+                        }
                         using (System.Net.Http.HttpClient hc = new System.Net.Http.HttpClient())
                         {
                             // A 3 s timeout keeps the request short; the reply is not read.

@@ -51,14 +51,19 @@ namespace DravaTor.SubLayout.ChatView.RoomManager
         public EAuditorUserType UserRole = EAuditorUserType.EAUT_COMMON;
         private Timer ForbidSpeakTimer = new Timer();
 
-        /// <summary>The audience client's connection (Initialize), the watched presenter, and whether the room is the presenter's own.</summary>
+        /// <summary>
+        /// The audience client's connection (Initialize), the presenter's (taken at its channel's start, so that the
+        /// audience client never makes the presenter's view model), the room's presenter, and whether the room is
+        /// the presenter's own.
+        /// </summary>
         private NetService _clientNet;
+        private NetService _presenterNet;
         private long _presenterUid;
         private bool _anchor;
 
-        private NetService Net => _anchor ? AnchorViewModel.Instance().PresenterNet : _clientNet;
+        private NetService Net => _anchor ? _presenterNet : _clientNet;
 
-        private long PresenterUid => _anchor ? AnchorViewModel.Instance().UserId.lUid : _presenterUid;
+        private long PresenterUid => _presenterUid;
 
         /// <summary>A role-change tip for the audience room's chat (the presenter's goes to its own chat).</summary>
         public event EventHandler<string> EventRoomMgrNotice;
@@ -74,8 +79,6 @@ namespace DravaTor.SubLayout.ChatView.RoomManager
                 // The login state is read once here. After that it is tracked only through the
                 // login and logout events.
                 IsLogined = LoginServer.Server.bLoginSucceed;
-
-                AnchorViewModel.Instance().PresenterNet.EventWSMsgPush += ClientNet_EventWSMsgPush;
             }
             catch (Exception)
             {
@@ -111,6 +114,12 @@ namespace DravaTor.SubLayout.ChatView.RoomManager
         {
             if (EventType == ZenterixLiveEventType.LetSee)
             {
+                if (_presenterNet == null)
+                {
+                    _presenterNet = AnchorViewModel.Instance().PresenterNet;
+                    _presenterNet.EventWSMsgPush += ClientNet_EventWSMsgPush;
+                }
+                _presenterUid = AnchorViewModel.Instance().UserId.lUid;
                 _anchor = true;
                 HandleStartLivingEvent();
             }
