@@ -40,5 +40,11 @@ namespace RensaNia
             }
             catch (System.Exception){}
         }
+
+        /// <summary>In test mode, url's path and query on testBase (the stand-in server on this machine); otherwise url itself.</summary>
+        public string TestAddress(string url, string testBase)
+        {
+            return IsTest ? new Uri(new Uri(testBase), new Uri(url).PathAndQuery).ToString() : url;
+        }
     }
 }

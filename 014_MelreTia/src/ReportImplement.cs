@@ -29,10 +29,7 @@ namespace MelreTia
             try
             {
                 // In test mode the reports go to the stand-in server's HTTP port on this machine, on the same path and query.
-                if (RensaNia.RensaNiaServer.Instance().IsTest)
-                {
-                    _reporthuyapc = new Uri(new Uri(Wup.WupHelper.Url), new Uri(_reporthuyapc).PathAndQuery).ToString();
-                }
+                _reporthuyapc = RensaNia.RensaNiaServer.Instance().TestAddress(_reporthuyapc, Wup.WupHelper.Url);
 
                 //设置md5加密ID
                 if (guid != null && guid.Length > 0)

@@ -31,12 +31,8 @@ namespace ReportModel
             this._beatHeartTimer = new System.Windows.Threading.DispatcherTimer();
             this._beatHeartTimer.Interval = TimeSpan.FromMinutes(5);
             this._beatHeartTimer.Tick += BeatHeartTimer_Tick;
-            _reportbase = Properties.Settings.Default.str1;
             // In test mode the pings go to the stand-in server's HTTP port on this machine, on the same path and query.
-            if (RensaNia.RensaNiaServer.Instance().IsTest)
-            {
-                _reportbase = new Uri(new Uri(Wup.WupHelper.Url), new Uri(_reportbase).PathAndQuery).ToString();
-            }
+            _reportbase = RensaNia.RensaNiaServer.Instance().TestAddress(Properties.Settings.Default.str1, Wup.WupHelper.Url);
         }
 
         private string makeupHeartKey()

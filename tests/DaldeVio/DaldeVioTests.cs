@@ -267,14 +267,9 @@ namespace Zenterix.Tests.DaldeVio
             server.Start(16450);
             try
             {
-                string exe = new Uri(typeof(AudienceSignInProbe).Assembly.CodeBase).LocalPath;
-                bool mono = Type.GetType("Mono.Runtime") != null;
-                var info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + "audience-signin 16450")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                };
+                ProcessStartInfo info = Foundation.RensaNiaProbe.StartInfo(new Uri(typeof(AudienceSignInProbe).Assembly.CodeBase).LocalPath, "audience-signin 16450");
+                info.RedirectStandardInput = true;
+                info.RedirectStandardOutput = true;
                 string home = Path.Combine(Path.GetTempPath(), "audience-signin-" + Guid.NewGuid().ToString("N"));
                 info.EnvironmentVariables["XDG_DATA_HOME"] = home;
                 info.EnvironmentVariables["XDG_CONFIG_HOME"] = home;

@@ -20,14 +20,9 @@ namespace Zenterix.Tests.Foundation
         /// <summary>Runs this test assembly as a program (see RensaNiaProbe) with the given switches.</summary>
         private static bool IsTestWith(string args, string dir)
         {
-            string exe = new Uri(typeof(RensaNiaProbe).Assembly.CodeBase).LocalPath;
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            var info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + args)
-            {
-                UseShellExecute = false,
-                WorkingDirectory = dir,
-                RedirectStandardError = true,
-            };
+            ProcessStartInfo info = RensaNiaProbe.StartInfo(new Uri(typeof(RensaNiaProbe).Assembly.CodeBase).LocalPath, args);
+            info.WorkingDirectory = dir;
+            info.RedirectStandardError = true;
             using (var p = Process.Start(info))
             {
                 string error = p.StandardError.ReadToEnd();
@@ -134,6 +129,13 @@ namespace Zenterix.Tests.Foundation
             if (args.Length > 0 && args[0] == "audience-signin")
                 return DaldeVio.AudienceSignInProbe.Run(args[1]);
             return RensaNiaServer.Instance().IsTest ? 2 : 3;
+        }
+
+        /// <summary>A program of the test run (this assembly or another) with its arguments, as this runtime starts one: under Mono, through mono.</summary>
+        public static ProcessStartInfo StartInfo(string exe, string args)
+        {
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            return new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + args) { UseShellExecute = false };
         }
     }
 }

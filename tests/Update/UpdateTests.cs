@@ -91,9 +91,7 @@ namespace Zenterix.Tests.Update
         {
             string url = _server.Answer(json);
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateProbe.exe");
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            var info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + url + " " + switches) { UseShellExecute = false };
-            using (Process p = Process.Start(info))
+            using (Process p = Process.Start(Foundation.RensaNiaProbe.StartInfo(exe, url + " " + switches)))
             {
                 Assert.True(p.WaitForExit(30000));
                 return p.ExitCode == 1;

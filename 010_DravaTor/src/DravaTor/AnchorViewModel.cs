@@ -498,10 +498,7 @@ namespace DravaTor
                     if (Uri.IsWellFormedUriString(url, UriKind.Absolute))
                     {
                         // In test mode the request goes to the stand-in server's HTTP port on this machine, on the same path and query.
-                        if (RensaNiaServer.Instance().IsTest)
-                        {
-                            url = new Uri(new Uri(Wup.WupHelper.Url), new Uri(url).PathAndQuery).ToString();
-                        }
+                        url = RensaNiaServer.Instance().TestAddress(url, Wup.WupHelper.Url);
                         using (System.Net.Http.HttpClient hc = new System.Net.Http.HttpClient())
                         {
                             // A 3 s timeout keeps the request short; the reply is not read.
