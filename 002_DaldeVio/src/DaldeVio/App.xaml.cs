@@ -103,8 +103,9 @@ namespace DaldeVio
                 await LoginServer.Server.Init();
                 await TitleBar.SubMore.SettingViewModel.Instance().Init();
             }
-            catch
+            catch (Exception ex)
             {
+                System.Diagnostics.Trace.TraceError(ex.ToString());
             }
         }
     }
