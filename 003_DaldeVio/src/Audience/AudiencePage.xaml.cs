@@ -36,8 +36,8 @@ namespace DaldeVio.Audience
         /// </summary>
         private DispatcherTimer FirstHBTimer = new DispatcherTimer(DispatcherPriority.Background);          // 第一次发送心跳计时器
         /// <summary>
-        /// Uid registered by the last successful login, reported in the leave-channel event on
-        /// logout because the login server's uid may already be cleared by then.
+        /// Uid of the last registration in a room, reported in the leave-channel event on logout
+        /// because the login server's uid may already be cleared by then.
         /// </summary>
         private  long lLastUid = 0;
         #endregion
@@ -163,6 +163,7 @@ namespace DaldeVio.Audience
                                 await CenterUtility.ClientNet.VerifyZenterixToken(lUid, sToken, true);
                             }
                             await CenterUtility.ClientNet.Register(args.lChannelId, args.lSubchannel, lUid);       //Register Audience
+                            lLastUid = lUid;
                     }
                     
                     // A null info marks leaving the room, so bLiveRoom becomes false.

@@ -23,8 +23,8 @@ namespace DaldeVio.Audience
         /// </summary>
         private AudienceViewModel vm;
         /// <summary>
-        /// Uid recorded by the last login made while a live room was open. Logout reports the exit
-        /// under this id. It stays 0 until such a login happens.
+        /// Uid recorded by the last entry report or by the last login made while a live room was
+        /// open. Logout reports the exit under this id. It stays 0 until either happens.
         /// </summary>
         private Int64 lLastUid;
 
@@ -186,6 +186,7 @@ namespace DaldeVio.Audience
                         {
                             vm.reqUserHeartBeat(lPresenterUid, lTid, lSid);
                             vm.reqOnlineUIUserEvent(ZENTERIX.eUserOperation.USER_OP_INTO, CenterUtility.lUid, lTid, lSid);
+                            this.lLastUid = CenterUtility.lUid;
 
                             userheartTimer.Start();
                         }
@@ -210,8 +211,8 @@ namespace DaldeVio.Audience
         }
 
         /// <summary>
-        /// Acts only while a live room is open. The channel is re-registered anonymously with uid 0
-        /// so viewing continues after logout.
+        /// Outside a live room it only stops the heartbeat. The channel is re-registered anonymously
+        /// with uid 0 so viewing continues after logout.
         /// </summary>
         private async void OnEventLoginOut(object sender, object e)
         {
@@ -219,6 +220,7 @@ namespace DaldeVio.Audience
             {
                 if (!vm.MainVM.bLiveRoom)
                 {
+                    userheartTimer.Stop();
                     return;
                 }
 
@@ -230,7 +232,7 @@ namespace DaldeVio.Audience
 
                 if (lTid != 0 || lSid != 0)
                 {
-                    // The exit is reported under the uid from the last login, and the heartbeat
+                    // The exit is reported under the uid last recorded, and the heartbeat
                     // stops because it is only sent for logged-in viewers.
                     vm.reqOnlineUIUserEvent(ZENTERIX.eUserOperation.USER_OP_OUTO, this.lLastUid, lTid, lSid);
 
