@@ -208,17 +208,20 @@ namespace DaldeVio.Audience.SubLiveRoom
                             continue;
                         }
                         // After a codec-type-1 entry, the next entry on the OLD_YY line gets
-                        // iBitRate 0. The MultiStreamInfo object is shared across lines, so lines
-                        // built afterwards also read 0 and carry "_0" tags.
+                        // iBitRate 0. A separate copy is used so other lines keep the original rate.
+                        var lineMultiStreamInfo = multiStreamInfo;
                         if (bIsHaveEncodecTypeIsOne && bIsAddOld265YY && StreamInfo.sCdnType == "OLD_YY")
                         {
-                            multiStreamInfo.iBitRate = 0;
+                            lineMultiStreamInfo = new ZENTERIX.MultiStreamInfo();
+                            lineMultiStreamInfo.sDisplayName = multiStreamInfo.sDisplayName;
+                            lineMultiStreamInfo.iCodecType = multiStreamInfo.iCodecType;
+                            lineMultiStreamInfo.iBitRate = 0;
                             bIsAddOld265YY = false;
                         }
                         StreamRateInfo newStream = new StreamRateInfo();
-                        newStream.MultiStreamInfo = multiStreamInfo;
+                        newStream.MultiStreamInfo = lineMultiStreamInfo;
                         newStream.StreamInfo = StreamInfo;
-                        newStream.sCheckTag = StreamInfo.sCdnType+"_"+multiStreamInfo.iBitRate;
+                        newStream.sCheckTag = StreamInfo.sCdnType+"_"+lineMultiStreamInfo.iBitRate;
                         newLine.vStreamRateInfo.Add(newStream);
                         // Only the first match on the picked line is kept. If nothing matches, the
                         // result stays null.
