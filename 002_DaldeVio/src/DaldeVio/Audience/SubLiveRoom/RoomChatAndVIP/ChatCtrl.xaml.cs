@@ -59,10 +59,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
 
             // The ScrollViewer is found lazily through the ListBox's template (Border, then
             // ScrollViewer), since the template only exists after it has been applied.
-            if (scrollViewer == null)
+            if (scrollViewer == null && VisualTreeHelper.GetChildrenCount(talkList) > 0)
             {
                 Border border0 = (Border)VisualTreeHelper.GetChild(talkList, 0);
-                if (border0 != null)
+                if (border0 != null && VisualTreeHelper.GetChildrenCount(border0) > 0)
                 {
                     scrollViewer = VisualTreeHelper.GetChild(border0, 0) as ScrollViewer;
                 }
