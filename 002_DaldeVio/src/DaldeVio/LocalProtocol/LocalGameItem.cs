@@ -47,7 +47,7 @@ namespace DaldeVio.LocalProtocol
 
         public override void ReadFrom(JceInputStream _is)
         {
-            vGameItems = _is.Read<List<LocalGameItem>>(vGameItems, 0, false);
+            vGameItems = (List<LocalGameItem>)_is.Read<List<LocalGameItem>>(vGameItems, 0, false);
         }
 
         public override void WriteTo(JceOutputStream _os)
