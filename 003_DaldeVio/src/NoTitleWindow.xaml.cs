@@ -165,7 +165,7 @@ namespace DaldeVio
                 // rcWork is the monitor's work area, which excludes the taskbar.
                 Win32.RECT rc = monitorInfo.rcWork;
                 Point maxSize = martrix.Transform(new Point(rc.Right - rc.Left, rc.Bottom - rc.Top));
-                Point minSize = martrix.Transform(new Point(this.MinWidth, this.MinHeight));
+                Point minSize = hwndSource.CompositionTarget.TransformToDevice.Transform(new Point(this.MinWidth, this.MinHeight));
 
                 // Converting device to DIPs and then multiplying by the scale gives pixels again.
                 // A 1920 px work area at 1.5 becomes 1280 and then 1920.

@@ -233,7 +233,7 @@ namespace DaldeVio
                     (double)(frame.Bottom - frame.Top)
                 ));
 
-                Point minSize = dpiMatrix.Transform(new Point(this.MinWidth, this.MinHeight));
+                Point minSize = _hty.CompositionTarget.TransformToDevice.Transform(new Point(this.MinWidth, this.MinHeight));
 
        
                 //窗口最大化

@@ -202,7 +202,7 @@ namespace DaldeVio
                 // rcWork excludes the taskbar, so the maximized window leaves it visible.
                 Win32.RECT workingArea = monitorInfo.rcWork;
                 Point maxWH = matrix.Transform(new Point(workingArea.Right - workingArea.Left, workingArea.Bottom - workingArea.Top));
-                Point minWH = matrix.Transform(new Point(this.MinWidth, this.MinHeight));
+                Point minWH = hwndSource.CompositionTarget.TransformToDevice.Transform(new Point(this.MinWidth, this.MinHeight));
 
                 // Pixels go to DIPs and back. Example: a 1920x1040 work area at scale 1.5 becomes
                 // 1280x693.33 DIP, then about 1920x1040 again; int truncation may drop a pixel.
