@@ -34,6 +34,8 @@ namespace IWshRuntimeLibrary
         [DispId(0x3eb)]
         string IconLocation { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3eb)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3eb)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
 
+        void _VtblGap1_1();
+
         [DispId(0x3ed)]
         string TargetPath { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3ed)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3ed)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
 
@@ -42,6 +44,8 @@ namespace IWshRuntimeLibrary
 
         [DispId(0x3ef)]
         string WorkingDirectory { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3ef)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3ef)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        void _VtblGap2_1();
 
         [DispId(0x7d1)]
         [MethodImpl(MethodImplOptions.InternalCall)]
