@@ -102,13 +102,18 @@ namespace Zenterix.ViewModel
                             MGetLiveListRsp>(req, "getMLiveList", -2, false, "liveui");
                         if (rsp != null)
                         {
-                            WelcomeListItem itemModel = new WelcomeListItem();
+                            GameTitleItem game = _listGame[i];
+                            WelcomeListItem itemModel = WelList.FirstOrDefault(x => x.GameData == game);
+                            if (itemModel == null)
+                            {
+                                itemModel = new WelcomeListItem();
+                                itemModel.GameData = game;
+                                WelList.Add(itemModel);
+                            }
                             itemModel.listRsp = rsp;
-                            itemModel.GameData = _listGame[i];
                             itemModel.TitleVisible = Visibility.Visible;
-                            // Each reply adds a new row, so a refresh adds rows after the ones
-                            // created in Init.
-                            WelList.Add(itemModel);
+                            // Each reply fills the row created in Init for its game; a new row is
+                            // added only when none exists.
                             _lastDataTime = DateTime.Now.Ticks;
                         }
                     }
