@@ -201,9 +201,9 @@ namespace Zenterix.Views
                 // is checked per pass, since rows fill in order.
                 if (Canvas.GetLeft(temp) + temp.ActualWidth + dTransformX <  0)//判断条件会影响效率
                 {
-                    if (DictTextBlock.ContainsKey(temp.GetText()))
+                    foreach (var k in DictTextBlock.Where(p => p.Value == temp).Select(p => p.Key).ToList())
                     {
-                        DictTextBlock.Remove(temp.GetText());
+                        DictTextBlock.Remove(k);
                     }
                     item.Remove(item.First());
                     cv.Children.Remove(temp);
@@ -323,6 +323,8 @@ namespace Zenterix.Views
             }
 
             //显示弹幕;
+            GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
+            {
             if (msg.sContent.Length <= 30 && QueueBullets.Count < 200)
             {
                 // Repeated text still on screen enlarges that bullet instead of queuing a copy.
@@ -393,6 +395,7 @@ namespace Zenterix.Views
                     QueueBullets.Enqueue(msg.sContent);
                 }
             }
+            });
         }
     }
 }
