@@ -31,8 +31,8 @@ namespace Zenterix.Views
         }
 
         /// <summary>
-        /// Empties the shared recommendation list on unload. The request timestamp is kept, so a
-        /// view shown again within the interval does not request again.
+        /// Empties the shared recommendation list on unload. The request timestamp is reset, so a
+        /// view shown again requests again.
         /// </summary>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -40,6 +40,7 @@ namespace Zenterix.Views
             {
                 PlayViewModel.Instance().vRecommendLives.Clear();
             }
+            _lastDataTime = 0;
         }
 
         /// <summary>
