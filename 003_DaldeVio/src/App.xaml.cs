@@ -135,8 +135,10 @@ namespace DaldeVio
 
 				await SettingViewModel.Instance().Init();
 			}
-			catch
-			{ }
+			catch (Exception ex)
+			{
+				LogUtility.MainLog.Error(ex.ToString());
+			}
 		}
 
 		//update
