@@ -172,6 +172,7 @@ namespace DaldeVio.Audience.SubGame
                         Reporter.Instance().NormalReport("PageView/Category list page");
                         // Recording the first tag as the current filter means picking it again
                         // does not refetch.
+                        CurTagId = "";
                         if (vFirstTags.Count != 0)
                         {
                             SelTagId = vFirstTags[0].TagId;
@@ -205,7 +206,6 @@ namespace DaldeVio.Audience.SubGame
                 {
                     return;
                 }
-                CurTagId = TagId;
                 ZENTERIX.UserRecListReq userRecListReq = new ZENTERIX.UserRecListReq();
                 userRecListReq.tId = CenterUtility.ClientNet.UserId;
                 // A fresh empty context restarts paging for the new filter.
@@ -220,6 +220,7 @@ namespace DaldeVio.Audience.SubGame
                     return;
                 }
                 // IncreaseLiveAsync continues from this response's cursor.
+                CurTagId = TagId;
                 ReqContext = rsp.vContext;
                 vGameLive = HandleGamePageLiveList(rsp);
             }
