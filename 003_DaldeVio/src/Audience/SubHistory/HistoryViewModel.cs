@@ -96,9 +96,9 @@ namespace DaldeVio.Audience.SubHistory
                         return;
                     }
 
-                    // Lookups run on a worker, but every change to the collections is posted to
-                    // the UI thread because those collections are bound.
-                    Task.Run(() =>
+                    // Lookups and every change to the collections run on the UI thread, in order,
+                    // because those collections are bound.
+                    DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         var record = LivingItem;
                         if (record == null)
