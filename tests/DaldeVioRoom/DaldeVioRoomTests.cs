@@ -211,6 +211,19 @@ namespace Zenterix.Tests.DaldeVioRoom
             Assert.Equal("OLD_YY_500", Vm.sPlayingCheckTag);
         }
 
+        [Fact]
+        public async Task ACodecTypeOneEntryZeroesTheRateOnTheOldYyLineOnly()
+        {
+            _f.Data("getLivingInfo", "{\"bIsLiving\": 1, \"tNotice\": {\"lPresenterUid\": 10001, \"iPCDefaultBitRate\": 2000, "
+                + "\"vMultiStreamInfo\": [{\"iBitRate\": 4000, \"iCodecType\": 1, \"sDisplayName\": \"蓝光\"}, {\"iBitRate\": 2000, \"sDisplayName\": \"超清\"}, {\"iBitRate\": 500, \"sDisplayName\": \"流畅\"}], "
+                + "\"vStreamInfo\": [{\"sCdnType\": \"OLD_YY\", \"iPCPriorityRate\": 0}, {\"sCdnType\": \"WS\", \"iPCPriorityRate\": 100, \"sStreamName\": \"room7\", \"sFlvUrl\": \"http://127.0.0.1:16421/flv\"}]}}");
+            BlockingCollection<string> played = await Load();
+
+            Assert.Equal(new[] { "OLD_YY_0", "OLD_YY_500" }, Vm.vLineStreamInfo[0].vStreamRateInfo.Select(r => r.sCheckTag));
+            Assert.Equal(new[] { "WS_2000", "WS_500" }, Vm.vLineStreamInfo[1].vStreamRateInfo.Select(r => r.sCheckTag));
+            Assert.Equal("http://127.0.0.1:16421/flv/room7_2000.flv?wsSecret=standin&wsTime=0&uuid=0", Take(played));
+        }
+
         /// <summary>The stand-in's own room (its shipped data): the token reply names the asked stream, so the address has its name and bitrate.</summary>
         [Fact]
         public async Task TheShippedRoomPlaysItsStreamAtItsBitrateWithTheAntiCode()

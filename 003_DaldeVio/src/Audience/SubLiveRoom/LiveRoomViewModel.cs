@@ -357,6 +357,7 @@ namespace DaldeVio.Audience.SubLiveRoom
         }
         public int OldLiveVolume { get; set; } = 100;
         private String sLastStreamName = "";
+        private int iLivingInfoReqSeq = 0;
         private void ClientNet_EventWSMsgPush(object sender, ZENTERIX.WSPushMessage e)
         {
             try
@@ -500,8 +501,13 @@ namespace DaldeVio.Audience.SubLiveRoom
                 lTid = tid;
                 lSid = sid;
                 lPresenterUid = PresenterUid;
+                int iReqSeq = ++iLivingInfoReqSeq;
                 ZENTERIX.GetLivingInfoRsp livinginfo = await CenterUtility.ClientNet.ReqDataAsync<ZENTERIX.GetLivingInfoReq, ZENTERIX.GetLivingInfoRsp>(
                     tReq, "getLivingInfo", true, "liveui");
+                if (iReqSeq != iLivingInfoReqSeq)
+                {
+                    return false;
+                }
                 if (livinginfo != null && livinginfo.tNotice != null && livinginfo.tNotice.vStreamInfo != null &&
                         livinginfo.tNotice.vStreamInfo.Count > 0)
                 {
@@ -696,6 +702,8 @@ namespace DaldeVio.Audience.SubLiveRoom
         {
             try
             {
+                vLineStreamInfo.Clear();
+                PlayingStreamInfo = null;
                 if (vMultiStreamInfo == null || vMultiStreamInfo.Count == 0)
                 {
                     return;
@@ -704,13 +712,10 @@ namespace DaldeVio.Audience.SubLiveRoom
                 {
                     return;
                 }
-                vLineStreamInfo.Clear();
                 bool bCheckOldYYEncode = false;
                 bool bNoWriteOldYYLine = false;
-                // PlayingStreamInfo is cleared only after both guards pass. On empty input the
-                // previous lines and stream stay in place, and callers replay that previous
-                // stream.
-                PlayingStreamInfo = null;
+                // The lines and PlayingStreamInfo are cleared before the guards. On empty input
+                // PlayingStreamInfo stays null and callers fall back to the YY address.
 
                 // Weighted draw of the line to play. iPlayCdn starts between 1 and 100, and each
                 // line's iPCPriorityRate is subtracted until one line's rate covers what is left.
@@ -808,18 +813,21 @@ namespace DaldeVio.Audience.SubLiveRoom
                                 // The flags live outside the line loop. A type 1 entry sets them
                                 // again, so on an OLD_YY line the first ordinary entry after a
                                 // type 1 entry is the one that gets zeroed.
+                                ZENTERIX.MultiStreamInfo rateinfo = multistreaminfo;
                                 if (bCheckOldYYEncode && bNoWriteOldYYLine && streaminfo.sCdnType == "OLD_YY")
                                 {
                                     bNoWriteOldYYLine = false;
-                                    // The same MultiStreamInfo object backs this entry on every
-                                    // line, so the zero shows through every StreamRateInfo that
-                                    // holds it. Check tags built after this point carry "_0".
-                                    multistreaminfo.iBitRate = 0;//改为0，表示忽视这条线路
+                                    // This line gets its own copy of the entry, so the zero
+                                    // does not show through the other lines.
+                                    rateinfo = new ZENTERIX.MultiStreamInfo();
+                                    rateinfo.iCodecType = multistreaminfo.iCodecType;
+                                    rateinfo.sDisplayName = multistreaminfo.sDisplayName;
+                                    rateinfo.iBitRate = 0;//改为0，表示忽视这条线路
                                 }
                                 StreamRateInfo stream = new StreamRateInfo();
-                                stream.MultiStreamInfo = multistreaminfo;
+                                stream.MultiStreamInfo = rateinfo;
                                 stream.StreamInfo = streaminfo;
-                                stream.sCheckTag = streaminfo.sCdnType + "_" + multistreaminfo.iBitRate.ToString();
+                                stream.sCheckTag = streaminfo.sCdnType + "_" + rateinfo.iBitRate.ToString();
                                 line.vStreamRateInfo.Add(stream);
                                 // Only the first match is kept. If the drawn CDN has no listed
                                 // line, PlayingStreamInfo stays null and PlayStream falls back to
