@@ -157,7 +157,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                 {
                     num = 1;
                 }
-                if (num != this._maxRow)
+                if ((num != this._maxRow) || (this._rowByMarRightList.Count < num))
                 {
                     this._maxRow = num;
                     // The list only grows here; when the row count shrinks, extra entries stay and
