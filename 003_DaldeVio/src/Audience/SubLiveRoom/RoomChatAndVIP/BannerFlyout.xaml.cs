@@ -51,7 +51,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
         {
             this.InitializeComponent();
             _init();
-            lsFlayout.Add(this);
+            lock (vBannerItems) lsFlayout.Add(this);
         }
         /// <summary>
         /// Builds four storyboards, one per effect level; each shares the fly-in and fade-in
@@ -309,6 +309,8 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
         {
             try
             {
+                lock (vBannerItems)
+                {
                 // Must be set before StartAnim, which clears it again when a queued item is
                 // replayed.
                 bReadyOk = true;            
@@ -320,6 +322,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
                     vBannerItems.RemoveAt(0);
                     StartAnim(item.iEffectType, item.iPropId, item.iPropCount, item.sNick);
                 }                         
+                }
             }
             catch
             { }
@@ -375,10 +378,13 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
         {
             try
             {
+                lock (vBannerItems)
+                {
                 foreach (var flayout in lsFlayout)
                 {
                     if (flayout.bReadyOk)
                     {
+                        flayout.bReadyOk = false;
                         // Can be called off the UI thread; the work is dispatched to the UI
                         // thread.
                         GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
@@ -399,6 +405,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
                 pitem.iPropCount = iPropCount;
                 pitem.sNick = sNick;
                 vBannerItems.Add(pitem);
+                }
             }
             catch
             { }
@@ -411,7 +418,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
         {
             try
             {               
-                vBannerItems.Clear();
+                lock (vBannerItems) vBannerItems.Clear();
             }
             catch
             { }
