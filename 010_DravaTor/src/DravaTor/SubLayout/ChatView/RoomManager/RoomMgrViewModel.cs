@@ -382,7 +382,7 @@ namespace DravaTor.SubLayout.ChatView.RoomManager
                         ForbidSpeakTimer.Stop();
                     }
 
-                    if ((UserRole == EAuditorUserType.EAUT_MUTE) && (SendMsgForbidTime >= 0))
+                    if ((UserRole == EAuditorUserType.EAUT_MUTE) && (SendMsgForbidTime > 0))
                     {
                         // Seconds from the server become milliseconds for the timer; for example,
                         // 30 gives 30000.
@@ -438,7 +438,7 @@ namespace DravaTor.SubLayout.ChatView.RoomManager
                         ForbidSpeakTimer.Stop();
                     }
 
-                    if ((UserRole == EAuditorUserType.EAUT_MUTE) && (SendMsgForbidTime >= 0))
+                    if ((UserRole == EAuditorUserType.EAUT_MUTE) && (SendMsgForbidTime > 0))
                     {
                         ForbidSpeakTimer.Interval = (SendMsgForbidTime * 1000);
                         ForbidSpeakTimer.Start();
