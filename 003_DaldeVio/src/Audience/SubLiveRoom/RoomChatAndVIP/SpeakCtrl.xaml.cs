@@ -129,6 +129,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
             }
             catch
             {
+                if (sender is Control c) c.IsEnabled = true;
             }
         }
 
@@ -175,6 +176,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomChatAndVIP
             }
             catch (Exception)
             {
+                this.txSpeak.IsEnabled = true;
             }
         }
 
