@@ -22,7 +22,7 @@ namespace DaldeVio.Audience.SubSearch
         private static SolidColorBrush NotFocusedForeground = new SolidColorBrush(Color.FromRgb(102, 102, 102));
 
         /// <summary>
-        /// Created once on first load and reused; only hidden between uses, closed when the control
+        /// Created on load and reused; only hidden between uses, closed when the control
         /// unloads.
         /// </summary>
         private SearchHistoryWnd SearchHisWnd;
@@ -255,8 +255,8 @@ namespace DaldeVio.Audience.SubSearch
         }
 
         /// <summary>
-        /// Close, not Hide, so the pop-up window does not outlive the control; a later Loaded
-        /// reuses the closed instance because the field is not cleared.
+        /// Close, not Hide, so the pop-up window does not outlive the control; the field is
+        /// cleared so a later Loaded creates a new instance.
         /// </summary>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -265,6 +265,7 @@ namespace DaldeVio.Audience.SubSearch
                 if (this.SearchHisWnd != null)
                 {
                     this.SearchHisWnd.Close();
+                    this.SearchHisWnd = null;
                 }
             }
             catch (Exception)
