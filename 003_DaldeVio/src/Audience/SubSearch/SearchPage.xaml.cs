@@ -13,13 +13,14 @@ namespace DaldeVio.Audience.SubSearch
         {
             InitializeComponent();
             this.DataContext = SearchViewModel.Instance();
+            this.Unloaded += SearchPage_Unloaded;
         }
 
         /// <summary>
-        /// Runs on finalisation, not on navigation away, so the tab index reset on the shared view
-        /// model happens at an unpredictable later time.
+        /// Runs when the page is unloaded on navigation away, resetting the tab index on the shared
+        /// view model on the UI thread.
         /// </summary>
-        ~SearchPage()
+        private void SearchPage_Unloaded(object sender, RoutedEventArgs e)
         {
             SearchViewModel.Instance().iSelectIndex = 0;
         }
