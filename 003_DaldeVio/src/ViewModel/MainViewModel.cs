@@ -331,7 +331,7 @@ namespace DaldeVio.ViewModel
         }
         /// <summary>
         /// Toggles video-full. Leaving full screen by this path also restores both windows to
-        /// normal size. bChatVisible is never changed in this method.
+        /// normal size. Chat is shown again whenever it returns to normal mode.
         /// </summary>
         public void FullVedio()
         {
@@ -345,6 +345,7 @@ namespace DaldeVio.ViewModel
                 else if (IsVideoFull && !IsScreenFull)
                 {
                     IsVideoFull = false;
+                    Instance().bChatVisible = true;
                     Instance().iWinMode = (int)WinMode.Normal;
                 }
                 else if (!IsVideoFull && IsScreenFull)
@@ -359,6 +360,7 @@ namespace DaldeVio.ViewModel
                 {
                     IsVideoFull = false;
                     IsScreenFull = false;
+                    Instance().bChatVisible = true;
                     Instance().iWinMode = (int)WinMode.Normal;
                     ContentWin.WindowState = WindowState.Normal;
                     MainWin.WindowState = WindowState.Normal;
