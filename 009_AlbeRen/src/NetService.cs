@@ -104,6 +104,7 @@ namespace AlbeRen
                     return;
                 }
                 this.ws?.Dispose();
+                bManualClose = false;
 
                 ws = new WebSocket(wsUri, "", null, null, "", "", WebSocketVersion.None, null);
                 ws.Opened += async (s, e) =>
@@ -125,8 +126,16 @@ namespace AlbeRen
                     try
                     {
                         this.EventWsDisconnected?.Invoke(this, null);
+                        if (bManualClose)
+                        {
+                            return;
+                        }
 
                         await Task.Delay(TimeSpan.FromSeconds(1));
+                        if (bManualClose)
+                        {
+                            return;
+                        }
                         if (RensaNiaServer.Instance().IsTest)
                         {
                             WSConnect(TestWsUri);
@@ -153,6 +162,7 @@ namespace AlbeRen
         }
 
         private Int64 lRepeat;
+        private volatile bool bManualClose;
         /// <summary>
         /// send 注销包
         /// </summary>
@@ -171,6 +181,7 @@ namespace AlbeRen
 
         public void WSDisconnect()
         {
+            bManualClose = true;
             if (ws != null && ws.State == WebSocketState.Open)
             {
                 ws.Close();
@@ -200,11 +211,14 @@ namespace AlbeRen
 
                                     if (req.RequestId >= 30000 && req.RequestId <= 40000)
                                     {
-                                        if (vDictSemphore.ContainsKey(req.RequestId))
+                                        lock (vDictSemphore)
                                         {
-                                            vDictSemphore[req.RequestId].Packet = req;
-                                            vDictSemphore[req.RequestId].reqSignal.Release();
-                                            vDictSemphore[req.RequestId].data = rsp.vData.ToArray();
+                                            if (vDictSemphore.ContainsKey(req.RequestId))
+                                            {
+                                                vDictSemphore[req.RequestId].Packet = req;
+                                                vDictSemphore[req.RequestId].reqSignal.Release();
+                                                vDictSemphore[req.RequestId].data = rsp.vData.ToArray();
+                                            }
                                         }
 
                                     }
@@ -471,34 +485,42 @@ namespace AlbeRen
                                                           servant);
 
 
-                          if (!vDictSemphore.ContainsKey(requestId))
+                          Semaphore reqSignal = new Semaphore(0, 1);
+                          lock (vDictSemphore)
                           {
-                              vDictSemphore.Add(requestId, new ReqSemaphoreItem());
-                          }
+                              if (!vDictSemphore.ContainsKey(requestId))
+                              {
+                                  vDictSemphore.Add(requestId, new ReqSemaphoreItem());
+                              }
 
-                          if (vDictSemphore.ContainsKey(requestId))
-                          {
-                              vDictSemphore[requestId].reqSignal = new Semaphore(0, 1);
+                              if (vDictSemphore.ContainsKey(requestId))
+                              {
+                                  vDictSemphore[requestId].reqSignal = reqSignal;
+                              }
                           }
                           if (uniInfoLocal.ws != null && uniInfoLocal.ws.State == WebSocketState.Open)
                           {
                               uniInfoLocal.ws.Send(buffer, 0, buffer.Length);
                           }
-                          if (uniInfoLocal.vDictSemphore[requestId].reqSignal.WaitOne(TimeSpan.FromSeconds(5)))
+                          bool signaled = reqSignal.WaitOne(TimeSpan.FromSeconds(5));
+                          lock (vDictSemphore)
                           {
+                              if (signaled)
+                              {
+                                  if (vDictSemphore.ContainsKey(requestId))
+                                  {
+                                      if (vDictSemphore[requestId].Packet != null)
+                                      {
+                                          data = vDictSemphore[requestId].Packet.Get<Rsp>("tRsp", data);
+                                      }
+                                  }
+
+                              }
                               if (vDictSemphore.ContainsKey(requestId))
                               {
-                                  if (vDictSemphore[requestId].Packet != null)
-                                  {
-                                      data = vDictSemphore[requestId].Packet.Get<Rsp>("tRsp", data);
-                                  }
+                                  vDictSemphore[requestId].reqSignal.Dispose();
+                                  vDictSemphore.Remove(requestId);
                               }
-
-                          }
-                          if (vDictSemphore.ContainsKey(requestId))
-                          {
-                              vDictSemphore[requestId].reqSignal.Dispose();
-                              vDictSemphore.Remove(requestId);
                           }
 
 

@@ -127,11 +127,14 @@ namespace Zenterix.Tests.Protocol
             net.WSDisconnect();
             Assert.True(closed.Wait(5000));
 
-            // NetService reconnects a second after the close; the request is sent before that.
             var rsp = await net.ReqDataAsync<GetPropsListReq, GetPropsListRsp>(new GetPropsListReq(), "getPropsList", true, "PropsUIServer");
             Assert.Equal("Stand-in gift", rsp.vPropsItemList.Single().sPropsName);
             Assert.True(_server.Has("http PropsUIServer.getPropsList"));
             Assert.False(_server.Has("ws PropsUIServer.getPropsList"));
+
+            // A socket closed on purpose stays closed: no reconnect follows a second later.
+            Thread.Sleep(2000);
+            Assert.False(net.IsWsConnected());
         }
 
         [Fact]
