@@ -204,7 +204,7 @@ namespace DravaTor
             try
             {
                 // The state is set through the UI dispatcher, which may run it later.
-                // EventLoginState below can therefore still read the previous state.
+                // EventLoginState below is therefore given the login state directly.
                 DispatcherHelper.CheckBeginInvokeOnUI(delegate {
                     this.iStartLiveState = AnchorViewModel.StartLiveState.Mode_Login;
                 });
@@ -215,7 +215,7 @@ namespace DravaTor
                 this.lSid = 0L;
                 if (this.EventLoginState != null)
                 {
-                    this.EventLoginState(this, this.iStartLiveState);
+                    this.EventLoginState(this, AnchorViewModel.StartLiveState.Mode_Login);
                 }
                 // Clearing the nick also raises EventOfUserIsOk with an empty string, so listeners
                 // see the sign-out.
@@ -289,7 +289,13 @@ namespace DravaTor
                     iStartLiveState = StartLiveState.Mode_Authen;
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (iStartLiveState == StartLiveState.Mode_Loading)
+                {
+                    iStartLiveState = StartLiveState.Mode_Failure;
+                }
+            }
         }
 
         private async void PresenterNet_EventWSConnected(object sender, EventArgs e)
@@ -526,8 +532,8 @@ namespace DravaTor
                     StopLive sStopLive = new StopLive();
                     sStopLive.state = state;
                     LOG.LOGINFO("进程退出，要求停播 state={0}", state);
-                    // If pipeAndProcess is null, this send is skipped, but the LoginState call
-                    // below does not use the null check and would throw inside the task.
+                    // If pipeAndProcess is null, this send is skipped, and so is the LoginState
+                    // call below.
                     ModuleCommunication.Instance.pipeAndProcess?.sendProcessToCPlus<StopLive>(sStopLive, ModuleInterface.ProcessToCPlusTag.STOP_LIVE, 0);
                     int tTickCount = 0;
                     // Waits at most 50 polls of 100 ms (about 5 s) for the engine to report that
@@ -539,7 +545,7 @@ namespace DravaTor
                     }
                     // Sends the logged-out state over the pipe only after the stop-live wait, then
                     // gives it up to 10 more polls of 100 ms (about 1 s) to clear bLiving.
-                    ModuleCommunication.Instance.pipeAndProcess.LoginState(0);
+                    ModuleCommunication.Instance.pipeAndProcess?.LoginState(0);
                     tTickCount = 0;
                     while ((tTickCount < 10) && (bLiving != 0))
                     {
