@@ -10,14 +10,14 @@ namespace DravaTor
         private static void _getFrameLineAndFunction(ref int line, ref string sName)
         {
             StackTrace trace = new StackTrace(1, true);
-            // Skips this helper's own frame. Frame 3 is the code that called the LOG method, one
-            // level above the wrapper. For example, in a stack of caller → LOGINFO →
+            // Skips this helper's own frame. Frame 1 is the code that called the LOG method.
+            // For example, in a stack of caller → LOGINFO →
             // _getFrameLineAndFunction, frame 0 is LOGINFO.
-            if (trace.GetFrames().Length > 4)
+            if (trace.GetFrames().Length > 1)
             {
                 // The line number is 0 when no debugging symbols are present.
-                line = trace.GetFrame(3).GetFileLineNumber();
-                sName = trace.GetFrame(3).GetMethod().Name;
+                line = trace.GetFrame(1).GetFileLineNumber();
+                sName = trace.GetFrame(1).GetMethod().Name;
             }
         }
 
@@ -30,13 +30,10 @@ namespace DravaTor
             int line = 0;
             string sName = "";
             _getFrameLineAndFunction(ref line, ref sName);
-            // When a caller frame was found, the message is always written at Debug level,
-            // whatever method was called. The level-specific call is used only when no frame is
-            // found.
             if (sName.Length > 0)
             {
                 string buf = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
+                GarteNo.LogUtility.PresenterLog.Info("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
             }
             else
             {
@@ -70,7 +67,7 @@ namespace DravaTor
             if (sName.Length > 0)
             {
                 string buf = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
+                GarteNo.LogUtility.PresenterLog.Warn("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
             }
             else
             {
@@ -87,7 +84,7 @@ namespace DravaTor
             if (sName.Length > 0)
             {
                 string buf = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
+                GarteNo.LogUtility.PresenterLog.Fatal("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
             }
             else
             {
@@ -104,7 +101,7 @@ namespace DravaTor
             if (sName.Length > 0)
             {
                 string buf = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
+                GarteNo.LogUtility.PresenterLog.Error("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, System.Threading.Thread.CurrentThread.ManagedThreadId, sName, line, buf);
             }
             else
             {
