@@ -278,16 +278,22 @@ namespace DravaTor.SubLayout.ChatView
         {
             try
             {
-                RefreshFlyoutList();
-                if (!_isVisible)
-                {
-                    return;
-                }
-                // OnTimer runs on a System.Timers thread. Invalidation must be marshalled to the
-                // UI dispatcher, while frame state is advanced here.
+                // OnTimer runs on a System.Timers thread. Frame updates and invalidation are both
+                // marshalled to the UI dispatcher, which also owns rendering and insertion.
                 Action callfunc = () =>
                 {
-                    this.InvalidateVisual();
+                    try
+                    {
+                        RefreshFlyoutList();
+                        if (!_isVisible)
+                        {
+                            return;
+                        }
+                        this.InvalidateVisual();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 };
                 GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(callfunc);
             }
