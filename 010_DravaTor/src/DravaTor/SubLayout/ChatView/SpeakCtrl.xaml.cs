@@ -54,8 +54,7 @@ namespace DravaTor.SubLayout.ChatView
                     return;
                 }
                 Control txs = sender as Control;
-                // Disabled during the await to block double sends; an exception after this line
-                // skips re-enabling it.
+                // Disabled during the await to block double sends.
                 txs.IsEnabled = false;
                 string txta = txSpeak.Text;
                 // Only ordinary spaces are removed, so text made of tabs or full-width spaces
@@ -79,6 +78,7 @@ namespace DravaTor.SubLayout.ChatView
             }
             catch
             {
+                if (sender is Control c) c.IsEnabled = true;
             }
         }
 
@@ -126,7 +126,9 @@ namespace DravaTor.SubLayout.ChatView
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                txSpeak.IsEnabled = true;
+            }
         }
 
         private void Emoji_Click(object sender, RoutedEventArgs e)
