@@ -481,14 +481,16 @@ namespace ElvoNia
                 !Uri.IsWellFormedUriString(VersionUrl, UriKind.Absolute))
                     return false;
 
-                HttpWebResponse Response = (HttpWebResponse)WebRequest.Create(VersionUrl).GetResponse();
+                using (HttpWebResponse Response = (HttpWebResponse)WebRequest.Create(VersionUrl).GetResponse())
+                {
 
                 long totalLength = Response.ContentLength;
 
                 long totalDownloadedByte = 0;
 
                 Stream netStream = Response.GetResponseStream();
-                Stream fileStream = new FileStream(SavePath, FileMode.Create);
+                using (Stream fileStream = new FileStream(SavePath, FileMode.Create))
+                {
 
                 byte[] read = new byte[8 * 1024];
                 int realReadLen = netStream.Read(read, 0, read.Length);
@@ -506,6 +508,8 @@ namespace ElvoNia
                 fileStream.Close();
 
                 return true;
+                }
+                }
             }
             catch (Exception)
             {

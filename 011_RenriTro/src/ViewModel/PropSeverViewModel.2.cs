@@ -327,14 +327,16 @@ namespace RenriTro.ViewModel
                 }
 
                 //读取图片
-                HttpWebResponse response = (HttpWebResponse)WebRequest.Create(url).GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)WebRequest.Create(url).GetResponse())
+                {
                 // A response without a positive Content-Length writes nothing, yet the method
                 // still returns true, so no retry follows.
                 if (response.ContentLength > 0)
                 {
-                    Stream responseStream = (Stream)response.GetResponseStream();
+                    using (Stream responseStream = (Stream)response.GetResponseStream())
                     // FileMode.Create overwrites a stale copy with the same name.
-                    Stream fileStream = new FileStream(filepath, FileMode.Create);
+                    using (Stream fileStream = new FileStream(filepath, FileMode.Create))
+                    {
                     byte[] buffer = new byte[8192];
                     int actualReadLength = responseStream.Read(buffer, 0, buffer.Length);
                     while (actualReadLength > 0)
@@ -344,6 +346,8 @@ namespace RenriTro.ViewModel
                     }
                     responseStream.Close();
                     fileStream.Close();
+                    }
+                }
                 }
                 return true;
             }

@@ -377,11 +377,13 @@ namespace RenriTro.ViewModel
                 }
 
                 //尝试下载图片
-                HttpWebResponse resp = (HttpWebResponse)WebRequest.Create(url).GetResponse();
+                using (HttpWebResponse resp = (HttpWebResponse)WebRequest.Create(url).GetResponse())
+                {
                 if (resp.ContentLength > 0)
                 {
                     var rs = resp.GetResponseStream();
-                    var stream = new FileStream(local_path, FileMode.Create);
+                    using (var stream = new FileStream(local_path, FileMode.Create))
+                    {
                     byte[] bytes = new byte[8192];
                     var resZise = rs.Read(bytes, 0, bytes.Length);
                     while (resZise > 0)
@@ -391,11 +393,13 @@ namespace RenriTro.ViewModel
                     }
                     rs.Close();
                     stream.Close();
+                    }
 
                     if (!IsFileMd5Matched(local_path, md5))
                     {
                         return false;
                     }
+                }
                 }
 
                 return true;
@@ -712,11 +716,13 @@ namespace RenriTro.ViewModel
                 }
 
                 //尝试下载图片
-                HttpWebResponse resp = (HttpWebResponse)WebRequest.Create(url).GetResponse();
+                using (HttpWebResponse resp = (HttpWebResponse)WebRequest.Create(url).GetResponse())
+                {
                 if (resp.ContentLength > 0)
                 {
                     var rs = resp.GetResponseStream();
-                    var stream = new FileStream(local, FileMode.Create);
+                    using (var stream = new FileStream(local, FileMode.Create))
+                    {
                     byte[] bytes = new byte[8192];
                     var resZise = rs.Read(bytes, 0, bytes.Length);
                     while (resZise > 0)
@@ -726,11 +732,13 @@ namespace RenriTro.ViewModel
                     }
                     rs.Close();
                     stream.Close();
+                    }
 
                     if (!IsFileMd5Matched(local, md5))
                     {
                         return false;
                     }
+                }
                 }
 
                 return true;
