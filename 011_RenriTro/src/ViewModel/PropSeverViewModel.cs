@@ -267,6 +267,7 @@ namespace RenriTro.ViewModel
                 {
                     return;
                 }
+                PropList = null;
                 ZENTERIX.GetPropsListReq req = new ZENTERIX.GetPropsListReq();
                 req.tUserId = ClientNet.UserId;
                 req.lPresenterUid = PresenterUid;
