@@ -9,6 +9,7 @@ namespace NamePipeCommunication
         public void Dispose()
         {
             LOG.LOGINFO(" Dispose PipeName={0}",_pipeName);
+            bExit = true;
             if (_pipe != null)
             {
                 try
@@ -97,7 +98,9 @@ namespace NamePipeCommunication
             bool bRet = false;
             try
             {
+                bool bExitOld = bExit;
                 Dispose();
+                bExit = bExitOld;
                 _pipe = new NamedPipeServerStream(_pipeName,
                     PipeDirection.InOut,
                     1,
