@@ -10,10 +10,10 @@ namespace NamePipeCommunication
         private static void _getFrameLineAndFunction(ref int line, ref string sName)
         {
             StackTrace st = new StackTrace(1, true);
-            if (st.GetFrames().Length > 4)
+            if (st.GetFrames().Length > 1)
             {
-                line = st.GetFrame(3).GetFileLineNumber();
-                sName = st.GetFrame(3).GetMethod().Name;
+                line = st.GetFrame(1).GetFileLineNumber();
+                sName = st.GetFrame(1).GetMethod().Name;
             }
         }
 
@@ -27,7 +27,7 @@ namespace NamePipeCommunication
             if (sFunctionName.Length > 0)
             {
                 string strMsg = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
+                GarteNo.LogUtility.PresenterLog.Info("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
             }
             else
             {
@@ -59,7 +59,7 @@ namespace NamePipeCommunication
             if (sFunctionName.Length > 0)
             {
                 string strMsg = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
+                GarteNo.LogUtility.PresenterLog.Warn("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
             }
             else
             {
@@ -75,7 +75,7 @@ namespace NamePipeCommunication
             if (sFunctionName.Length > 0)
             {
                 string strMsg = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
+                GarteNo.LogUtility.PresenterLog.Fatal("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
             }
             else
             {
@@ -91,7 +91,7 @@ namespace NamePipeCommunication
             if (sFunctionName.Length > 0)
             {
                 string strMsg = string.Format(format, args);
-                GarteNo.LogUtility.PresenterLog.Debug("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
+                GarteNo.LogUtility.PresenterLog.Error("Pid={0},Tid={1}, {2} : {3} ==> {4}", Process.GetCurrentProcess().Id, Thread.CurrentThread.ManagedThreadId, sFunctionName, iLine, strMsg);
             }
             else
             {
