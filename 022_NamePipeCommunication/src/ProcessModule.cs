@@ -49,9 +49,10 @@ namespace NamePipeCommunication
                         _process.Exited += new EventHandler(ProcessExitEventHandle);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                LOG.ERROR("startupProcess exception:{0}", ex.Message);
+                _process = null;
             }
             if(null == _process)
             {
