@@ -479,6 +479,7 @@ namespace PresenterModel
                             {
                                 LiveSuccess = false;
                                 sMsgText = "请求推流地址失败，请重试！";
+                                NotifyStopLive = false;
                                 Endlive();
                             }
                             else
@@ -502,6 +503,7 @@ namespace PresenterModel
                                 {
                                     LiveSuccess = false;
                                     sMsgText = "启动直播进程有问题，请退出程序重试!";
+                                    NotifyStopLive = false;
                                     Endlive();
                                 }
                                 else
@@ -572,6 +574,7 @@ namespace PresenterModel
                                     {
                                         LiveSuccess = false;
                                         sMsgText = "";
+                                        NotifyStopLive = false;
                                         Endlive();
                                     }
                                     else
@@ -716,6 +719,10 @@ namespace PresenterModel
             {
                 //直播正常停播接收不到ipc结束信号
                 await WpfNetService.WebSocketService.Instance().DeregisterChannelAsync();
+                if (bIsLiving)
+                {
+                    Endlive();
+                }
                 DispatcherHelper.CheckBeginInvokeOnUI(new Action(() =>
                 {
                     this.Show();
