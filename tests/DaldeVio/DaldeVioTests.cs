@@ -50,7 +50,7 @@ namespace Zenterix.Tests.DaldeVio
         }
     }
 
-    /// <summary>DaldeVio's start (issue 7) against the stand-in, through the program's own classes.</summary>
+    /// <summary>DaldeVio's start against the stand-in, through the program's own classes.</summary>
     [Collection("StandIn")]
     public class DaldeVioStartTests : IClassFixture<DaldeVioServer>
     {
@@ -131,7 +131,7 @@ namespace Zenterix.Tests.DaldeVio
     }
 
     /// <summary>
-    /// The title bar's ads and the account panel (issue 7), through CenterUtility's connection: in the login
+    /// The title bar's ads and the account panel, through CenterUtility's connection: in the login
     /// tests' collection (the sign-in stand-in, one login at a time), on a stand-in of their own.
     /// </summary>
     [Collection("Login")]

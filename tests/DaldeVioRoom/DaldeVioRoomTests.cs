@@ -148,7 +148,7 @@ namespace Zenterix.Tests.DaldeVioRoom
         }
     }
 
-    /// <summary>The live room's view models (issue 9) on the protocol stand-in.</summary>
+    /// <summary>The live room's view models on the protocol stand-in.</summary>
     [Collection("DaldeVioRoom")]
     public class DaldeVioRoomTests : IDisposable
     {
