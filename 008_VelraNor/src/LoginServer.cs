@@ -74,8 +74,7 @@ namespace VelraNor
         {
             get
             {
-                bool flag = _server == null;
-                if (flag)
+                if (_server == null)
                 {
                     _server = new LoginServer();
                 }
@@ -102,8 +101,7 @@ namespace VelraNor
                 ReLoginTimer.Tick += ReLoginTimer_Tick;
                 // Runs before the saved login setting is read, so that read sees upgraded values.
                 UpgradeSettingsIfNecessary();
-                bool flag = login == null;
-                if (flag)
+                if (login == null)
                 {
                     await Task.Run(async delegate
                     {
@@ -115,14 +113,12 @@ namespace VelraNor
                         InitLoginSetting();
                         // Auto-login needs auto-login on, a non-zero uid and a non-empty login
                         // type.
-                        bool flag2 = LoginVM.LoginSetting != null && LoginVM.LoginSetting.AutoLogin && LoginVM.LoginSetting.AutoLoginUid != 0 && LoginVM.LoginSetting.LoginType != null && LoginVM.LoginSetting.LoginType.Length != 0;
-                        if (flag2)
+                        if (LoginVM.LoginSetting != null && LoginVM.LoginSetting.AutoLogin && LoginVM.LoginSetting.AutoLoginUid != 0 && LoginVM.LoginSetting.LoginType != null && LoginVM.LoginSetting.LoginType.Length != 0)
                         {
                             LoginMemoryMappedFile.Instance().ReadDataFromSharedFile();
                             // If another process has already written this uid to the shared file,
                             // no second credit login is sent.
-                            bool flag3 = LoginMemoryMappedFile.Instance().GetLoginUid() != LoginVM.LoginSetting.AutoLoginUid;
-                            if (flag3)
+                            if (LoginMemoryMappedFile.Instance().GetLoginUid() != LoginVM.LoginSetting.AutoLoginUid)
                             {
                                 await Task.Delay(1000);
                                 login.sendCreditLoginReq(LoginVM.LoginSetting.AutoLoginUid, LoginVM.LoginSetting.LoginType);
@@ -164,14 +160,12 @@ namespace VelraNor
         {
             try
             {
-                bool flag = bLoginSucceed && login != null;
-                if (flag)
+                if (bLoginSucceed && login != null)
                 {
                     await Task.Run(delegate
                     {
                         // Sends nothing unless a positive uid and a known login type are held.
-                        bool flag2 = lUid > 0L && sLoginType != null && sLoginType.Length != 0;
-                        if (flag2)
+                        if (lUid > 0L && sLoginType != null && sLoginType.Length != 0)
                         {
                             // lUid is positive here, so this long-to-ulong parse cannot fail.
                             ulong uid = ulong.Parse(lUid.ToString());
@@ -226,21 +220,17 @@ namespace VelraNor
                 sLoginType = loginType;
                 // For a third-party login, empty values keep the previous ones, such as those
                 // restored from settings. Other login types clear them.
-                bool flag = loginType == "ThirdLogin";
-                if (flag)
+                if (loginType == "ThirdLogin")
                 {
-                    bool flag2 = thirdNickName != null && thirdNickName.Length != 0;
-                    if (flag2)
+                    if (thirdNickName != null && thirdNickName.Length != 0)
                     {
                         sThirdNickName = thirdNickName;
                     }
-                    bool flag3 = thirdGender != null && thirdGender.Length != 0;
-                    if (flag3)
+                    if (thirdGender != null && thirdGender.Length != 0)
                     {
                         sThirdGender = thirdGender;
                     }
-                    bool flag4 = thirdLogoUrl != null && thirdLogoUrl.Length != 0;
-                    if (flag4)
+                    if (thirdLogoUrl != null && thirdLogoUrl.Length != 0)
                     {
                         sThirdLogoUrl = thirdLogoUrl;
                     }
@@ -257,8 +247,7 @@ namespace VelraNor
                 sPassPort = passport;
                 // Already-running timer is left alone, so renewals do not reset the five-hour
                 // count.
-                bool flag5 = ReLoginTimer != null && !ReLoginTimer.IsEnabled;
-                if (flag5)
+                if (ReLoginTimer != null && !ReLoginTimer.IsEnabled)
                 {
                     ReLoginTimer.Start();
                 }
@@ -378,8 +367,7 @@ namespace VelraNor
         {
             try
             {
-                bool flag = LoginVM != null;
-                if (flag)
+                if (LoginVM != null)
                 {
                     LoginWrapper login = this.login;
                     login?.sendPhoneVerifyCodeRetryRequest(LoginVM.sUser);
@@ -399,8 +387,7 @@ namespace VelraNor
             try
             {
                 string loginSetting = Settings.Default.LoginSetting;
-                bool flag = loginSetting.Length > 0;
-                if (flag)
+                if (loginSetting.Length > 0)
                 {
                     JceInputStream jceInputStream = new JceInputStream(Convert.FromBase64String(loginSetting));
                     LocalLoginModule LoginSetting = new LocalLoginModule();
@@ -458,9 +445,8 @@ namespace VelraNor
         /// </summary>
         public string GetWebTokenUrl(string BaseUrl)
         {
-            bool flag = !bLoginSucceed || login == null;
             string result;
-            if (flag)
+            if (!bLoginSucceed || login == null)
             {
                 result = "";
             }
@@ -513,8 +499,7 @@ namespace VelraNor
         {
             try
             {
-                bool flag = sNick != nick;
-                if (flag)
+                if (sNick != nick)
                 {
                     sNick = nick;
                     EventNickChanged?.Invoke(this, sNick);

@@ -32,9 +32,7 @@ namespace DaldeVio.Audience.SubLive
 				{
 				    try
 				    {
-				        bool isVisible = IsVisible;
-				        bool flag = isVisible && obj == ZenterixLiveEventType.FinishLive;
-				        if (flag)
+				        if (IsVisible && obj == ZenterixLiveEventType.FinishLive)
 				        {
 				            vm?.reqData(false, 1000);
 				        }
@@ -56,8 +54,7 @@ namespace DaldeVio.Audience.SubLive
 				ScrollViewer scrollViewer = sender as ScrollViewer;
 				// At the bottom of the list the view model appends more. With content shorter than
 				// the view both values are 0, so any scroll change loads more.
-				bool flag = scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight;
-				if (flag)
+				if (scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight)
 				{
 					this.vm.IncreaseLive();
 				}

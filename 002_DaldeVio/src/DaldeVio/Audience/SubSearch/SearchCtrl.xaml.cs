@@ -81,8 +81,7 @@ namespace DaldeVio.Audience.SubSearch
 		{
 			try
 			{
-				bool flag = e.Key == System.Windows.Input.Key.Return;
-				if (flag)
+				if (e.Key == System.Windows.Input.Key.Return)
 				{
 					string text = this.tbSearch.Text.Trim();
 					bool flag2 = text.Length == 0;
@@ -107,8 +106,7 @@ namespace DaldeVio.Audience.SubSearch
 			try
 			{
 				string toolTip = (sender as FrameworkElement)?.Tag.ToString();
-				bool flag = toolTip != null && toolTip.Length > 0;
-				if (flag)
+				if (toolTip != null && toolTip.Length > 0)
 				{
 					SearchViewModel.Instance().DeleteRecord(toolTip);
 				}

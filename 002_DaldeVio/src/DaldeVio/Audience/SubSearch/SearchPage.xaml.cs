@@ -32,8 +32,7 @@ namespace DaldeVio.Audience.SubSearch
 				// Search results hold LiveChannelInfo, so its fields are copied into the
 				// GameLiveInfo that playback takes. Other Tag types are ignored.
 				LiveChannelInfo liveChannelInfo = (sender as FrameworkElement)?.Tag as LiveChannelInfo;
-				bool flag = liveChannelInfo != null;
-				if (flag)
+				if (liveChannelInfo != null)
 				{
 					CenterUtility.NavToPlay(new GameLiveInfo
 					{
@@ -59,8 +58,7 @@ namespace DaldeVio.Audience.SubSearch
 				ScrollViewer scrollViewer = sender as ScrollViewer;
 				// Fires whenever the offset is at the end. When the content fits without
 				// scrolling, both values are 0, so any scroll change loads the next batch.
-				bool flag = scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight;
-				if (flag)
+				if (scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight)
 				{
 					SearchViewModel.Instance().increaseLiveData();
 				}
@@ -75,8 +73,7 @@ namespace DaldeVio.Audience.SubSearch
 			try
 			{
 				ScrollViewer scrollViewer = sender as ScrollViewer;
-				bool flag = scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight;
-				if (flag)
+				if (scrollViewer != null && scrollViewer.VerticalOffset == scrollViewer.ScrollableHeight)
 				{
 					SearchViewModel.Instance().increasePresenterData();
 				}

@@ -55,8 +55,7 @@ namespace DaldeVio.Audience.SubSearch
 		/// </summary>
 		public static SearchViewModel Instance()
 		{
-			bool flag = SearchViewModel._instance == null;
-			if (flag)
+			if (SearchViewModel._instance == null)
 			{
 				SearchViewModel._instance = new SearchViewModel();
 			}
@@ -253,19 +252,16 @@ namespace DaldeVio.Audience.SubSearch
 			try
 			{
 				// Makes sure the popup has a collection to bind to even when nothing is stored.
-				bool flag = this.SearchRecord == null;
-				if (flag)
+				if (this.SearchRecord == null)
 				{
 					this.SearchRecord = new LocalSearchRecord();
 				}
-				bool flag2 = this.SearchRecord.vSearch == null;
-				if (flag2)
+				if (this.SearchRecord.vSearch == null)
 				{
 					this.SearchRecord.vSearch = new ObservableCollection<string>();
 				}
 				string searchRecord = Properties.Settings.Default.SearchRecord;
-				bool flag3 = searchRecord.Length > 0;
-				if (flag3)
+				if (searchRecord.Length > 0)
 				{
 					// History is stored in settings as Base64 of the Jce-serialized record.
 					JceInputStream jis = new JceInputStream(Convert.FromBase64String(searchRecord));
@@ -276,8 +272,7 @@ namespace DaldeVio.Audience.SubSearch
 					// keywords are dropped.
 					for (int i = this.SearchRecord.vSearch.Count - 1; i >= 0; i--)
 					{
-						bool flag4 = this.SearchRecord.vSearch[i].Length <= 0;
-						if (flag4)
+						if (this.SearchRecord.vSearch[i].Length <= 0)
 						{
 							this.SearchRecord.vSearch.RemoveAt(i);
 						}
@@ -300,19 +295,16 @@ namespace DaldeVio.Audience.SubSearch
 				bool flag = keyword.Length <= 0;
 				if (!flag)
 				{
-					bool flag2 = this.SearchRecord == null;
-					if (flag2)
+					if (this.SearchRecord == null)
 					{
 						this.SearchRecord = new LocalSearchRecord();
 					}
-					bool flag3 = this.SearchRecord.vSearch == null;
-					if (flag3)
+					if (this.SearchRecord.vSearch == null)
 					{
 						this.SearchRecord.vSearch = new ObservableCollection<string>();
 					}
 					// A repeated keyword moves to the front instead of appearing twice.
-					bool flag4 = this.SearchRecord.vSearch.Contains(keyword);
-					if (flag4)
+					if (this.SearchRecord.vSearch.Contains(keyword))
 					{
 						this.SearchRecord.vSearch.Remove(keyword);
 					}
@@ -320,8 +312,7 @@ namespace DaldeVio.Audience.SubSearch
 					{
 						// Caps the list at 7. With 7 entries the last one is dropped before the
 						// insert, which gives 7 again.
-						bool flag5 = this.SearchRecord.vSearch.Count > 6;
-						if (flag5)
+						if (this.SearchRecord.vSearch.Count > 6)
 						{
 							this.SearchRecord.vSearch.RemoveAt(this.SearchRecord.vSearch.Count - 1);
 						}
@@ -343,8 +334,7 @@ namespace DaldeVio.Audience.SubSearch
 			try
 			{
 				// An unknown keyword leaves the list and the stored value unchanged.
-				bool flag = this.SearchRecord.vSearch.Contains(keyword);
-				if (flag)
+				if (this.SearchRecord.vSearch.Contains(keyword))
 				{
 					this.SearchRecord.vSearch.Remove(keyword);
 					Wup.Jce.JceOutputStream jos = new Wup.Jce.JceOutputStream();
@@ -386,8 +376,7 @@ namespace DaldeVio.Audience.SubSearch
 				// response.
 				for (int i = 0; i < 15; i++)
 				{
-					bool flag2 = i >= this.SearchDataRsp.vPresenterInfo.Count;
-					if (flag2)
+					if (i >= this.SearchDataRsp.vPresenterInfo.Count)
 					{
 						break;
 					}
@@ -396,8 +385,7 @@ namespace DaldeVio.Audience.SubSearch
 				}
 				for (int j = 0; j < 6; j++)
 				{
-					bool flag3 = j >= this.SearchDataRsp.vSubChannelInfo.Count;
-					if (flag3)
+					if (j >= this.SearchDataRsp.vSubChannelInfo.Count)
 					{
 						break;
 					}
@@ -408,8 +396,7 @@ namespace DaldeVio.Audience.SubSearch
 				// come from the increase methods.
 				for (int k = 0; k < 30; k++)
 				{
-					bool flag4 = k >= this.SearchDataRsp.vPresenterInfo.Count;
-					if (flag4)
+					if (k >= this.SearchDataRsp.vPresenterInfo.Count)
 					{
 						break;
 					}
@@ -417,8 +404,7 @@ namespace DaldeVio.Audience.SubSearch
 				}
 				for (int l = 0; l < 24; l++)
 				{
-					bool flag5 = l >= this.SearchDataRsp.vSubChannelInfo.Count;
-					if (flag5)
+					if (l >= this.SearchDataRsp.vSubChannelInfo.Count)
 					{
 						break;
 					}
@@ -437,8 +423,7 @@ namespace DaldeVio.Audience.SubSearch
 				int start = this.vSubChannelInfo.Count;
 				for (int i = start; i < start + 12; i++)
 				{
-					bool flag2 = i >= this.SearchDataRsp.vSubChannelInfo.Count;
-					if (flag2)
+					if (i >= this.SearchDataRsp.vSubChannelInfo.Count)
 					{
 						break;
 					}
@@ -457,8 +442,7 @@ namespace DaldeVio.Audience.SubSearch
 				// to 44.
 				for (int i = start; i < start + 15; i++)
 				{
-					bool flag2 = i >= this.SearchDataRsp.vPresenterInfo.Count;
-					if (flag2)
+					if (i >= this.SearchDataRsp.vPresenterInfo.Count)
 					{
 						break;
 					}
@@ -488,8 +472,7 @@ namespace DaldeVio.Audience.SubSearch
 				this.iSearchCount = 0;
 				GetResultByKeyWordRsp rsp = await CenterUtility.ClientNet.ReqDataAsync<GetResultByKeyWordReq, GetResultByKeyWordRsp>(req, "getResultByKeyWord", true, "liveui");
 				GetResultByKeyWordRsp result = rsp;
-				bool flag = result != null;
-				if (flag)
+				if (result != null)
 				{
 					// History records only searches that got a response.
 					this.insertRecord(key);

@@ -539,11 +539,11 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                                 item.RandSpeed = (this._rnd.Next(0, 5) != 0) ? 0 : 1;
                             }
                             int curX = (int) this._rowByMarRightList[item.CurRowIndex];
-                            bool flag = (((item.FontColor >> 0x10) & 0xff) == 0xff) && (((item.FontColor >> 8) & 0xff) == 0xff) && ((item.FontColor & 0xff) == 0xff);
+                            bool bWhite = (((item.FontColor >> 0x10) & 0xff) == 0xff) && (((item.FontColor >> 8) & 0xff) == 0xff) && ((item.FontColor & 0xff) == 0xff);
                             // Plain white comments from other viewers are dropped when their row
                             // is already 1.5 widths deep, so a backlog can't grow without limit.
                             // The viewer's own comments and coloured ones are always queued.
-                            if ((curX >= (this.cv.ActualWidth * 1.5)) && (!item.IsOwner && flag))
+                            if ((curX >= (this.cv.ActualWidth * 1.5)) && (!item.IsOwner && bWhite))
                             {
                                 return;
                             }
