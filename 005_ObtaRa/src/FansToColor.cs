@@ -15,11 +15,11 @@ namespace ObtaRa
         /// 粉丝牌颜色
         /// </summary>
         private static SolidColorBrush[] brushs = {
-            new SolidColorBrush( Color.FromArgb(255,(byte)0xbb,(byte)0x67,(byte)0x0a)  ),
-            new SolidColorBrush(Color.FromArgb(255,(byte)0x46,(byte)0x6c,(byte)0x8a)  ),
-            new SolidColorBrush(Color.FromArgb(255,(byte)0xa8,(byte)0x4b,(byte)0x1d)  ),
-            new SolidColorBrush(Color.FromArgb(255,(byte)0xff,(byte)0xff,(byte)0xff)  ),
-            new SolidColorBrush(Color.FromArgb(255,(byte)0x66, (byte)0x66, (byte)0x66)  ),
+            new SolidColorBrush( Color.FromArgb(255,0xbb,0x67,0x0a)  ),
+            new SolidColorBrush(Color.FromArgb(255,0x46,0x6c,0x8a)  ),
+            new SolidColorBrush(Color.FromArgb(255,0xa8,0x4b,0x1d)  ),
+            new SolidColorBrush(Color.FromArgb(255,0xff,0xff,0xff)  ),
+            new SolidColorBrush(Color.FromArgb(255,0x66, 0x66, 0x66)  ),
             };
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -258,7 +258,7 @@ namespace WpfNetService
             JceInputStream jceInputStreamhead = new JceInputStream(cmd.vData.ToArray());
             WSPushMessage wsHead = new WSPushMessage();
             wsHead.ReadFrom(jceInputStreamhead);
-            switch ((long)wsHead.iUri)
+            switch (wsHead.iUri)
             {
                 case 1400L:
                     {
@@ -544,7 +544,7 @@ namespace WpfNetService
             var rsp = Activator.CreateInstance<T>();
             var method = t.GetMethod("ReadFrom");
             method.Invoke(rsp, new object[] { data });
-            return (T)rsp;
+            return rsp;
         }
 
         public static T WS_RequestRsp_Decode<T>(byte[] data)
@@ -553,7 +553,7 @@ namespace WpfNetService
             packet.Decode(data, 0);
             var rsp = Activator.CreateInstance<T>();
             rsp = packet.Get<T>("tRsp", rsp);
-            return (T)rsp;
+            return rsp;
         }
 
         public void StartConnect()

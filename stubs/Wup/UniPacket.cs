@@ -25,7 +25,7 @@ namespace Wup
         public void Put<T>(string name, T value)
         {
             var os = new JceOutputStream();
-            os.Write((object)value, 0);
+            os.Write(value, 0);
             _values[name] = new List<byte>(os.toByteArray());
         }
 

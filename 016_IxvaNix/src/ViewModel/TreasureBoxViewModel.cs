@@ -86,7 +86,7 @@ namespace IxvaNix.ViewModel
             VelraNor.LoginServer.Server.EventLoginSuccess += PlayViewModel_EventLoginSuccess;
             // Logout resets the bound ItemsInfo: on the UI thread.
             VelraNor.LoginServer.Server.EventLoginOut += (s, e) => DispatcherHelper.CheckBeginInvokeOnUI(() => PlayViewModel_EventLoginOut(s, e));
-            _awardLeftTimer.Interval = (double)1000;  //一秒一跳
+            _awardLeftTimer.Interval = 1000;  //一秒一跳
             _awardLeftTimer.Elapsed += AwardLeftTimer_Tick;
             _reqTimer.Interval = (double)kTimeOutStep * 1000;
             _reqTimer.Elapsed += _reqTimer_Tick;
@@ -460,7 +460,7 @@ namespace IxvaNix.ViewModel
                 }
                 else
                 {
-                    path = RenriTro.ViewModel.PropSeverViewModel.Instance().GetPropImageUri((int)awardId);
+                    path = RenriTro.ViewModel.PropSeverViewModel.Instance().GetPropImageUri(awardId);
                 }
                 return path;
             }

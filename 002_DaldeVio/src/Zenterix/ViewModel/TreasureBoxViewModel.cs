@@ -485,7 +485,7 @@ namespace Zenterix.ViewModel
                 // Remaining milliseconds; for example 30 seconds into a 600000 ms box shows
                 // 570000.
                 ShowTime = itemInfo.AwardTime - usedTime;
-                itemInfo.CountTime = (UInt32)ShowTime;
+                itemInfo.CountTime = ShowTime;
             }
         }
 

@@ -185,7 +185,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             try
             {
                 DrawingContext drawingContext;
-                Rect srcRect = new Rect(2.0, 2.0, (double) ((((int) textFormatted.WidthIncludingTrailingWhitespace) + 1) + 3), (double) ((((int) (textFormatted.Baseline + (textFormatted.Baseline / 3.0))) + 1) + 3));
+                Rect srcRect = new Rect(2.0, 2.0, (((int)textFormatted.WidthIncludingTrailingWhitespace) + 1) + 3, (((int)(textFormatted.Baseline + (textFormatted.Baseline / 3.0))) + 1) + 3);
                 bitmap = new WriteableBitmap((int) srcRect.Width, (int) srcRect.Height, 96.0, 96.0, PixelFormats.Pbgra32, null);
                 byte[] array = new byte[((int) srcRect.Width) * ((int) srcRect.Height) * 4];
                 DrawingVisual drawingVisual = new DrawingVisual();
@@ -195,7 +195,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                 {
                     // The frame starts at (0,0) with the text's size, not the 2 px inset of the
                     // text.
-                    Rect frameRect = new Rect(0.0, 0.0, (double) ((((int) textFormatted.WidthIncludingTrailingWhitespace) + 1) + 3), (double) ((((int) (textFormatted.Baseline + (textFormatted.Baseline / 3.0))) + 1) + 3));
+                    Rect frameRect = new Rect(0.0, 0.0, (((int)textFormatted.WidthIncludingTrailingWhitespace) + 1) + 3, (((int)(textFormatted.Baseline + (textFormatted.Baseline / 3.0))) + 1) + 3);
                     Pen pen = new Pen(new SolidColorBrush(Color.FromArgb((byte) alphaVal, 0xff, 0xff, 0xff)), 2.0);
                     drawingContext.DrawLine(pen, frameRect.TopLeft, frameRect.TopRight);
                     drawingContext.DrawLine(pen, frameRect.TopLeft, frameRect.BottomLeft);
@@ -275,7 +275,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                         {
                             this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex] = this.CreateBulletBitmap(this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextFormatted, this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).FontColor, alphaVal, this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).IsOwner);
                         }
-                        dc.DrawImage(this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex], new Rect(showRect.Left, showRect.Top, (double) ((int) this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex].Width), (double) ((int) this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex].Height)));
+                        dc.DrawImage(this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex], new Rect(showRect.Left, showRect.Top, (int)this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex].Width, (int)this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(j).TextBitmap[bitmapIndex].Height));
                     }
                 }
             }
@@ -287,7 +287,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
         private void ShowDebugInfo(DrawingContext dc)
         {
             FormattedText text = new FormattedText(((double) this._userTimer).ToString(), CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, this._typeface, 12.0, Brushes.Red);
-            Rect rect = new Rect(0.0, 0.0, (double) (((int) text.WidthIncludingTrailingWhitespace) + 1), (double) ((int) (text.Baseline + (text.Baseline / 3.0))));
+            Rect rect = new Rect(0.0, 0.0, ((int)text.WidthIncludingTrailingWhitespace) + 1, (int)(text.Baseline + (text.Baseline / 3.0)));
             dc.DrawText(text, rect.TopLeft);
         }
 
@@ -405,7 +405,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                 i = 0;
                 while (i < this._bulletOwnDrawInfoList.Count)
                 {
-                    this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).ShowRect.Offset((double) (this._moveX - this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).RandSpeed), 0.0);
+                    this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).ShowRect.Offset(this._moveX - this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).RandSpeed, 0.0);
                     double right = this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).ShowRect.Right;
                     int curRowIndex = this._bulletOwnDrawInfoList.ElementAt<BulletOwnDrawInfo>(i).CurRowIndex;
                     if (right > 0.0)
@@ -557,7 +557,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
                             {
                                 curX = (int) this.cv.ActualWidth;
                             }
-                            item.ShowRect = new Rect((double) curX, 20.0 + (item.CurRowIndex * this._bulletRowHeight), (double) (((int) item.TextFormatted.WidthIncludingTrailingWhitespace) + 1), item.TextFormatted.Baseline + (item.TextFormatted.Baseline / 3.0));
+                            item.ShowRect = new Rect(curX, 20.0 + (item.CurRowIndex * this._bulletRowHeight), ((int)item.TextFormatted.WidthIncludingTrailingWhitespace) + 1, item.TextFormatted.Baseline + (item.TextFormatted.Baseline / 3.0));
                             // The row's right edge is updated at once, so a second comment in the
                             // same frame lines up behind this one.
                             this._rowByMarRightList[item.CurRowIndex] = item.ShowRect.Right;

@@ -18,14 +18,14 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomVideoControl
 
         private void changeLineBtn_Click(object sender, RoutedEventArgs e)
         {
-            CenterUtility.MsgTo(ZenterixLiveEventType.ChangeLine, (long)(-1), 0, 0, 0);
+            CenterUtility.MsgTo(ZenterixLiveEventType.ChangeLine, -1, 0, 0, 0);
         }
 
         private void changeRateBtn_Click(object sender, RoutedEventArgs e)
         {
             // Sends the same ChangeLine message with the same arguments as changeLineBtn_Click, so
             // both buttons trigger an identical line change.
-            CenterUtility.MsgTo(ZenterixLiveEventType.ChangeLine, (long)(-1), 0, 0, 0);
+            CenterUtility.MsgTo(ZenterixLiveEventType.ChangeLine, -1, 0, 0, 0);
         }
     }
 }

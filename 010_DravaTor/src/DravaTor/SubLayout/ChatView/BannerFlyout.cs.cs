@@ -494,7 +494,7 @@ namespace DravaTor.SubLayout.ChatView
                 }
                 int baseMax = 8;
 
-                dc.PushOpacity((float)baseOpacity / (float)baseMax);
+                dc.PushOpacity(baseOpacity / (float)baseMax);
                 DrawGiftContent(dc, cartoon);
                 dc.Pop();
             }
@@ -534,7 +534,7 @@ namespace DravaTor.SubLayout.ChatView
                 int frmIndex = cartoon.iFrameIndex - _stageSecond;
                 // frmIndex runs 1..24 over the leave stage. With 25 pictures, frame 12 gives 12 *
                 // 25 / 24 = 12.
-                int frameIdx = (int)(frmIndex * _leavePicCount[cartoon.baseItem.iEffectType] / maxFrame);
+                int frameIdx = frmIndex * _leavePicCount[cartoon.baseItem.iEffectType] / maxFrame;
                 var filePath = @"pack://application:,,,/../Resources/images/propbanner/bannerlevel/" + (cartoon.baseItem.iEffectType + 1) + "/leave/" + frameIdx + ".png";
                 BitmapImage bmpBack = getBitmapCacheByPath(filePath);
                 Rect rowRect = getRowShowRect(cartoon.iRowIndex);
@@ -549,7 +549,7 @@ namespace DravaTor.SubLayout.ChatView
                     baseIndex = baseMax;
                 }
 
-                dc.PushOpacity(1 - (float)baseIndex / (float)baseMax);
+                dc.PushOpacity(1 - baseIndex / (float)baseMax);
                 DrawGiftContent(dc, cartoon);
                 dc.Pop();
             }
