@@ -1,6 +1,6 @@
 namespace ZENTERIX
 {
-    // The code names some slots twice (the 002/003 and 003/010 sides); such names share one value.
+    // The code names some slots twice (the older and newer clients, the audience room and the presenter); such names share one value.
 
     /// <summary>
     /// UserEventReq.eOp.
@@ -40,7 +40,7 @@ namespace ZENTERIX
         EAUT_COMMON = 0,
         EAUT_ADMIN = 1,
         EAUT_SUPER = 2,
-        // The role that may also block by IP (003 E_AUDITOR_ADMIN, 010 EOnSuperAuditor).
+        // The role that may also block by IP (DaldeVio's E_AUDITOR_ADMIN, DravaTor's EOnSuperAuditor).
         E_AUDITOR_ADMIN = EAUT_SUPER,
         EOnSuperAuditor = EAUT_SUPER,
         EAUT_MUTE = 3,

@@ -20,7 +20,7 @@ namespace ZalroVik
 
         /// <summary>
         /// The icon of a dialog by level; the value is the IconType number. Info is 1, the icon the
-        /// other copy of SpeakCtrl (010) passes for the same message.
+        /// other copy of SpeakCtrl (DravaTor) passes for the same message.
         /// </summary>
         public enum MessageLevel { Info = 1 }
 

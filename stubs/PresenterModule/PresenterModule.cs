@@ -1,4 +1,4 @@
-// presenterModule: a plain stand-in for the streaming engine that the presenter panel (010 DravaTor) starts, a
+// presenterModule: a plain stand-in for the streaming engine that the presenter panel (DravaTor) starts, a
 // native capture-and-push program that can't be had: it captures nothing, pushes nothing and has no window.
 // It takes the Base64 Jce StartParam, connects to the two pipes the client serves (<sPipe1>1, which it writes,
 // and <sPipe2>2, which it reads; frames are a 4-byte little-endian total length, then the payload) and speaks

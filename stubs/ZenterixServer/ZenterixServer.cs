@@ -1,6 +1,6 @@
 // ZenterixServer: a plain stand-in for the live platform's backend, which can't be had, so that a -test
 // start and the tests have a server on this machine (loopback only). It speaks the frames that
-// 009 NetService and 025 WebSocketService send: WebSocketCommand frames (register, deregister, verify
+// AlbeRen's NetService and WpfNetService's WebSocketService send: WebSocketCommand frames (register, deregister, verify
 // token, heartbeat, WUP request) over WebSocket on PORT, and the same WUP requests posted over HTTP (the
 // WupHelper fallback) on PORT+1. A WUP reply echoes request id, servant and function and carries the
 // response type the calling code reads (table below), filled from data/<function>.json when there is

@@ -1,5 +1,5 @@
 // Stand-in for the zlib.net library (namespace zlib: ZStream, zlibConst), outside code that no
-// registry serves. Only the one-shot deflate that 023 LiveStreamCode.compress uses: the input is
+// registry serves. Only the one-shot deflate that PresenterModel's LiveStreamCode.compress uses: the input is
 // compressed in one Z_FINISH call into zlib format (2-byte header, deflate data, Adler-32).
 using System;
 using System.IO;

@@ -114,7 +114,7 @@ namespace Zenterix.Tests.Login
             Assert.Equal("otp-" + S.sToken, S.GetOTP().Result);
             Assert.Equal("NormalLogin", Saved(m => m.AutoLoginUid == 10001).LoginType);
 
-            // The host records the account once it has the user's picture (003 SubLoginViewModel); newest first.
+            // The host records the account once it has the user's picture (DaldeVio's SubLoginViewModel); newest first.
             _f.OnUi(() => S.UpdateLoginRecords("NormalLogin", S.lUid, "https://img.example/demo.png"));
             LocalLoginRecord saved = Saved(m => m.vItems?.FirstOrDefault()?.UserAccout == "demo").vItems[0];
             Assert.Equal("demo123", saved.PassWord);

@@ -80,7 +80,7 @@ namespace Zenterix.Tests.Modules
         }
     }
 
-    /// <summary>The live-room modules (011 gifts, 016 treasure boxes, 006 quiz) as the program drives them.</summary>
+    /// <summary>The live-room modules (RenriTro's gifts, IxvaNix's treasure boxes, TorroRex's quiz) as the program drives them.</summary>
     [Collection("StandIn")]
     public class ModulesTests : IClassFixture<ModulesServer>
     {
@@ -99,7 +99,7 @@ namespace Zenterix.Tests.Modules
         [WpfFact]
         public void RoomEntryLoadsTheGiftList()
         {
-            // What 003's LiveRoomViewModel sends through CenterUtility on entering a room.
+            // What DaldeVio's LiveRoomViewModel sends through CenterUtility on entering a room.
             PropSeverViewModel vm = PropSeverViewModel.Instance();
             ((IModuleInterface)vm).LiveEvent(ZenterixLiveEventType.ZenterixLiveEvent_PresenterPlayStart, 300, 11, 12, 0);
             Assert.True(StandIn.Until(() => vm.PropList != null), "no gift list");

@@ -73,7 +73,7 @@ namespace Zenterix.Tests.OlderLibs
         }
     }
 
-    /// <summary>023's presenter requests (NetFunc) and the hand-off to the engine (IPCCommunicate).</summary>
+    /// <summary>PresenterModel's presenter requests (NetFunc) and the hand-off to the engine (IPCCommunicate).</summary>
     [Collection("StandIn")]
     public class BeginLiveTests : IClassFixture<PresenterServer>
     {

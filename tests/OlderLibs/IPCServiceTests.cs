@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Zenterix.Tests.OlderLibs
 {
-    /// <summary>023's pipe to the engine (ZenterixIPC.IPCService) with the engine's side played by the test.</summary>
+    /// <summary>PresenterModel's pipe to the engine (ZenterixIPC.IPCService) with the engine's side played by the test.</summary>
     public class IPCServiceTests
     {
         /// <summary>An IPCCommand as the engine and PresenterWindow frame it: int32 length (counting itself), then the Jce.</summary>

@@ -19,7 +19,7 @@ namespace Zenterix.Tests.OlderLibs
         }
     }
 
-    /// <summary>024's and 014's pings in test mode: to the stand-in's HTTP port, whatever their settings name.</summary>
+    /// <summary>ReportModel's and MelreTia's pings in test mode: to the stand-in's HTTP port, whatever their settings name.</summary>
     [Collection("StandIn")]
     public class ReportServiceTests : IClassFixture<ReportServer>
     {

@@ -18,7 +18,7 @@ namespace Zenterix.Tests.Protocol
         }
     }
 
-    /// <summary>009 NetService against the stand-in, called as DaldeVio/DravaTor call it.</summary>
+    /// <summary>AlbeRen's NetService against the stand-in, called as DaldeVio/DravaTor call it.</summary>
     [Collection("StandIn")]
     public class NetServiceTests : IClassFixture<NetServiceServer>
     {

@@ -26,7 +26,7 @@ namespace Zenterix.Tests.Protocol
         }
     }
 
-    /// <summary>025 WebSocketService (a singleton) against the stand-in, called as 002/023 call it.</summary>
+    /// <summary>WpfNetService's WebSocketService (a singleton) against the stand-in, called as Zenterix and PresenterModel call it.</summary>
     [Collection("StandIn")]
     public class WebSocketServiceTests : IClassFixture<WebSocketServiceServer>
     {
