@@ -59,8 +59,7 @@ namespace DaldeVio.Audience.SubSearch
 			try
 			{
 				string text = this.tbSearch.Text.Trim();
-				bool flag = text.Length == 0;
-				if (!flag)
+				if (text.Length != 0)
 				{
 					// Moving focus to the button makes the text box lose focus, which closes the
 					// history popup.
@@ -84,8 +83,7 @@ namespace DaldeVio.Audience.SubSearch
 				if (e.Key == System.Windows.Input.Key.Return)
 				{
 					string text = this.tbSearch.Text.Trim();
-					bool flag2 = text.Length == 0;
-					if (!flag2)
+					if (text.Length != 0)
 					{
 						// Same steps as the button click. Input that is empty or only whitespace
 						// is ignored.

@@ -292,8 +292,7 @@ namespace DaldeVio.Audience.SubSearch
 		{
 			try
 			{
-				bool flag = keyword.Length <= 0;
-				if (!flag)
+				if (keyword.Length > 0)
 				{
 					if (this.SearchRecord == null)
 					{
@@ -359,8 +358,7 @@ namespace DaldeVio.Audience.SubSearch
 			this.GameInfoVisible = Visibility.Collapsed;
 			this.SummaryPresenterVisible = Visibility.Collapsed;
 			this.SummarySubChannelVisible = Visibility.Collapsed;
-			bool flag = this.SearchDataRsp == null;
-			if (!flag)
+			if (this.SearchDataRsp != null)
 			{
 				// Counts come from the server totals, not from the number of items loaded here.
 				this.iSearchCount = this.SearchDataRsp.iLiveTotalNum + this.SearchDataRsp.iPresentTotalNum;
@@ -415,8 +413,7 @@ namespace DaldeVio.Audience.SubSearch
 
 		public void increaseLiveData()
 		{
-			bool flag = this.SearchDataRsp == null;
-			if (!flag)
+			if (this.SearchDataRsp != null)
 			{
 				// Continues from what is already shown. With 24 shown it appends items 24 to 35.
 				// Past the end of the response it adds nothing.
@@ -434,8 +431,7 @@ namespace DaldeVio.Audience.SubSearch
 
 		public void increasePresenterData()
 		{
-			bool flag = this.SearchDataRsp == null;
-			if (!flag)
+			if (this.SearchDataRsp != null)
 			{
 				int start = this.vPresenterInfo.Count;
 				// Works like the live list, with batches of 15. With 30 shown it appends items 30
