@@ -323,16 +323,14 @@ namespace Zenterix.Views
             }
 
             //显示弹幕;
+            // The event can arrive on another thread, so the queue and the bullets are touched
+            // through the UI dispatcher.
             GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
             {
-            if (msg.sContent.Length <= 30 && QueueBullets.Count < 200)
-            {
-                // Repeated text still on screen enlarges that bullet instead of queuing a copy.
-                // Work goes through the UI dispatcher because the event can arrive on another
-                // thread.
-                if (DictTextBlock.ContainsKey(msg.sContent))
+                if (msg.sContent.Length <= 30 && QueueBullets.Count < 200)
                 {
-                    GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>//跨线程
+                    // Repeated text still on screen enlarges that bullet instead of queuing a copy.
+                    if (DictTextBlock.ContainsKey(msg.sContent))
                     {
                         try
                         {
@@ -388,13 +386,12 @@ namespace Zenterix.Views
                         catch
                         {
                         }
-                    });
+                    }
+                    else
+                    {
+                        QueueBullets.Enqueue(msg.sContent);
+                    }
                 }
-                else
-                {
-                    QueueBullets.Enqueue(msg.sContent);
-                }
-            }
             });
         }
     }

@@ -122,21 +122,18 @@ namespace DaldeVio.Audience.SubHistory
                             DayRecord.vItems.Add(record);
                             UserRecord.vDays.Add(DayRecord);
 
-                            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                            if (vHistoryRecord.vRecords == null)
                             {
-                                if (vHistoryRecord.vRecords == null)
-                                {
-                                    vHistoryRecord.vRecords = new ObservableCollection<LocalRecordUser>();
-                                }
-                                if (vHoverList == null)
-                                {
-                                    vHoverList = new ObservableCollection<LocalRecordItem>();
-                                }
-                                vHistoryRecord.vRecords.Add(UserRecord);
-                                RefreshCurUserRecord();
-                                RefreshHoverList();
-                                SaveHistoryRecord();
-                            });
+                                vHistoryRecord.vRecords = new ObservableCollection<LocalRecordUser>();
+                            }
+                            if (vHoverList == null)
+                            {
+                                vHoverList = new ObservableCollection<LocalRecordItem>();
+                            }
+                            vHistoryRecord.vRecords.Add(UserRecord);
+                            RefreshCurUserRecord();
+                            RefreshHoverList();
+                            SaveHistoryRecord();
                         }
                         else
                         {
@@ -148,52 +145,46 @@ namespace DaldeVio.Audience.SubHistory
                                 DayRecord.sDate = Today;
                                 DayRecord.vItems = new ObservableCollection<LocalRecordItem>();
                                 DayRecord.vItems.Add(record);
-                                DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                                if (vHistoryRecord.vRecords[UserIndex].vDays == null)
                                 {
-                                    if (vHistoryRecord.vRecords[UserIndex].vDays == null)
-                                    {
-                                        vHistoryRecord.vRecords[UserIndex].vDays = new ObservableCollection<LocalRecordDay>();
-                                    }
-                                    // A user keeps at most six days. With six stored, the oldest
-                                    // one at index 5 is dropped before today goes in at index 0,
-                                    // so the count stays at 6.
-                                    if (vHistoryRecord.vRecords[UserIndex].vDays.Count >= 6)
-                                    {
-                                        vHistoryRecord.vRecords[UserIndex].vDays.RemoveAt(5);
-                                    }
-                                    vHistoryRecord.vRecords[UserIndex].vDays.Insert(0, DayRecord);
-                                    RefreshCurUserRecord();
-                                    RefreshHoverList();
-                                    SaveHistoryRecord();
-                                });
+                                    vHistoryRecord.vRecords[UserIndex].vDays = new ObservableCollection<LocalRecordDay>();
+                                }
+                                // A user keeps at most six days. With six stored, the oldest
+                                // one at index 5 is dropped before today goes in at index 0,
+                                // so the count stays at 6.
+                                if (vHistoryRecord.vRecords[UserIndex].vDays.Count >= 6)
+                                {
+                                    vHistoryRecord.vRecords[UserIndex].vDays.RemoveAt(5);
+                                }
+                                vHistoryRecord.vRecords[UserIndex].vDays.Insert(0, DayRecord);
+                                RefreshCurUserRecord();
+                                RefreshHoverList();
+                                SaveHistoryRecord();
                             }
                             else
                             {
                                 //查找当天记录中这个主播的位置，已存在则移到最前
                                 int iUidIndex = FindRecordByPresenterUid(UserIndex, iDay, record.lUid);
-                                DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                                // Removing an existing entry for the same presenter first
+                                // moves a repeat view to the top instead of listing it twice.
+                                if (iUidIndex != -1)
                                 {
-                                    // Removing an existing entry for the same presenter first
-                                    // moves a repeat view to the top instead of listing it twice.
-                                    if (iUidIndex != -1)
-                                    {
-                                        vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.RemoveAt(iUidIndex);
-                                    }
-                                    // A day keeps at most fifteen items. With fifteen present, the
-                                    // oldest (last) is dropped, so the count is at most 15 after
-                                    // the insert.
-                                    if (vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Count >= 15)
-                                    {
-                                        vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.RemoveAt(vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Count - 1);
-                                    }
-                                    vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Insert(0, record);
+                                    vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.RemoveAt(iUidIndex);
+                                }
+                                // A day keeps at most fifteen items. With fifteen present, the
+                                // oldest (last) is dropped, so the count is at most 15 after
+                                // the insert.
+                                if (vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Count >= 15)
+                                {
+                                    vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.RemoveAt(vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Count - 1);
+                                }
+                                vHistoryRecord.vRecords[UserIndex].vDays[iDay].vItems.Insert(0, record);
 
-                                    // Both views are rebuilt from vHistoryRecord before it is
-                                    // serialised, so the save includes this change.
-                                    RefreshCurUserRecord();
-                                    RefreshHoverList();
-                                    SaveHistoryRecord();
-                                });
+                                // Both views are rebuilt from vHistoryRecord before it is
+                                // serialised, so the save includes this change.
+                                RefreshCurUserRecord();
+                                RefreshHoverList();
+                                SaveHistoryRecord();
                             }
                         }
                     });
