@@ -242,6 +242,18 @@ namespace DravaTor
             }
         }
 
+        /// <summary>
+        /// Checks the presenter's token on its socket with a fresh OTP.
+        /// </summary>
+        private async Task VerifyTokenWithOtpAsync()
+        {
+            string otp = await VelraNor.LoginServer.Server.GetOTP();
+            if (this.PresenterNet != null)
+            {
+                await this.PresenterNet.VerifyZenterixToken(UserId.lUid, otp, false);
+            }
+        }
+
         public async Task HandleStartLivePathAsync()
         {
             try
@@ -274,13 +286,8 @@ namespace DravaTor
                         {
                             sLiveLaunchPath = iStartLivePath;
                             iStartLiveState = StartLiveState.Mode_OK;
-                            // The token is checked with a fresh OTP only once the engine path is
-                            // known to be usable.
-                            string otp = await VelraNor.LoginServer.Server.GetOTP();
-                            if (this.PresenterNet != null)
-                            {
-                                await this.PresenterNet.VerifyZenterixToken(UserId.lUid, otp, false);
-                            }
+                            // The token is checked only once the engine path is known to be usable.
+                            await VerifyTokenWithOtpAsync();
                         }
                     }
                 }
@@ -394,12 +401,7 @@ namespace DravaTor
                     // The panel is ready (and starts the engine) only once the channel is known.
                     await this.getPresenterChannelID();
                     this.iStartLiveState = AnchorViewModel.StartLiveState.Mode_OK;
-                    // As in HandleStartLivePathAsync, the token is checked with a fresh OTP.
-                    string otp = await VelraNor.LoginServer.Server.GetOTP();
-                    if (this.PresenterNet != null)
-                    {
-                        await this.PresenterNet.VerifyZenterixToken(UserId.lUid, otp, false);
-                    }
+                    await VerifyTokenWithOtpAsync();
                     if ((lTid == 0L) || (lSid == 0L))
                     {
                         // A channel is created only on a login-driven check; other checks just
