@@ -8,8 +8,17 @@ namespace NamePipeCommunication
     {
         public void Dispose()
         {
-            LOG.LOGINFO(" Dispose PipeName={0}",_pipeName);
             bExit = true;
+            ClosePipe();
+        }
+
+        /// <summary>
+        /// Closes the current pipe. ResetPipe opens a new one after it; Dispose also ends the
+        /// receive loop (bExit).
+        /// </summary>
+        private void ClosePipe()
+        {
+            LOG.LOGINFO(" Dispose PipeName={0}",_pipeName);
             if (_pipe != null)
             {
                 try
@@ -98,9 +107,7 @@ namespace NamePipeCommunication
             bool bRet = false;
             try
             {
-                bool bExitOld = bExit;
-                Dispose();
-                bExit = bExitOld;
+                ClosePipe();
                 _pipe = new NamedPipeServerStream(_pipeName,
                     PipeDirection.InOut,
                     1,
