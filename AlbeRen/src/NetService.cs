@@ -492,11 +492,7 @@ namespace AlbeRen
                               {
                                   vDictSemphore.Add(requestId, new ReqSemaphoreItem());
                               }
-
-                              if (vDictSemphore.ContainsKey(requestId))
-                              {
-                                  vDictSemphore[requestId].reqSignal = reqSignal;
-                              }
+                              vDictSemphore[requestId].reqSignal = reqSignal;
                           }
                           if (uniInfoLocal.ws != null && uniInfoLocal.ws.State == WebSocketState.Open)
                           {
