@@ -1,5 +1,6 @@
 using ZENTERIX;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Runtime.CompilerServices;
@@ -421,14 +422,15 @@ namespace WpfNetService
             }
         }
 
-        private Dictionary<int, ReqSemaphoreItem> vDictSemphore = new Dictionary<int, ReqSemaphoreItem>();
-        private Dictionary<int, ReqSemaphoreItem> vDictPassThoughSemphore = new Dictionary<int, ReqSemaphoreItem>();
+        private IDictionary<int, ReqSemaphoreItem> vDictSemphore = new ConcurrentDictionary<int, ReqSemaphoreItem>();
+        private IDictionary<int, ReqSemaphoreItem> vDictPassThoughSemphore = new ConcurrentDictionary<int, ReqSemaphoreItem>();
         private Semaphore randomSemaphore = new Semaphore(1, 1);
 
         private Semaphore randomPassThoughSemaphore = new Semaphore(1, 1);
 
         //从这里开始生成
         private int _iReqId = 30000;
+        private int _iPassThroughReqId = 40000;
 
         //30000 到40000  WS请求
         private int RandomRequestId()
@@ -448,10 +450,10 @@ namespace WpfNetService
         private int RandomPassThroughRequestId()
         {
             randomPassThoughSemaphore.WaitOne();
-            var tmpId = ++_iReqId;
-            if (_iReqId >= 50000)
+            var tmpId = ++_iPassThroughReqId;
+            if (_iPassThroughReqId >= 50000)
             {
-                _iReqId = 40000;
+                _iPassThroughReqId = 40000;
             }
             vDictPassThoughSemphore[tmpId] = new ReqSemaphoreItem();
             randomPassThoughSemaphore.Release();
@@ -705,6 +707,10 @@ namespace WpfNetService
                 vListTask.Add(tkWup);
                 var completedTask = await Task.WhenAny(vListTask);
                 rsp = await completedTask;
+                if (rsp == null)
+                {
+                    rsp = await (completedTask == tkPassThough ? tkWup : tkPassThough);
+                }
             }
             else
             {
@@ -752,7 +758,7 @@ namespace WpfNetService
                     {
                         var t = typeof(Resp);
                         ret = (Resp)Activator.CreateInstance(t);
-                        ret = vDictSemphore[reqid].Packet.Get<Resp>("tRsp", rsp);
+                        ret = vDictSemphore[reqid].Packet.Get<Resp>("tRsp", ret);
                     }
                 });
 
@@ -793,6 +799,10 @@ namespace WpfNetService
                 vListTask.Add(tkWup);
                 var completedTask = await Task.WhenAny(vListTask);
                 rsp = await completedTask;
+                if (rsp == null)
+                {
+                    rsp = await (completedTask == tkPassThough ? tkWup : tkPassThough);
+                }
             }
             else
             {

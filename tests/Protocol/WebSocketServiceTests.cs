@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Wup;
 using Wup.Jce;
 using WpfNetService;
 using Xunit;
@@ -109,6 +110,35 @@ namespace Zenterix.Tests.Protocol
             await _service.DoLaunchAsync();
             Assert.True(_server.Has("http launch.doLaunch"));
             Assert.Equal("standin-guid-0001", _service.UserId.sGuid);
+        }
+
+        [Fact]
+        public async Task TheSocketAnswersWhenHttpFails()
+        {
+            string url = WupHelper.Url;
+            // No HTTP path: each post fails at once, before the socket's reply is in.
+            WupHelper.Url = "";
+            try
+            {
+                Func<UniPacket> packet = () =>
+                {
+                    var p = new UniPacket { ServantName = WebSocketService.Const_PropsUIServant, FuncName = WebSocketService.Func_PropsList };
+                    p.Put("tReq", new GetPropsListReq());
+                    return p;
+                };
+                // A pass-through request takes an id of its own range (40000 up), where its reply is matched.
+                UniPacket reply = await _service.ReqDataAsync(packet(), false);
+                Assert.Equal(4, reply.Get("tRsp", new GetPropsListRsp()).vPropsItemList.Single().iPropsId);
+
+                // The first path to end with null leaves the answer to the other one.
+                Assert.NotNull(await _service.ReqDataAsync(packet(), true));
+                var rsp = await _service.ReqDataAsync<GetPropsListReq, GetPropsListRsp>(new GetPropsListReq(), WebSocketService.Func_PropsList, true, WebSocketService.Const_PropsUIServant);
+                Assert.Equal(4, rsp.vPropsItemList.Single().iPropsId);
+            }
+            finally
+            {
+                WupHelper.Url = url;
+            }
         }
 
         [Fact]
