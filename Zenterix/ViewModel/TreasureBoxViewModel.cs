@@ -113,7 +113,7 @@ namespace Zenterix.ViewModel
 
         /// <summary>
         /// False while a finish notice is in flight, which freezes the countdown until the server
-        /// answers or the request timeout fires.
+        /// answers, the request timeout fires, or logout, live end or cleanup stops that timeout.
         /// </summary>
         private bool _canDoTask = true;        //可以做下一个任务
         /// <summary>
@@ -165,7 +165,11 @@ namespace Zenterix.ViewModel
                     // to it before it touches ItemsInfo and the timers.
                     DispatcherHelper.CheckBeginInvokeOnUI(async () =>
                     {
-                        await reqTreasureBoxInfoDataAsync();
+                        try
+                        {
+                            await reqTreasureBoxInfoDataAsync();
+                        }
+                        catch (Exception) { }
                     });
                 }
             }
@@ -191,6 +195,7 @@ namespace Zenterix.ViewModel
                     if (_reqTimer.IsEnabled)
                     {
                         _reqTimer.Stop();
+                        _canDoTask = true;
                     }
                     foreach (var s in ItemsInfo)
                     {
@@ -234,6 +239,7 @@ namespace Zenterix.ViewModel
             if (_reqTimer.IsEnabled)
             {
                 _reqTimer.Stop();
+                _canDoTask = true;
             }
             foreach (var s in ItemsInfo)
             {
@@ -702,6 +708,7 @@ namespace Zenterix.ViewModel
             if (_reqTimer.IsEnabled)
             {
                 _reqTimer.Stop();
+                _canDoTask = true;
             }
             foreach (var item in ItemsInfo)
             {

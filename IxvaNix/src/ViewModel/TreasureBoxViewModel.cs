@@ -61,7 +61,7 @@ namespace IxvaNix.ViewModel
 
         /// <summary>
         /// False while a finish request is in flight. A non-null response sets it back, or
-        /// _reqTimer does after 5 s.
+        /// _reqTimer does after 5 s, or stopping _reqTimer (logout, end of play, cleanup) does.
         /// </summary>
         private Boolean _canDoTask = true;
 
@@ -198,6 +198,7 @@ namespace IxvaNix.ViewModel
                 if (_reqTimer.Enabled)
                 {
                     _reqTimer.Stop();
+                    _canDoTask = true;
                 }
 
                 foreach (var itemInfo in ItemsInfo)
@@ -249,6 +250,7 @@ namespace IxvaNix.ViewModel
                 if (_reqTimer.Enabled)
                 {
                     _reqTimer.Stop();
+                    _canDoTask = true;
                 }
 
                 foreach (var itemInfo in ItemsInfo)
@@ -920,6 +922,7 @@ namespace IxvaNix.ViewModel
                 if (_reqTimer.Enabled)
                 {
                     _reqTimer.Stop();
+                    _canDoTask = true;
                 }
 
                 foreach (var itemInfo in ItemsInfo)
