@@ -442,12 +442,14 @@ namespace PresenterModel {
             long translate = Instance().BeginLiveRsp.lMultiStreamFlag;
 
             // Failures from here on happen after the server has accepted begin-live, so
-            // stopLiveAsync is called to undo it; failures 1 and 2 return without it because
+            // stopLiveAsync stops the helper and end-live undoes it (livingState is not yet set,
+            // so stopLiveAsync skips end-live); failures 1 and 2 return without it because
             // nothing was started on the server.
             if ( sPushCode.Length ==0 || pushUrl.Length == 0) {
                 ModuleCommunicateInterface.LOG_ERROR("推流地址无效！");
                 LiveErrorDictionary.Instance.NoticeMsg(ERROR_CODE.INVALID_PUSH_PATH, "", false);
                 await Instance().stopLiveAsync();
+                await reqEndLiveAsync();
                 return 3;
             }
             bool res_push = await Instance().sendPushUrlAndCode(pushUrl, sPushCode, translate);
@@ -455,6 +457,7 @@ namespace PresenterModel {
                 ModuleCommunicateInterface.LOG_ERROR("发送推流地址主播端失败！");
                 LiveErrorDictionary.Instance.NoticeMsg(ERROR_CODE.SEND_PUSH_PATH_FAIL, "", false);
                 await stopLiveAsync();
+                await reqEndLiveAsync();
                 return 4;
             }
 
@@ -648,10 +651,12 @@ namespace PresenterModel {
             if (push_url.Length > 0 && push_code.Length > 0) {
                 if (IPCCommunicate.getIPCCommunicateInstance().ProcessHandleValid() == false) {
                     ModuleCommunicateInterface.LOG_INFO("主播进程未启动！");
-                    // When the helper process is not running it is only started and the push
-                    // parameters are not sent in this call, yet the result still reports whether
-                    // the start succeeded.
+                    // When the helper process is not running it is started first; the send then
+                    // waits for it to connect.
                     res = startupIPC();
+                    if (res) {
+                        _sendLivingParm(push_url, push_code, translate, step);
+                    }
                 }
                 else {
                     // Sending is fire-and-forget: an async void call, so true means the send was
@@ -694,7 +699,10 @@ namespace PresenterModel {
             ZENTERIX.GetMobilePresenterChannelReq request = new ZENTERIX.GetMobilePresenterChannelReq();
             WpfNetService.WebSocketService.FillReqData(request);
             ZENTERIX.GetMobilePresenterChannelRsp rspData = await WpfNetService.WebSocketService.Instance().ReqDataAsync<ZENTERIX.GetMobilePresenterChannelReq, ZENTERIX.GetMobilePresenterChannelRsp>(request, "getMobilePresenterChannel", false, "mobileui");
-            // Throws if the response or its channel pair is null, since there is no null check.
+            // A failed or timed-out request returns null to the caller.
+            if (rspData == null) {
+                return null;
+            }
             lSid = rspData.tChannelPair.lSid;
             lTid = rspData.tChannelPair.lTid;
             return rspData;
