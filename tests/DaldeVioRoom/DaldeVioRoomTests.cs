@@ -382,6 +382,11 @@ namespace Zenterix.Tests.DaldeVioRoom
             bullets.ViewMode = bullets.ViewMode == BulletViewMode.Mode_Full ? BulletViewMode.Mode_Half : BulletViewMode.Mode_Full;
             bullets.TransparentMode = bullets.TransparentMode == BulletTransparentMode.Alpha_Hig ? BulletTransparentMode.Alpha_Low : BulletTransparentMode.Alpha_Hig;
             Assert.Equal(new[] { "ViewMode", "TransparentMode" }, names);
+            // Each choice goes to the settings, which MainViewModel saves on every change.
+            Assert.Equal((int)bullets.ViewMode, global::DaldeVio.Properties.Settings.Default.BulletMode);
+            Assert.Equal((int)bullets.TransparentMode, global::DaldeVio.Properties.Settings.Default.BulletTransparency);
+            bullets.bRecvFlag = !bullets.bRecvFlag;
+            Assert.Equal(bullets.bRecvFlag, global::DaldeVio.Properties.Settings.Default.ShowBullet);
 
             // The title bar's minimise stops the bullets; the restore brings back the viewer's choice.
             bullets.bRecvFlag = true;

@@ -81,6 +81,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             set
             {
                 Set("bRecvFlag", ref _bRecvFlag, value);
+                Properties.Settings.Default.ShowBullet = value;
             }
         }
 
@@ -96,6 +97,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             set
             {
                 Set("ViewMode", ref _bulletViewMode, value);
+                Properties.Settings.Default.BulletMode = (int)value;
             }
         }
 
@@ -109,6 +111,7 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             set
             {
                 Set("TransparentMode", ref _transparentMode, value);
+                Properties.Settings.Default.BulletTransparency = (int)value;
             }
         }
     }
