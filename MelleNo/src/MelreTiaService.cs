@@ -217,7 +217,7 @@ namespace MelleNo
             // the order or the sources changes every device's reported mid.
             foreach (ManagementObject mo in moc)
             {
-                MidInfo += mo.Properties["ProcessorId"].Value.ToString();
+                MidInfo += mo.Properties["ProcessorId"].Value?.ToString();
             }
 
             //获取硬盘
