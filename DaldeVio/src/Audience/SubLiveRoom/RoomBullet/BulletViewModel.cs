@@ -80,8 +80,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             }
             set
             {
-                Set("bRecvFlag", ref _bRecvFlag, value);
-                Properties.Settings.Default.ShowBullet = value;
+                if (Set("bRecvFlag", ref _bRecvFlag, value))
+                {
+                    Properties.Settings.Default.ShowBullet = value;
+                }
             }
         }
 
@@ -96,8 +98,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             }
             set
             {
-                Set("ViewMode", ref _bulletViewMode, value);
-                Properties.Settings.Default.BulletMode = (int)value;
+                if (Set("ViewMode", ref _bulletViewMode, value))
+                {
+                    Properties.Settings.Default.BulletMode = (int)value;
+                }
             }
         }
 
@@ -110,8 +114,10 @@ namespace DaldeVio.Audience.SubLiveRoom.RoomBullet
             }
             set
             {
-                Set("TransparentMode", ref _transparentMode, value);
-                Properties.Settings.Default.BulletTransparency = (int)value;
+                if (Set("TransparentMode", ref _transparentMode, value))
+                {
+                    Properties.Settings.Default.BulletTransparency = (int)value;
+                }
             }
         }
     }
